@@ -1,0 +1,13 @@
+/*
+ * Serializable payload that carries only a new player name.
+ */
+using UnityEngine;
+
+namespace Api
+{
+	[System.Serializable]
+	public class PlayerChangeNameData
+	{
+		public string name;
+	}
+}

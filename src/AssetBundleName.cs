@@ -1,0 +1,7 @@
+/// <summary>
+/// AssetBundle名
+/// </summary>
+internal enum AssetBundleName
+{
+    csv = 0,
+}

@@ -1,0 +1,13 @@
+/*
+ * Holds a single static UIPathManager shared across the program.
+ */
+using UnityEngine;
+
+public class DataManager
+{
+    public DataManager()
+    {
+    }
+
+    public static UIPathManager uiPanthManager = new UIPathManager();
+}

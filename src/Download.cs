@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class Download : MonoBehaviour {
+
+    public UIContentsDownload uiContentsDownload;
+	[SerializeField] bool DebugDownLoad;
+	[SerializeField] float DebugDownLoadTime = 200f;
+
+	void Awake () 
+	{
+		var uiRoot = GameObject.Find("UI Root");
+		Destroy(uiRoot);
+		Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
+        CommonController.CheckForDevice();
+    }
+
+	void Start () {
+		GarraRel.DownloadingManager.Download(OnDownloadComplete,OnDownloading,OnDownloadError);
+
+        if (CommonController.CheckIfAssetBundleExists("csv"))
+        {
+            var voiceData = CSVManager.Ins.GetRandomCharaVoiceByCondition(3);
+            if (voiceData != null)
+                SoundManager.Instance.PlayVoice(voiceData.id);
+        }
+
+        SoundManager.Instance.PlayBGM(SoundBGM.BGM01.ToString());
+    }
+
+    void OnDownloadComplete()
+    {
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
+        SceneLoader.Ins.unityAction = () => { CommonController.CheckForDevice(); };
+        SceneLoader.Ins.LoadGameScene();
+    }
+    void OnDownloading(float amound)
+	{
+        uiContentsDownload.Downloading.Percent = Mathf.FloorToInt(amound * 100 + 1);
+    }
+
+	void OnDownloadError(string errorName,string errorMsg)
+	{
+		 
+	}
+}

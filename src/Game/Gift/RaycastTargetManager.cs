@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.Gift {
+    public class RaycastTargetManager : MonoBehaviour {
+    }
+}

@@ -1,0 +1,10 @@
+public enum TutorialPage
+{
+    Home,
+    HomeConversation,
+    Gift,
+    VoiceCollage,
+    PRVoiceOrder,
+    Gacha,
+    Exchange,
+}
