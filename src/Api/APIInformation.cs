@@ -241,6 +241,7 @@ namespace Api
 		public bool is_used;
 		public int order_at;
 		public PlayerPRVoiceDetail detail;
+		public static class Detail { public enum Status { Reject = (int)PrVoiceStatus.Remanded } }
 	}
 
 	[System.Serializable]

@@ -17,7 +17,7 @@ namespace StartUp
 						base.Awake ();
 				}
 
-				public void SetDialog (Action okAction, Action cancelAction)
+				public void SetDialog (Action okAction, Action cancelAction = null)
 				{
 						this.okAction = okAction;
 						this.cancelAction = cancelAction;

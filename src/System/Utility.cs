@@ -2,7 +2,7 @@ using System.Text;
 
 namespace System
 {
-    public class Utility
+    public static class Utility
     {
 	    public static string clipBoard {
 		    get {
@@ -34,7 +34,7 @@ namespace System
             return DateFromTimeStamp(_timestamp).ToString(_format);
         }
 
-        public static string TimestampToString(long timestamp, string mask)
+        public static string TimestampToString(long timestamp, string mask = "yyyy/MM/dd HH:mm")
         {
             DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
             return startTime.AddSeconds(timestamp).ToString(mask);
@@ -94,7 +94,7 @@ namespace System
         }
 
 		
-		public static string OverFormatter(string text, int limit)
+		public static string OverFormatter(this string text, int limit)
 		{
 			if(text.Length <= limit)
 			{
@@ -120,7 +120,7 @@ namespace System
             return otherCategory;
         }
 		
-		public static int GemHighCut(int num)
+		public static int GemHighCut(this int num)
         {
             if(num >= 1000000)
             {

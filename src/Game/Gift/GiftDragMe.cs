@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using Valuable.PageData;
 using UnityEngine.UI;
 using CustomInput;
+using Api;
 
 namespace Game.Gift
 {

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Constants;
+
+/// <summary>
+/// その他（トップページ）：各メニューへの入口、お問い合わせ、TOPへ戻る
+/// </summary>
+public class UIOtherTopPanel : UIBase
+{
+    [SerializeField]
+    ScrollRect scrollRect;
+    [SerializeField]
+    UIOtherTopItem item;
+    [SerializeField]
+    Button btn_contact;
+    [SerializeField]
+    Button btn_go_top;
+    [SerializeField]
+    string contactUrl;
+
+    [SerializeField]
+    List<OtherTopData> topDataList = new List<OtherTopData>();
+
+    void Awake()
+    {
+        if (topDataList.Count == 0)
+        {
+            AddTopData(GeneralConstants.OtherCategory.USER_DATA, UIPanelType.UIOtherUserDataPanel);
+            AddTopData(GeneralConstants.OtherCategory.MIGRATION, UIPanelType.UIOtherMigrationPanel);
+            AddTopData(GeneralConstants.OtherCategory.SUPPORT, UIPanelType.UIOtherHelpPanel);
+            AddTopData(GeneralConstants.OtherCategory.OPTION, UIPanelType.UIOtherSoundPanel);
+            AddTopData(GeneralConstants.OtherCategory.INFO, UIPanelType.UIHomeInfoPanel);
+            AddTopData(GeneralConstants.OtherCategory.PR_VOICE, UIPanelType.UIOwnticket);
+            AddTopData(GeneralConstants.OtherCategory.EXCHANGE, UIPanelType.UIExchangePanel);
+            AddTopData(GeneralConstants.OtherCategory.SHOP, UIPanelType.UIShopPanel);
+        }
+        CreateItemList();
+        Utility.CreateOtherCategory(transform, GeneralConstants.OtherCategory.TOP, 1);
+    }
+
+    void AddTopData(string title, UIPanelType panelType)
+    {
+        topDataList.Add(new OtherTopData { title = title, panel_type = panelType });
+    }
+
+    void CreateItemList()
+    {
+        foreach (var data in topDataList)
+        {
+            UIOtherTopItem topItem = Instantiate(item, scrollRect.content);
+            topItem.txt_title.text = data.title;
+            topItem.gameObject.SetActive(true);
+            var panelType = data.panel_type;
+            topItem.btn_item.onClick.AddListener(() => OnClickItem(panelType));
+        }
+    }
+
+    void OnClickItem(UIPanelType panelType)
+    {
+        PlayClicSound(SoundSE.SE01.ToString());
+        UIManager.Instance.ShowPanel(panelType);
+    }
+
+    void OnClickContact()
+    {
+        PlayClicSound(SoundSE.SE01.ToString());
+        Utility.OutWebUrlLink(contactUrl, GeneralConstants.OTHER_BTN_CONTACT_US);
+    }
+
+    void OnClickGoTop()
+    {
+        PlayClicSound(SoundSE.SE01.ToString());
+        ResourcesManager.Ins.CreateCommonDialog(Dialog.DialogButtonType.Dual, "GoTopDlg", GeneralConstants.GO_TOP_DLG_TITLE, GeneralConstants.GO_TOP_DLG_TEXT, () => {
+            SceneLoader.Ins.RestartSystem();
+        });
+    }
+
+    protected override void OnInit(params object[] args) {}
+
+    protected override void BindListener()
+    {
+        if (btn_contact != null)
+        {
+            btn_contact.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_CONTACT_US;
+            btn_contact.onClick.AddListener(OnClickContact);
+        }
+        if (btn_go_top != null)
+        {
+            btn_go_top.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_GO_TOP;
+            btn_go_top.onClick.AddListener(OnClickGoTop);
+        }
+    }
+
+    protected override void OnEnter(params object[] args)
+    {
+        transform_Cache.localPosition = Vector3.zero;
+        OnBackKeyClick = Close;
+    }
+
+    protected override void OnPause() {}
+
+    protected override void OnExit()
+    {
+        PlayDownAnimtionAndDestroy();
+    }
+
+    protected override void OnResume()
+    {
+        OnBackKeyClick = Close;
+    }
+}

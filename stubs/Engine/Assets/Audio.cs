@@ -1,0 +1,92 @@
+// Stand-in for UnityEngine.AudioClip, AudioSource, AudioListener (Unity engine): clips with lengths from WAV headers, sources that "play" for a clip's length of simulated time, no sound.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, IT = 10, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
+
+    public sealed class AudioClip : Object
+    {
+        internal int m_Samples, m_Channels = 1, m_Frequency = 44100;
+        public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
+
+        internal static AudioClip Create(string name, int lengthSamples, int channels, int frequency)
+        {
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+        }
+
+        // Reads the RIFF/WAVE header (fmt and data chunks); null when the bytes are not a WAV file.
+        internal static AudioClip FromWav(string name, byte[] b)
+        {
+            if (b == null || b.Length < 12 || Encoding.ASCII.GetString(b, 0, 4) != "RIFF" || Encoding.ASCII.GetString(b, 8, 4) != "WAVE") return null;
+            int channels = 1, rate = 0, bits = 16, data = -1;
+            for (int p = 12; p + 8 <= b.Length;)
+            {
+                string id = Encoding.ASCII.GetString(b, p, 4); int size = BitConverter.ToInt32(b, p + 4);
+                if (id == "fmt " && p + 24 <= b.Length) { channels = BitConverter.ToInt16(b, p + 10); rate = BitConverter.ToInt32(b, p + 12); bits = BitConverter.ToInt16(b, p + 22); }
+                else if (id == "data") { data = Math.Min(size < 0 ? int.MaxValue : size, b.Length - p - 8); break; }
+                p += 8 + size + (size & 1);
+            }
+            if (rate <= 0 || data < 0) return null;
+            int frame = Math.Max(1, channels * Math.Max(1, bits / 8));
+            return Create(name, data / frame, channels, rate);
+        }
+    }
+
+    public class AudioListener : Behaviour { }
+
+    public class AudioSource : Behaviour
+    {
+        // Playback runs on unscaled simulated time, like Unity's audio (not slowed by Time.timeScale).
+        [NonSerialized] double m_Start = double.NaN, m_PausedAt = double.NaN, m_OneShotEnd = double.NegativeInfinity;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float spatialBlend { get; set; }
+        public float panStereo { get; set; }
+
+        static double Now => Time.unscaledTimeAsDouble;
+        double Speed => Math.Abs(pitch) > 1e-6 ? Math.Abs(pitch) : 1e-6;
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!isActiveAndEnabled) return false;
+                if (m_OneShotEnd > Now) return true;
+                if (double.IsNaN(m_Start) || !double.IsNaN(m_PausedAt) || clip == null) return false;
+                return loop || (Now - m_Start) * Speed < clip.length;
+            }
+        }
+
+        public float time
+        {
+            get
+            {
+                if (double.IsNaN(m_Start) || clip == null || clip.length <= 0) return 0f;
+                double t = ((double.IsNaN(m_PausedAt) ? Now : m_PausedAt) - m_Start) * Speed;
+                return (float)(loop ? t % clip.length : Math.Min(t, clip.length));
+            }
+            set { double now = double.IsNaN(m_PausedAt) ? Now : m_PausedAt; if (!double.IsNaN(m_Start)) m_Start = now - value / Speed; }
+        }
+
+        public void Play() { m_Start = Now; m_PausedAt = double.NaN; }
+        public void Stop() { m_Start = double.NaN; m_PausedAt = double.NaN; m_OneShotEnd = double.NegativeInfinity; }
+        public void Pause() { if (!double.IsNaN(m_Start) && double.IsNaN(m_PausedAt)) m_PausedAt = Now; }
+        public void UnPause() { if (!double.IsNaN(m_PausedAt)) { m_Start += Now - m_PausedAt; m_PausedAt = double.NaN; } }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip == null) return;
+            m_OneShotEnd = Math.Max(m_OneShotEnd, Now + clip.length / Speed);
+        }
+
+        // No sound is mixed, so the output is silence.
+        public void GetOutputData(float[] samples, int channel) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
+    }
+}
