@@ -47,7 +47,7 @@ public static class Scenes
             Make(s, sound.transform, typeof(AudioSource));
         sound.AddComponent<SoundManager>();
         sound.AddComponent<DonotDestroyMe>();
-        var canvas = Canvas("SplashCanvas");
+        var canvas = Canvas("Canvas");   // dialogs (APIManager) and UIManager look for "Canvas"
         Make("SplashObj", canvas, typeof(Image));
         Make("SplashScreen", null, typeof(Game.SplashScreen));
     }
@@ -55,7 +55,7 @@ public static class Scenes
     static void Download()
     {
         Common();
-        var canvas = Canvas("DownloadCanvas");
+        var canvas = Canvas("Canvas");
         var screen = Object.Instantiate(Resources.Load<GameObject>(PrefabConstant.CONTENTS_DOWNLOAD_ROOT + "UIContentsDownload"), canvas, false);
         var download = new GameObject("Download").AddComponent<global::Download>();
         download.uiContentsDownload = screen.GetComponent<UIContentsDownload>();
@@ -67,7 +67,8 @@ public static class Scenes
         var root = new GameObject("UI Root");
         var canvas = Canvas("Canvas", root.transform);
         Make("BG", canvas, typeof(RectTransform), typeof(Image));
-        Make("Loading", canvas, typeof(RectTransform));
+        var loading = Make("Loading", canvas, typeof(RectTransform));
+        Object.Instantiate(Resources.Load<GameObject>(PrefabConstant.LOADING_SHORT), loading.transform, false).name = "UILoadingShort";
         root.AddComponent<UIRoot>();
         root.AddComponent<DonotDestroyMe>();
         var live2d = Make("Live2dRoot");

@@ -399,6 +399,10 @@ public class AnimController : MonoBehaviour
             mSerif = serif;
             mAnimPlayCoroutine = StartCoroutine(_PlayAnimationWithVoiceLength(clip, clipName, onComplete, pan, isOneShot, isImm));
         }
+        else if (onComplete != null)
+        {
+            onComplete();
+        }
     }
     /// <summary>
     /// 播放动画的方法

@@ -38,7 +38,7 @@ public class Download : MonoBehaviour {
     }
     void OnDownloading(float amound)
 	{
-        uiContentsDownload.Downloading.Percent = Mathf.FloorToInt(amound * 100 + 1);
+        uiContentsDownload.Downloading.Percent = Mathf.Min(Mathf.FloorToInt(amound * 100 + 1), 100);
     }
 
 	void OnDownloadError(string errorName,string errorMsg)

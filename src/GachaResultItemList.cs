@@ -42,10 +42,9 @@ public class GachaResultItemList : MonoBehaviour
             if (Api.Model.GetInstance.API_INFO.player_gift_item_list.Count > 0)
             {
                 UIManager.Instance.ShowPanel(UIPanelType.UIGachaGiftDlg);
-                panel.ShowClose();
-                enabled = false;
             }
-                
+            panel.ShowClose();
+            enabled = false;
         }
     }
 }

@@ -126,6 +126,7 @@ public class Item_VoiceEditing : MonoBehaviour
     void AddVoiceToDic(string num)
     {
         editingPanel = UIManager.Instance.GetUIPanel(UIPanelType.UIVoiceEditingPanel) as UIVoiceEditingPanel;
+        voiceList = new List<int>();
         if (!string.IsNullOrEmpty(info.voices))
         {
             //保存界面的voice数据到字典中

@@ -132,7 +132,7 @@ public class UIBaseDialog : PopupBackKeyCheck
 
         if (CancelButton != null)
         {
-            CancelButton.GetComponentInChildren<Text>().text = CancelBtnText;
+            CancelButton.GetComponentInChildren<Text>(true).text = CancelBtnText;
         }
     }
 

@@ -36,13 +36,22 @@ public class UIChangeVoiceNameDialog : UIBaseDialog
         }
     }
 
+    // Stays open for a retry on an invalid name, and until the server has taken a valid one.
+    protected override void OnOkClick()
+    {
+        SoundManager.Instance.PlaySE(SoundSE.SE01.ToString());
+        OnBtnClick();
+    }
+
     void OnCompleteDlg()
     {
+        string name = input_name.text.ToString();
+        DialogDestory();
         SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single,
                                                                      "VoiceNameChangeDlg",
                                                                      "ボイコラ名変更",
                                                                      "ボイコラ名を変更しました。",
-                                                                     () => { callback(input_name.text.ToString()); }); 
+                                                                     () => { callback(name); }); 
     }
 
     bool CheckInput()

@@ -52,22 +52,22 @@ public class UIDebugMenuDetail : UIBaseDialog {
     {
         var obj = GetPrefabsCell();
         obj.transform.SetAsLastSibling();
-        obj.GetComponentInChildren<Text>().text = title;
         obj.SetActive(true);
+        obj.GetComponentInChildren<Text>().text = title;
         obj.GetComponent<Button>().onClick.AddListener( action );
     }
 
     /* ------------------ click action ------------------ */
     void OnNext()
     {
-        if (LeftAction != null)
-            LeftAction();
+        if (RightAction != null)
+            RightAction();
         OnCommon();
     }
     void OnReturn()
     {
-        if (RightAction != null)
-            RightAction();
+        if (LeftAction != null)
+            LeftAction();
         OnCommon();
     }
     void OnCommon()

@@ -87,7 +87,7 @@ public class UIHomeNotice : MonoBehaviour
 						if (!mAvailItems.Contains(developedGo))
 						{
 							mAvailItems.Add(developedGo);
-							if (mAvailItems.Count == mOriginItems.Count && Callback != null)
+							if (mAvailItems.Count == items.Count && Callback != null)
 							{
 								Callback();
 							}

@@ -405,7 +405,7 @@ public class UIHomePanel : UIBase
             btn_speaking.GetComponent<Image>().raycastTarget = false;
             dialogue_container.GetComponent<CanvasGroup>().DOFade(0f, 0.5f);
             dialogue_container.GetComponent<CanvasGroup>().blocksRaycasts = false;
-            btn_hide.GetComponentInChildren<Text>().text = "Show";
+            btn_hide.GetComponentInChildren<Text>(true).text = "Show";
             isHide = true;
         }
         else
@@ -420,7 +420,7 @@ public class UIHomePanel : UIBase
             btn_speaking.GetComponent<Image>().raycastTarget = true;
             dialogue_container.GetComponent<CanvasGroup>().DOFade(1f, 0.5f);
             dialogue_container.GetComponent<CanvasGroup>().blocksRaycasts = true;
-            btn_hide.GetComponentInChildren<Text>().text = "Hide";
+            btn_hide.GetComponentInChildren<Text>(true).text = "Hide";
             isHide = false;
         }
     }

@@ -70,8 +70,9 @@ public class UIOtherMigrationPanel : UIBase {
     void UpdatePassWordSuccess()
     {
         Destroy(DLG);
+        bool wasSet = _isSetUserPassword;
         Init();
-        SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "UpdateMigration/Password/Success", "パスワード設定", (_isSetUserPassword) ? "パスワードを設定しました。" : "パスワードを設定しました。");
+        SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "UpdateMigration/Password/Success", "パスワード設定", wasSet ? "変更を完了しました。" : "パスワードを設定しました。");
     }
     void UpdatePassWordError(string _mes)
     {

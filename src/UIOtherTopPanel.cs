@@ -18,6 +18,11 @@ public class UIOtherTopPanel : UIBase
     [SerializeField]
     Button btn_go_top;
     [SerializeField]
+    Button btn_credits;
+    [SerializeField]
+    Button btn_debug;
+    // お問い合わせ先（src の定数には無いのでプレハブで与える）
+    [SerializeField]
     string contactUrl;
 
     [SerializeField]
@@ -77,6 +82,19 @@ public class UIOtherTopPanel : UIBase
         });
     }
 
+    void OnClickCredits()
+    {
+        PlayClicSound(SoundSE.SE01.ToString());
+        UIManager.Instance.AddDialog<UIBaseDialog>(PrefabConstant.CREDITS_DLG);
+    }
+
+    [System.Diagnostics.Conditional("DEVELOP")]
+    void SetDebugBtn()
+    {
+        btn_debug.gameObject.SetActive(true);
+        btn_debug.onClick.AddListener(() => UIManager.Instance.AddDialog<UIDebugRootMenu>(PrefabConstant.DEBUG_ROOT_MENU));
+    }
+
     protected override void OnInit(params object[] args) {}
 
     protected override void BindListener()
@@ -91,6 +109,8 @@ public class UIOtherTopPanel : UIBase
             btn_go_top.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_GO_TOP;
             btn_go_top.onClick.AddListener(OnClickGoTop);
         }
+        btn_credits.onClick.AddListener(OnClickCredits);
+        SetDebugBtn();
     }
 
     protected override void OnEnter(params object[] args)

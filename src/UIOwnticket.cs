@@ -32,8 +32,11 @@ public class UIOwnticket : UIBase
         Utility.CreateOtherCategory(transform, GeneralConstants.OtherCategory.PR_VOICE, 1);
     }
 
+    // 手元の一覧（直前の応答で更新済み）をすぐ出し、pr/list の応答で描き直す。
+    // 別の応答のコールバック中（依頼完了後の戻り）に送ると APIManager がコールバックを受け付けないため
     void Refresh()
     {
+        CreateCellList();
         logic.complete = CreateCellList;
         logic.SendAPI();
     }
@@ -56,10 +59,8 @@ public class UIOwnticket : UIBase
             CreateCell(pr);
             count++;
         }
-        if (txt_empty != null)
-        {
-            txt_empty.gameObject.SetActive(count == 0);
-        }
+        txt_empty.text = GeneralConstants.PR_VOICE_NON_OWNTICKET;
+        txt_empty.gameObject.SetActive(count == 0);
     }
 
     void CreateCell(PlayerPRVoice pr)
@@ -72,9 +73,7 @@ public class UIOwnticket : UIBase
         var character = CSVManager.Ins.GetCharacter(characterId);
         SetText(cell, "txt_chara", character != null ? character.name : string.Empty);
         SetText(cell, "txt_status", StatusText(pr));
-        SetText(cell, "txt_limit", pr.is_used
-            ? "依頼日：" + Utility.TimestampToString(pr.order_at, "yyyy/MM/dd")
-            : "期限：" + Utility.TimestampToString(pr.end_at, "yyyy/MM/dd HH:mm"));
+        SetText(cell, "txt_limit", string.Format(TimeText(pr), Utility.TimestampToString(TimeOf(pr), GeneralConstants.OWNTICKET_TIME_FORMAT)));
         Transform icon = cell.transform.Find("img_icon");
         if (icon != null)
         {
@@ -99,15 +98,38 @@ public class UIOwnticket : UIBase
 
     static string StatusText(PlayerPRVoice pr)
     {
-        if (!pr.is_used || pr.detail == null)
+        if (!pr.is_used)
         {
-            return "未使用";
+            return GeneralConstants.PR_VOICE_ITEM_REQUEST_TYPE_TEXT;
         }
         if (pr.detail.status == (int)PrVoiceStatus.Remanded)
         {
-            return "差し戻し";
+            return GeneralConstants.PR_VOICE_ITEM_REJECTED_TYPE_TEXT;
         }
-        return pr.detail.status == STATUS_FINISHED ? "完成" : "依頼中";
+        return pr.detail.status == STATUS_FINISHED ? GeneralConstants.PR_VOICE_ITEM_ACCEPTANCE_TYPE_TEXT : GeneralConstants.PR_VOICE_ITEM_PENDING_TYPE_TEXT;
+    }
+
+    static string TimeText(PlayerPRVoice pr)
+    {
+        if (!pr.is_used)
+        {
+            return GeneralConstants.PR_VOICE_ITEM_REQUEST_TIME_TEXT;
+        }
+        if (pr.detail.status == (int)PrVoiceStatus.Remanded)
+        {
+            return GeneralConstants.PR_VOICE_ITEM_REJECTED_TIME_TEXT;
+        }
+        return pr.detail.status == STATUS_FINISHED ? GeneralConstants.PR_VOICE_ITEM_ACCEPTANCE_TIME_TEXT : GeneralConstants.PR_VOICE_ITEM_PENDING_TIME_TEXT;
+    }
+
+    // 未使用は使用期限、完成は受取日（審査結果の更新日）、それ以外は依頼日
+    static long TimeOf(PlayerPRVoice pr)
+    {
+        if (!pr.is_used)
+        {
+            return pr.end_at;
+        }
+        return pr.detail.status == STATUS_FINISHED ? pr.detail.updated_at : pr.order_at;
     }
 
     void OnClickCell(PlayerPRVoice pr)

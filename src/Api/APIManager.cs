@@ -436,16 +436,21 @@ namespace Api
         /// </summary>
         void GeneralError(int code)
         {
+            // Send clears the callbacks when it ends, before this dialog is confirmed, so they are kept here.
+            var onComplete = comp;
+            var onError = err;
             ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "GeneralErrorDlg", "エラー", "エラーコード:" + code.ToString(),
                 () =>
                 {
-                    if (error != null)
+                    if (onError != null)
                     {
-                        error(code.ToString());
+                        onError(code.ToString());
                     }
 
                     if (needResend)
                     {
+                        comp = onComplete;
+                        err = onError;
                         ReSendAPI();
                     }
                 });

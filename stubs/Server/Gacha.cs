@@ -63,7 +63,8 @@ namespace GameServerStub
             bool ten = mode == 2 || mode == 10;
             if (!ten && mode != 1) throw new ApiError(BadRequest, "mode");
             if (g.Ids("voice_list").Length == 0) throw new ApiError(NotFound, "empty gacha");
-            Pay(p, ten ? g.I("multi_cost") : g.I("single_cost"));
+            int cost = ten ? g.I("multi_cost") : g.I("single_cost");
+            Pay(p, cost);
             var voices = new JsonArray(); var prs = new JsonArray(); var gifts = new JsonArray();
             for (int i = 0; i < (ten ? 10 : 1); i++)
             {
@@ -72,7 +73,7 @@ namespace GameServerStub
                 else p.Voices[id] = 0;
                 voices.Add(new JsonObject { ["m_voice_id"] = id, ["clips_num"] = clips });
                 var v = Data.Voice(id);
-                if (v?.I("rarity") == 3) prs.Add(TicketJson(AddTicket(p, v.I("m_character_id"), 30)));
+                if (v?.I("rarity") == 3 && cost > 0) prs.Add(TicketJson(AddTicket(p, v.I("m_character_id"), 30))); // free draws give no blank script
             }
             var bonus = Data.Gifts.FirstOrDefault();
             if (ten && bonus != null && p.Gifts.GetValueOrDefault(bonus.Id) < bonus.I("max_num"))

@@ -51,6 +51,7 @@ namespace GameServerStub
 
         // Control: what the next API reply(s) should carry.
         public int NextCode, NextHttp, NextDelayMs;
+        public int ResourceDelayMs;   // every /res/ file answers this much later (to watch a download's progress)
         public string NextTitle, NextText;
 
         static readonly System.Text.Json.JsonSerializerOptions JsonOpts = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -135,7 +136,7 @@ namespace GameServerStub
                 byte[] body = null; string type = "application/json"; int status = 200;
                 if (path.StartsWith("/api/")) (status, body) = Api(path.Substring(5), ctx.Request);
                 else if (path.StartsWith("/control/")) body = Encoding.UTF8.GetBytes(Control(path.Substring(9), ctx.Request));
-                else if (path.StartsWith("/res/")) { body = Resource(Uri.UnescapeDataString(path.Substring(5)), out type); if (body == null) status = 404; }
+                else if (path.StartsWith("/res/")) { Thread.Sleep(ResourceDelayMs); body = Resource(Uri.UnescapeDataString(path.Substring(5)), out type); if (body == null) status = 404; }
                 else status = 404;
                 res.StatusCode = status;
                 res.ContentType = type;

@@ -235,7 +235,7 @@ namespace Game.Gift
 					this.mGift.onGiftUse(this.mGift.GiftId);
 				}
 			}
-			this.draggingTransform.localPosition = this.StartPosition;
+			this.draggingTransform.position = this.StartPosition;
 			this.RevertSortingLayer();
 		}
 

@@ -43,7 +43,6 @@ namespace UnityEngine
         [NonSerialized] double m_Start = double.NaN, m_PausedAt = double.NaN, m_OneShotEnd = double.NegativeInfinity;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -51,7 +50,6 @@ namespace UnityEngine
         public float panStereo { get; set; }
 
         static double Now => Time.unscaledTimeAsDouble;
-        double Speed => Math.Abs(pitch) > 1e-6 ? Math.Abs(pitch) : 1e-6;
 
         public bool isPlaying
         {
@@ -60,7 +58,7 @@ namespace UnityEngine
                 if (!isActiveAndEnabled) return false;
                 if (m_OneShotEnd > Now) return true;
                 if (double.IsNaN(m_Start) || !double.IsNaN(m_PausedAt) || clip == null) return false;
-                return loop || (Now - m_Start) * Speed < clip.length;
+                return loop || Now - m_Start < clip.length;
             }
         }
 
@@ -69,21 +67,20 @@ namespace UnityEngine
             get
             {
                 if (double.IsNaN(m_Start) || clip == null || clip.length <= 0) return 0f;
-                double t = ((double.IsNaN(m_PausedAt) ? Now : m_PausedAt) - m_Start) * Speed;
+                double t = (double.IsNaN(m_PausedAt) ? Now : m_PausedAt) - m_Start;
                 return (float)(loop ? t % clip.length : Math.Min(t, clip.length));
             }
-            set { double now = double.IsNaN(m_PausedAt) ? Now : m_PausedAt; if (!double.IsNaN(m_Start)) m_Start = now - value / Speed; }
+            set { double now = double.IsNaN(m_PausedAt) ? Now : m_PausedAt; if (!double.IsNaN(m_Start)) m_Start = now - value; }
         }
 
         public void Play() { m_Start = Now; m_PausedAt = double.NaN; }
         public void Stop() { m_Start = double.NaN; m_PausedAt = double.NaN; m_OneShotEnd = double.NegativeInfinity; }
         public void Pause() { if (!double.IsNaN(m_Start) && double.IsNaN(m_PausedAt)) m_PausedAt = Now; }
-        public void UnPause() { if (!double.IsNaN(m_PausedAt)) { m_Start += Now - m_PausedAt; m_PausedAt = double.NaN; } }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null) return;
-            m_OneShotEnd = Math.Max(m_OneShotEnd, Now + clip.length / Speed);
+            m_OneShotEnd = Math.Max(m_OneShotEnd, Now + clip.length);
         }
 
         // No sound is mixed, so the output is silence.

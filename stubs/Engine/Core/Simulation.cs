@@ -45,6 +45,7 @@ namespace UnityEngine
             var start = s_Real.Elapsed.TotalSeconds;
             Time.s_FrameCount++;
             while (s_Posted.TryDequeue(out var a)) Guard(a);
+            DestroyDue();   // a typed command acts within the last frame: what it destroyed is gone before a scene loads
             if (s_PendingLoad is { } pl) { s_PendingLoad = null; DoLoad(pl.Name); pl.Op.Complete(); }
             Input.BeginFrame();
             RunStarts();
@@ -59,7 +60,7 @@ namespace UnityEngine
             StepCoroutines();
             Broadcast("LateUpdate");
             Guard(() => LateUpdated?.Invoke());
-            foreach (var d in s_Destroys.Where(x => x.Time <= Time.time + 1e-5f).ToList()) { s_Destroys.Remove(d); DestroyNow(d.Obj); }
+            DestroyDue();
             Input.EndFrame();
             Time.s_Time += FrameTime * Time.timeScale;
             Time.s_Unscaled += FrameTime;
@@ -69,6 +70,8 @@ namespace UnityEngine
                 if (left > 0) Thread.Sleep(TimeSpan.FromSeconds(left));
             }
         }
+
+        static void DestroyDue() { foreach (var d in s_Destroys.Where(x => x.Time <= Time.time + 1e-5f).ToList()) { s_Destroys.Remove(d); DestroyNow(d.Obj); } }
 
         public static void Run(double seconds)
         {

@@ -124,10 +124,12 @@ namespace UnityEngine
         }
         Rect ParentRect => m_Parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
         Vector2 AnchorRef { get { var pr = ParentRect; var a = m_AnchorMin + Vector2.Scale(m_AnchorMax - m_AnchorMin, m_Pivot); return pr.min + Vector2.Scale(a, pr.size); } }
+        // A root canvas (screen space overlay) is driven to the screen's centre, so world UI positions are screen pixels.
+        bool ScreenCanvas => GetComponent<Canvas>() is Canvas c && c.isRootCanvas;
         internal override Vector3 LocalPos
         {
-            get { var p = AnchorRef + m_AnchoredPosition; return new Vector3(p.x, p.y, m_Z); }
-            set { m_AnchoredPosition = (Vector2)value - AnchorRef; m_Z = value.z; }
+            get { if (ScreenCanvas) return new Vector3(Screen.width / 2f, Screen.height / 2f, m_Z); var p = AnchorRef + m_AnchoredPosition; return new Vector3(p.x, p.y, m_Z); }
+            set { if (ScreenCanvas) return; m_AnchoredPosition = (Vector2)value - AnchorRef; m_Z = value.z; }
         }
         public Rect rect { get { var s = m_SizeDelta + Vector2.Scale(m_AnchorMax - m_AnchorMin, ParentRect.size); return new Rect(-m_Pivot.x * s.x, -m_Pivot.y * s.y, s.x, s.y); } }
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }

@@ -65,8 +65,8 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase => true;
-        public string transactionID => null;
-        public string receipt => null;
+        public string transactionID { get; internal set; }   // as in Unity IAP, only the store sets these; this store never pays, so they stay null
+        public string receipt { get; internal set; }
         public bool hasReceipt => receipt != null;
         internal Product(ProductDefinition definition) { this.definition = definition; metadata = new ProductMetadata(definition.id); }
     }

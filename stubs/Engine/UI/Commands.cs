@@ -77,8 +77,23 @@ namespace UnityEngine
             {
                 if (go.name != root) continue;
                 if (rest == null) return go;
-                var t = go.transform.Find(rest);
+                var t = go.transform.Find(rest) ?? Walk(go.transform, rest.Split('/'), 0);
                 if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        // A path part "Name#2" is the second child named Name (same-named siblings, e.g. list rows from a pool); a child's
+        // name may itself hold slashes (e.g. an object named after its prefab path): the longest run of parts naming a child wins.
+        static Transform Walk(Transform t, string[] parts, int i)
+        {
+            if (i == parts.Length) return t;
+            for (int j = parts.Length; j > i; j--)
+            {
+                var name = string.Join("/", parts, i, j - i); int n = 1, h = name.LastIndexOf('#');
+                if (h > 0 && int.TryParse(name.Substring(h + 1), out var k)) { n = k; name = name.Substring(0, h); }
+                var c = t.Cast<Transform>().Where(x => x != null && x.name == name).Skip(n - 1).FirstOrDefault();
+                if (c != null && Walk(c, parts, j) is Transform r) return r;
             }
             return null;
         }
@@ -201,6 +216,7 @@ namespace UnityEngine
             try
             {
                 Input.SimulateMouseDown(from);
+                Input.BeginFrame(); // the pointer-down handlers see the mouse already down at `from`, as in Unity
                 EventSystem.Press(go, new RaycastResult { gameObject = go, screenPosition = from }, from);
                 Simulation.Frame();
                 for (int i = 1; i <= MoveSteps; i++)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems (Unity engine): EventSystem with a mouse input module, event data, handler interfaces, ExecuteEvents, raycasters.
+// Stand-in for UnityEngine.EventSystems (Unity engine): EventSystem with a mouse input module, event data, handler interfaces, ExecuteEvents, EventTrigger, raycasters.
 using System;
 using System.Collections.Generic;
 
@@ -24,6 +24,20 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+
+    // Prefab-wired callbacks per pointer event (only pointer down and up are dispatched).
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        [Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
+        [SerializeField] List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
+        void Run(EventTriggerType id, BaseEventData d) { foreach (var e in m_Delegates) if (e.eventID == id) e.callback.Invoke(d); }
+        public virtual void OnPointerDown(PointerEventData eventData) { Run(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Run(EventTriggerType.PointerUp, eventData); }
+    }
 
     public class BaseEventData
     {
