@@ -66,7 +66,10 @@ public static class Scenes
         Common();
         var root = new GameObject("UI Root");
         var canvas = Canvas("Canvas", root.transform);
-        Make("BG", canvas, typeof(RectTransform), typeof(Image));
+        var bg = Make("BG", canvas, typeof(RectTransform), typeof(Image));
+        var rect = (RectTransform)bg.transform;
+        (rect.anchorMin, rect.anchorMax, rect.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+        bg.GetComponent<Image>().raycastTarget = false;
         var loading = Make("Loading", canvas, typeof(RectTransform));
         Object.Instantiate(Resources.Load<GameObject>(PrefabConstant.LOADING_SHORT), loading.transform, false).name = "UILoadingShort";
         root.AddComponent<UIRoot>();
@@ -74,5 +77,6 @@ public static class Scenes
         var live2d = Make("Live2dRoot");
         live2d.tag = "Live2dRoot";
         Make("Camera", live2d.transform, typeof(Camera));
+        _ = TouchEffectManager.Ins;
     }
 }

@@ -26,6 +26,7 @@ public class UIDebugMenuDetail : UIBaseDialog {
         LeftBtn.onClick.AddListener(OnReturn);
         RightBtn.onClick.AddListener(OnNext);
         CloseBtn.onClick.AddListener(DialogDestory);
+        OnBackKeyClick = DialogDestory;
         GetCharacterIdList();
     }
 

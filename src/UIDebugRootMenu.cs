@@ -10,6 +10,7 @@ public class UIDebugRootMenu : UIBaseDialog {
     protected override void Awake()
     {
         CloseBtn.onClick.AddListener(DialogDestory);
+        OnBackKeyClick = DialogDestory;
         CreateCellList();
     }
 

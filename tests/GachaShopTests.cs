@@ -205,7 +205,9 @@ public class GachaShopTests
         g.Do("type " + Age + "Month 13");
         g.Do("type " + Age + "Day 1");
         g.Do("click " + Age + "OkButton");
-        Assert.True(Active(Age));                   // a bad date is refused
+        Assert.Contains("日付が不正です。", g.Show());    // a bad date is refused
+        g.Do("click " + Dialogs + "ValidateErrorDialog/Frame/OkButton");
+        Assert.True(Active(Age));
         g.Do("type " + Age + "Month 5");
         g.Do("click " + Age + "OkButton");
         g.WaitFor("購入に失敗しました");
@@ -309,9 +311,10 @@ public class GachaShopTests
     public void Rules_DrawRatesAndCosts()
     {
         var s = GameRun.Server;
-        s.Rng = new System.Random(7);
+        var rng = s.Rng; s.Rng = new System.Random(7);
         var gacha = s.Data.Gachas.First(x => x.Id == 1);
         var share = Enumerable.Range(0, 4000).GroupBy(_ => s.Data.Voice(s.Draw(gacha)).I("rarity")).ToDictionary(x => x.Key, x => x.Count() / 40.0);
+        s.Rng = rng;
         Assert.InRange(share[1], 67, 73); Assert.InRange(share[2], 22, 28); Assert.InRange(share[3], 3.5, 6.5);
 
         var (dev, p) = NewPlayer();

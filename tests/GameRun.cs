@@ -42,10 +42,18 @@ public sealed class GameRun : IDisposable
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         Simulation.Reset();
+        NewProcess();
         PathConstant.SERVER_PATH = $"http://127.0.0.1:{Server.Port}/{APIConstant.PREFIX}";
         UIManager.Instance = null;
         Api.Model.GetInstance = new Api.Model();
         if (launch) Scenes.Launch();
+    }
+
+    // What a new process of the game would start with: no request in flight, no bundle loaded.
+    static void NewProcess()
+    {
+        typeof(Api.APIManager).GetField("isSending", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        GarraRel.AssetBundlePool.Clear(true);
     }
 
     // Runs one typed command and returns what it printed.
@@ -66,6 +74,7 @@ public sealed class GameRun : IDisposable
     public void Relaunch()
     {
         Simulation.Reset();
+        NewProcess();
         UIManager.Instance = null;
         Scenes.Launch();
     }

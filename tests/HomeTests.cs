@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+#pragma warning disable xUnit1013 // public flow helpers (SignUpToHome...) for the other areas' tests
 public class HomeTests
 {
     public const string Panels = "UI Root/Canvas/layer_panel/", Dialogs = "UI Root/Canvas/layer_dialog/";

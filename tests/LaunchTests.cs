@@ -39,7 +39,6 @@ public class LaunchTests
     [Fact]
     public void Job1_Launch_WithContentPlaysAWelcomeVoiceAndShowsTheTitle()
     {
-        File.AppendAllText("/tmp/i3-debug.txt", "DEBUG isSending=" + typeof(Api.APIManager).GetField("isSending", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + " reach=" + Application.internetReachability + "\n");
         using var g = new GameRun();
         string splashVoice = null;
         Scenes(() => { if (Scene == "SplashScreen") splashVoice ??= Voice; return AtTitle(g); });

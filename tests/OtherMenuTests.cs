@@ -59,7 +59,9 @@ public class OtherMenuTests
         using var g = new GameRun();
         ToOtherTop(g);
         var titles = new[] { "ユーザー情報", "引き継ぎ", "ヘルプ", "設定", "お知らせ", "台本執筆", "演技補習", "こえ玉購入" };
-        Assert.Equal(titles, Texts(Part(g.Show(), "UIOtherTopPanel(Clone)"), "txt_title"));
+        var top = Part(g.Show(), "UIOtherTopPanel(Clone)");
+        Assert.Equal(titles, Texts(top, "txt_title"));
+        Assert.DoesNotContain("btn_debug", top);   // only in a DEVELOP build
         var panels = new[] { "UIOtherUserDataPanel", "UIOtherMigrationPanel", "UIOtherHelpPanel", "UIOtherSoundPanel", "UIHomeInfoPanel", "UIOwnticket", "UIExchangePanel", "UIShopPanel" };
         for (int i = 0; i < panels.Length; i++)
         {

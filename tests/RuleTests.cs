@@ -12,8 +12,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class RuleTests
+public class RuleTests : IDisposable
 {
+    public void Dispose() => GarraRel.AssetManager.DisposeAllAssetBundle();   // the next device must not see this test's bundle
+
     const string Characters = "id,name,cv_name\n1,ハル,ゆい\n2,アキ,かな\n";
     const string Voices = "id,m_character_id,line,m_voice_play_condition_id,play_position,assetbundle_name,file_name\n"
         + "11,1,\"おはよう、今日も\"\"いい日\"\"\",7,0.5,voice_chara01.assetbundle,v11\n12,1,こんにちは,7,,voice_chara01.assetbundle,v12\n"
