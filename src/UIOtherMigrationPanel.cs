@@ -72,7 +72,7 @@ public class UIOtherMigrationPanel : UIBase {
         Destroy(DLG);
         bool wasSet = _isSetUserPassword;
         Init();
-        SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "UpdateMigration/Password/Success", "パスワード設定", wasSet ? "変更を完了しました。" : "パスワードを設定しました。");
+        SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "UpdateMigration/Password/Success", "パスワード設定", wasSet ? Constants.GeneralConstants.UPDATE_MIGRATION_PASSWORD_SUCCESS : "パスワードを設定しました。");
     }
     void UpdatePassWordError(string _mes)
     {
