@@ -40,7 +40,7 @@ public class UIChangeVoiceNameDialog : UIBaseDialog
     protected override void OnOkClick()
     {
         SoundManager.Instance.PlaySE(SoundSE.SE01.ToString());
-        OnBtnClick();
+        okAction();
     }
 
     void OnCompleteDlg()

@@ -25,22 +25,18 @@ public class UIOtherTopPanel : UIBase
     [SerializeField]
     string contactUrl;
 
-    [SerializeField]
     List<OtherTopData> topDataList = new List<OtherTopData>();
 
     void Awake()
     {
-        if (topDataList.Count == 0)
-        {
-            AddTopData(GeneralConstants.OtherCategory.USER_DATA, UIPanelType.UIOtherUserDataPanel);
-            AddTopData(GeneralConstants.OtherCategory.MIGRATION, UIPanelType.UIOtherMigrationPanel);
-            AddTopData(GeneralConstants.OtherCategory.SUPPORT, UIPanelType.UIOtherHelpPanel);
-            AddTopData(GeneralConstants.OtherCategory.OPTION, UIPanelType.UIOtherSoundPanel);
-            AddTopData(GeneralConstants.OtherCategory.INFO, UIPanelType.UIHomeInfoPanel);
-            AddTopData(GeneralConstants.OtherCategory.PR_VOICE, UIPanelType.UIOwnticket);
-            AddTopData(GeneralConstants.OtherCategory.EXCHANGE, UIPanelType.UIExchangePanel);
-            AddTopData(GeneralConstants.OtherCategory.SHOP, UIPanelType.UIShopPanel);
-        }
+        AddTopData(GeneralConstants.OtherCategory.USER_DATA, UIPanelType.UIOtherUserDataPanel);
+        AddTopData(GeneralConstants.OtherCategory.MIGRATION, UIPanelType.UIOtherMigrationPanel);
+        AddTopData(GeneralConstants.OtherCategory.SUPPORT, UIPanelType.UIOtherHelpPanel);
+        AddTopData(GeneralConstants.OtherCategory.OPTION, UIPanelType.UIOtherSoundPanel);
+        AddTopData(GeneralConstants.OtherCategory.INFO, UIPanelType.UIHomeInfoPanel);
+        AddTopData(GeneralConstants.OtherCategory.PR_VOICE, UIPanelType.UIOwnticket);
+        AddTopData(GeneralConstants.OtherCategory.EXCHANGE, UIPanelType.UIExchangePanel);
+        AddTopData(GeneralConstants.OtherCategory.SHOP, UIPanelType.UIShopPanel);
         CreateItemList();
         Utility.CreateOtherCategory(transform, GeneralConstants.OtherCategory.TOP, 1);
     }
@@ -99,16 +95,10 @@ public class UIOtherTopPanel : UIBase
 
     protected override void BindListener()
     {
-        if (btn_contact != null)
-        {
-            btn_contact.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_CONTACT_US;
-            btn_contact.onClick.AddListener(OnClickContact);
-        }
-        if (btn_go_top != null)
-        {
-            btn_go_top.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_GO_TOP;
-            btn_go_top.onClick.AddListener(OnClickGoTop);
-        }
+        btn_contact.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_CONTACT_US;
+        btn_contact.onClick.AddListener(OnClickContact);
+        btn_go_top.GetComponentInChildren<Text>().text = GeneralConstants.OTHER_BTN_GO_TOP;
+        btn_go_top.onClick.AddListener(OnClickGoTop);
         btn_credits.onClick.AddListener(OnClickCredits);
         SetDebugBtn();
     }

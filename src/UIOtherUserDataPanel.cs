@@ -46,10 +46,7 @@ public class UIOtherUserDataPanel : UIBase
     protected override void BindListener()
     {
         btn_change_name.onClick.AddListener(OnClickChangeName);
-        if (btn_copy != null)
-        {
-            btn_copy.onClick.AddListener(OnClickCopy);
-        }
+        btn_copy.onClick.AddListener(OnClickCopy);
     }
 
     protected override void OnEnter(params object[] args)

@@ -69,57 +69,38 @@ public class UIOwnticket : UIBase
         cell.transform.SetParent(scrollRect.content, false);
         cell.SetActive(true);
 
-        int characterId = pr.m_character_id == 0 ? 1 : pr.m_character_id;
-        var character = CSVManager.Ins.GetCharacter(characterId);
-        SetText(cell, "txt_chara", character != null ? character.name : string.Empty);
-        SetText(cell, "txt_status", StatusText(pr));
-        SetText(cell, "txt_limit", string.Format(TimeText(pr), Utility.TimestampToString(TimeOf(pr), GeneralConstants.OWNTICKET_TIME_FORMAT)));
-        Transform icon = cell.transform.Find("img_icon");
-        if (icon != null)
-        {
-            icon.GetComponent<Image>().sprite = ResourcesManager.Ins.GetCharacterIconById(characterId);
-        }
+        SetText(cell, "txt_chara", CSVManager.Ins.GetCharacter(pr.m_character_id).name);
+        SetText(cell, "txt_status", ByState(pr, GeneralConstants.PR_VOICE_ITEM_REQUEST_TYPE_TEXT, GeneralConstants.PR_VOICE_ITEM_REJECTED_TYPE_TEXT,
+            GeneralConstants.PR_VOICE_ITEM_ACCEPTANCE_TYPE_TEXT, GeneralConstants.PR_VOICE_ITEM_PENDING_TYPE_TEXT));
+        string timeText = ByState(pr, GeneralConstants.PR_VOICE_ITEM_REQUEST_TIME_TEXT, GeneralConstants.PR_VOICE_ITEM_REJECTED_TIME_TEXT,
+            GeneralConstants.PR_VOICE_ITEM_ACCEPTANCE_TIME_TEXT, GeneralConstants.PR_VOICE_ITEM_PENDING_TIME_TEXT);
+        SetText(cell, "txt_limit", string.Format(timeText, Utility.TimestampToString(TimeOf(pr), GeneralConstants.OWNTICKET_TIME_FORMAT)));
+        cell.transform.Find("img_icon").GetComponent<Image>().sprite = ResourcesManager.Ins.GetCharacterIconById(pr.m_character_id);
         cell.GetComponent<Button>().onClick.AddListener(() => OnClickCell(pr));
     }
 
     static void SetText(GameObject cell, string path, string text)
     {
-        Transform t = cell.transform.Find(path);
-        if (t != null)
-        {
-            t.GetComponent<Text>().text = text;
-        }
+        cell.transform.Find(path).GetComponent<Text>().text = text;
     }
 
     static bool IsEditable(PlayerPRVoice pr)
     {
-        return !pr.is_used || pr.detail == null || pr.detail.status == (int)PrVoiceStatus.Remanded;
+        return !pr.is_used || pr.detail.status == (int)PrVoiceStatus.Remanded;
     }
 
-    static string StatusText(PlayerPRVoice pr)
+    // 未使用・差し戻し・完成・審査中のどれかに応じた文言
+    static string ByState(PlayerPRVoice pr, string unused, string rejected, string finished, string pending)
     {
         if (!pr.is_used)
         {
-            return GeneralConstants.PR_VOICE_ITEM_REQUEST_TYPE_TEXT;
+            return unused;
         }
         if (pr.detail.status == (int)PrVoiceStatus.Remanded)
         {
-            return GeneralConstants.PR_VOICE_ITEM_REJECTED_TYPE_TEXT;
+            return rejected;
         }
-        return pr.detail.status == STATUS_FINISHED ? GeneralConstants.PR_VOICE_ITEM_ACCEPTANCE_TYPE_TEXT : GeneralConstants.PR_VOICE_ITEM_PENDING_TYPE_TEXT;
-    }
-
-    static string TimeText(PlayerPRVoice pr)
-    {
-        if (!pr.is_used)
-        {
-            return GeneralConstants.PR_VOICE_ITEM_REQUEST_TIME_TEXT;
-        }
-        if (pr.detail.status == (int)PrVoiceStatus.Remanded)
-        {
-            return GeneralConstants.PR_VOICE_ITEM_REJECTED_TIME_TEXT;
-        }
-        return pr.detail.status == STATUS_FINISHED ? GeneralConstants.PR_VOICE_ITEM_ACCEPTANCE_TIME_TEXT : GeneralConstants.PR_VOICE_ITEM_PENDING_TIME_TEXT;
+        return pr.detail.status == STATUS_FINISHED ? finished : pending;
     }
 
     // 未使用は使用期限、完成は受取日（審査結果の更新日）、それ以外は依頼日
@@ -135,7 +116,7 @@ public class UIOwnticket : UIBase
     void OnClickCell(PlayerPRVoice pr)
     {
         PlayClicSound(SoundSE.SE01.ToString());
-        PRCharacterMotionList = CSVManager.Ins.GetPrCharacterMotionList(pr.m_character_id == 0 ? 1 : pr.m_character_id);
+        PRCharacterMotionList = CSVManager.Ins.GetPrCharacterMotionList(pr.m_character_id);
         if (IsEditable(pr))
         {
             UIManager.Instance.ShowPanel(UIPanelType.UIVoiceEdit);

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using GarraRel;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
@@ -43,7 +44,7 @@ public class UnpackedAssetDownloader : SingleMonoBehaviour<UnpackedAssetDownload
             string path = Path.Combine(PathConstant.CLIENT_IMAGES_PATH, imageName);
             if (!FileManager.Exists(path))
             {
-                yield return Download(PathConstant.SERVER_DOWNLOAD_PATH + SERVER_IMAGES_DIR + imageName, path);
+                yield return DownloadingManager.DownloadFile(SERVER_IMAGES_DIR + imageName, path);
             }
             if (FileManager.Exists(path))
             {
@@ -98,7 +99,7 @@ public class UnpackedAssetDownloader : SingleMonoBehaviour<UnpackedAssetDownload
             string path = Path.Combine(PathConstant.CLIENT_SOUNDS_PATH, code + SOUND_EXTENSION);
             if (!FileManager.Exists(path))
             {
-                yield return Download(PathConstant.SERVER_DOWNLOAD_PATH + SERVER_SOUNDS_DIR + code + SOUND_EXTENSION, path);
+                yield return DownloadingManager.DownloadFile(SERVER_SOUNDS_DIR + code + SOUND_EXTENSION, path);
                 if (!FileManager.Exists(path))
                 {
                     continue;
@@ -131,26 +132,5 @@ public class UnpackedAssetDownloader : SingleMonoBehaviour<UnpackedAssetDownload
             return null;
         }
         return clip;
-    }
-
-    IEnumerator Download(string url, string savePath)
-    {
-        if (string.IsNullOrEmpty(PathConstant.SERVER_DOWNLOAD_PATH))
-        {
-            yield break;
-        }
-        using (var request = UnityWebRequest.Get(url))
-        {
-            yield return request.SendWebRequest();
-            if (string.IsNullOrEmpty(request.error) && request.responseCode == 200)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(savePath));
-                File.WriteAllBytes(savePath, request.downloadHandler.data);
-            }
-            else
-            {
-                Debug.LogWarning("Download error " + url + ": " + (string.IsNullOrEmpty(request.error) ? "HTTP " + request.responseCode : request.error));
-            }
-        }
     }
 }

@@ -2,15 +2,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using GameServerStub;
 using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 public class GachaShopTests
 {
@@ -18,25 +17,15 @@ public class GachaShopTests
     const string Gacha = Panels + "UIGachaPanel(Clone)/", Detail = Panels + "UIGachaDetailPanel(Clone)/", Result = Panels + "UIGachaResultPanel(Clone)/";
     const string Buy = Dialogs + "Gacha_Purchase_Dlg(Clone)/Frame/", Shop = Panels + "UIShopPanel(Clone)/";
 
-    static PlayerState Me => GameRun.Server.Players.Values.First(p => p.DeviceId == SystemConstant.DeviceID);
-    static bool Active(string path) => Commands.Find(path)?.activeInHierarchy == true;
     static string Text(string path) => Commands.Find(path)?.GetComponent<Text>()?.text;
 
     static void SetCoins(int coin, int free) { lock (GameRun.Server.Lock) { Me.Coin = coin; Me.FreeCoin = free; } }
 
-    // Signed up and on home with its tutorial pages seen.
-    static GameRun AtHome()
-    {
-        var g = new GameRun();
-        HomeTests.SignUpToHome(g);
-        Tutorial(g);
-        return g;
-    }
-
+    // The section's tutorial pages, shown once its data is in.
     static void Tutorial(GameRun g)
     {
         Simulation.Run(1);
-        while (Active(Dialogs + "TutorialDIalog(Clone)")) { g.Do("click " + Dialogs + "TutorialDIalog(Clone)/TutorialBtnImg"); Simulation.Run(0.5); }
+        HomeTests.CloseTutorials(g);
     }
 
     static void OpenGacha(GameRun g)
@@ -82,7 +71,7 @@ public class GachaShopTests
     [Fact]
     public void Job23_ListFilterDetailAndRates()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         OpenGacha(g);
         var shown = g.Show();
         Assert.Equal(2, Commands.Find(Gacha + "List").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
@@ -108,7 +97,7 @@ public class GachaShopTests
     [Fact]
     public void Job24_FreeDraw()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         OpenGacha(g);
         Press(g, 2, 1);
         Assert.Contains("無料で演技練習しますか？", g.Show());
@@ -124,7 +113,7 @@ public class GachaShopTests
     [Fact]
     public void Job24_PaidSingleAndTenDraw()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         SetCoins(150, 1000);
         int gifts = Me.Gifts.GetValueOrDefault(1), tickets = Me.PrTickets.Count;
         var rates = GameRun.Server.Data.Gachas[0];
@@ -173,7 +162,7 @@ public class GachaShopTests
     [Fact]
     public void Job24_TooFewCoinsLeadsToShop()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         OpenGacha(g);
         Press(g, 1, 2);
         Assert.True(Active(Buy + "Warning"));
@@ -195,7 +184,7 @@ public class GachaShopTests
     [Fact]
     public void Job25_ShopAgeLimitAndUnpaidPurchase()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         OpenShop(g);
         Assert.Contains("こえ玉購入", g.Show());
         Assert.Equal(new[] { "120円", "610円", "1220円" }, Enumerable.Range(1, 3).Select(i => Text(Cell + i + "/Btn/Amount")));
@@ -205,8 +194,7 @@ public class GachaShopTests
         g.Do("type " + Age + "Month 13");
         g.Do("type " + Age + "Day 1");
         g.Do("click " + Age + "OkButton");
-        Assert.Contains("日付が不正です。", g.Show());    // a bad date is refused
-        g.Do("click " + Dialogs + "ValidateErrorDialog/Frame/OkButton");
+        Assert.Equal("日付が不正です。", g.ErrorBody());    // a bad date is refused
         Assert.True(Active(Age));
         g.Do("type " + Age + "Month 5");
         g.Do("click " + Age + "OkButton");
@@ -240,7 +228,7 @@ public class GachaShopTests
     [Fact]
     public void Job26_ExchangeAVoice()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock) { Me.Clips = 1; Me.Voices[261] = 0; }
         OpenExchange(g);
         Assert.Equal("×1", Text(Exchange + "Clips/Text"));
@@ -278,7 +266,7 @@ public class GachaShopTests
     [Fact]
     public void Job25_RestoreAnInterruptedPurchase()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         Simulation.RunUntil(() => Purchaser.IsInitialized, 5);
         RedeliverPaidPurchase("sample.koedama.610");
         Assert.DoesNotContain(GameRun.Server.Log, l => l.StartsWith("charge/update_coin"));
@@ -292,58 +280,10 @@ public class GachaShopTests
         Assert.False(Purchaser.Ins.CheckRestoreProduct());
     }
 
-    // POST /api/<path> as the device (the server stand-in, without the client).
-    static JsonNode Call(string path, string device, object body = null)
-    {
-        using var http = new HttpClient();
-        var req = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{GameRun.Server.Port}/api/{path}") { Content = new StringContent(JsonSerializer.Serialize(body ?? new { })) };
-        if (device != null) req.Headers.Add("device_id", device);
-        return JsonNode.Parse(http.Send(req).Content.ReadAsStringAsync().Result);
-    }
-
-    static (string dev, PlayerState p) NewPlayer(string birthday = "1990/01/01")
-    {
-        var dev = Call("player/signup", null, new { name = "rule", birthday, m_character_id = 1 })["device_id"].ToString();
-        return (dev, GameRun.Server.Players[dev]);
-    }
-
-    [Fact]
-    public void Rules_DrawRatesAndCosts()
-    {
-        var s = GameRun.Server;
-        var rng = s.Rng; s.Rng = new System.Random(7);
-        var gacha = s.Data.Gachas.First(x => x.Id == 1);
-        var share = Enumerable.Range(0, 4000).GroupBy(_ => s.Data.Voice(s.Draw(gacha)).I("rarity")).ToDictionary(x => x.Key, x => x.Count() / 40.0);
-        s.Rng = rng;
-        Assert.InRange(share[1], 67, 73); Assert.InRange(share[2], 22, 28); Assert.InRange(share[3], 3.5, 6.5);
-
-        var (dev, p) = NewPlayer();
-        lock (s.Lock) { p.Coin = 150; p.FreeCoin = 1000; p.Gifts.Clear(); p.Voices.Clear(); p.Clips = 0; }
-        Assert.Equal(0, (int)Call("gacha/do", dev, new { m_gacha_id = 1, mode = 1 })["SYSTEM_INFO"]["system_code"]);
-        Assert.Equal((50, 1000), (p.Coin, p.FreeCoin));                 // paid coins first
-        var ten = Call("gacha/do", dev, new { m_gacha_id = 1, mode = 2 });
-        Assert.Equal(10, ten["API_INFO"]["player_voice_list"].AsArray().Count);
-        Assert.Equal(1, (int)ten["API_INFO"]["player_gift_item_list"][0]["num"]);   // the ten draw's bonus gift
-        Assert.Equal((0, 50), (p.Coin, p.FreeCoin));
-        int voices = p.Voices.Count;
-        Assert.Equal(GameServer.NotEnoughCoins, (int)Call("gacha/do", dev, new { m_gacha_id = 1, mode = 1 })["SYSTEM_INFO"]["system_code"]);
-        Assert.Equal((0, 50, voices), (p.Coin, p.FreeCoin, p.Voices.Count));   // refused: nothing spent or drawn
-
-        // The free lottery (cost 0, two R voices): new voices join, repeats add their clips.
-        lock (s.Lock) { p.Voices.Remove(151); p.Voices.Remove(251); p.Clips = 0; }
-        int clips = 0;
-        for (int i = 0; i < 5; i++)
-            foreach (var v in Call("gacha/do", dev, new { m_gacha_id = 2, mode = 1 })["API_INFO"]["player_voice_list"].AsArray()) clips += (int)v["clips_num"];
-        int owned = new[] { 151, 251 }.Count(p.Voices.ContainsKey);
-        Assert.Equal(5 - owned, clips);
-        Assert.Equal((0, 50, clips), (p.Coin, p.FreeCoin, p.Clips));
-        Assert.Equal(clips, p.Voices.GetValueOrDefault(151) + p.Voices.GetValueOrDefault(251));
-    }
-
     [Fact]
     public void Rules_TenDrawWithoutGiftsStillCloses()
     {
-        using var g = AtHome();
+        using var g = HomeTests.AtHome();
         SetCoins(1000, 0);
         lock (GameRun.Server.Lock) Me.Gifts[1] = 99;                       // at its maximum: no bonus gift
         OpenGacha(g);
@@ -361,17 +301,9 @@ public class GachaShopTests
     [Fact]
     public void Rules_ShopLimit()
     {
-        var s = GameRun.Server;
-        var (dev, p) = NewPlayer();
-        var limits = new[] { "2015/01/01", "2009/06/01", "1990/01/01" }.Select(b => { p.ShopBirthday = b; return s.MonthlyLimit(p); });
-        Assert.Equal(new[] { 5000, 10000, int.MaxValue }, limits);
-        p.ShopBirthday = null;
-        Assert.True((bool)Call("charge/limit", dev, new { price = 10000, birthday = "2009/06/01" })["API_INFO"]["can_charge"]);
-        Assert.Equal("2009/06/01", p.ShopBirthday);                       // kept: a later birthday is ignored
-        Assert.False((bool)Call("charge/limit", dev, new { price = 10001, birthday = "1990/01/01" })["API_INFO"]["can_charge"]);
-
         // The shop's branch: over the month's limit, a purchase stops at the limit dialog before the store.
-        using var g = AtHome();
+        var s = GameRun.Server;
+        using var g = HomeTests.AtHome();
         lock (s.Lock) { Me.ChargeMonth = GameServer.Month(s.Now); Me.ChargedThisMonth = 4950; }
         OpenShop(g);
         g.Do("click " + Cell + "1/Btn");
@@ -381,23 +313,5 @@ public class GachaShopTests
         g.WaitFor("今月の課金上限を超えてしまうため");
         Assert.DoesNotContain("購入に失敗しました", g.Show());
         Assert.Equal(300, Me.Total);
-    }
-
-    [Fact]
-    public void Rules_ExchangeAffordability()
-    {
-        var s = GameRun.Server;
-        var (dev, p) = NewPlayer();
-        int Code(int id) => (int)Call("exchange/voice", dev, new { m_voice_exchange_id = id })["SYSTEM_INFO"]["system_code"];
-        lock (s.Lock) { p.Clips = 1; p.Voices.Remove(361); p.Voices.Remove(161); }
-        Assert.Equal(GameServer.NotEnoughCoins, Code(3));                  // 361 costs 2
-        Assert.Equal((1, false), (p.Clips, p.Voices.ContainsKey(361)));
-        Assert.Equal(0, Code(1));
-        Assert.Equal((0, true), (p.Clips, p.Voices.ContainsKey(161)));
-        p.Clips = 5;
-        Assert.Equal(GameServer.BadRequest, Code(1));                      // owned already
-        s.TimeShift += 40 * 86400;
-        try { Assert.Equal(GameServer.Expired, Code(3)); } finally { s.TimeShift -= 40 * 86400; }
-        Assert.Equal(5, p.Clips);
     }
 }

@@ -2,6 +2,7 @@
 // test (its own data folder), the scenes of Host/, typed commands and `show`.
 using System;
 using System.IO;
+using System.Linq;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
@@ -60,6 +61,32 @@ public sealed class GameRun : IDisposable
     public string Do(string command) => Commands.Execute(command);
 
     public string Show() => Commands.Execute("show");
+
+    public static bool Active(string path) => Commands.Find(path)?.activeInHierarchy == true;
+
+    // The voice clip playing or last played.
+    public static string Voice => SoundManager.Instance?.voiceSource?.clip?.name;
+
+    // This device's player on the server.
+    public static PlayerState Me => Server.Players.Values.Single(p => p.DeviceId == SystemConstant.DeviceID);
+
+    // The lines of `shown` from the first object named `name` on, while they stay indented below it ("" if none).
+    public static string Part(string shown, string name)
+    {
+        var lines = shown.Split('\n');
+        int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name));
+        if (i < 0) return "";
+        int ind = lines[i].Length - lines[i].TrimStart().Length;
+        return string.Join("\n", lines.Skip(i).TakeWhile((l, k) => k == 0 || l.Length - l.TrimStart().Length > ind));
+    }
+
+    // Closes the validation error dialog; returns its body as `show` prints it.
+    public string ErrorBody()
+    {
+        var body = Part(Show(), "ValidateErrorDialog").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("Body \""));
+        Do("click UI Root/Canvas/layer_dialog/ValidateErrorDialog/Frame/OkButton");
+        return body?.Substring(6, body.Length - 7);
+    }
 
     // Runs frames until `show` holds the text (or the time is up); returns the last `show`.
     public string WaitFor(string text, double seconds = 30)

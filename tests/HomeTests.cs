@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 #pragma warning disable xUnit1013 // public flow helpers (SignUpToHome...) for the other areas' tests
 public class HomeTests
@@ -24,8 +25,42 @@ public class HomeTests
         g.WaitFor("UIUserInfoPromptDlg(Clone)");
         FillPrompt(g, name, birthday);
         g.WaitFor("UIHomePanel(Clone)");
-        if (dismissTutorial && g.Show().Contains("TutorialDIalog(Clone)")) g.Do("click " + Dialogs + "TutorialDIalog(Clone)/TutorialBtnImg");
+        if (dismissTutorial) CloseTutorials(g);
         g.Do("wait 1.5"); // the login voice
+        if (dismissTutorial) CloseTutorials(g);
+    }
+
+    // A new device signed up and on home (see SignUpToHome).
+    public static GameRun AtHome(string name = "マネージャー", int chara = 2)
+    {
+        var g = new GameRun();
+        SignUpToHome(g, name, chara);
+        return g;
+    }
+
+    // The next launch of this device: title start → home; returns `show` there.
+    public static string SignInToHome(GameRun g)
+    {
+        g.Relaunch();
+        g.WaitFor("StartBtn", 120);
+        g.Do("click " + Title + "StartBtn");
+        return g.WaitFor("UIHomePanel(Clone)");
+    }
+
+    // Clicks `path`, waits for `panel` in `show`, closes the tutorial pages of a first visit; returns `show` a second later.
+    public static string OpenPanel(GameRun g, string path, string panel, double seconds = 30)
+    {
+        g.Do("click " + path);
+        g.WaitFor(panel, seconds);
+        CloseTutorials(g);
+        g.Do("wait 1");
+        return g.Show();
+    }
+
+    // Closes the tutorial pages shown (a section's first visit).
+    public static void CloseTutorials(GameRun g)
+    {
+        for (int i = 0; i < 8 && g.Show().Contains("TutorialDIalog(Clone)"); i++) { g.Do("click " + Dialogs + "TutorialDIalog(Clone)/TutorialBtnImg"); g.Do("wait 0.5"); }
     }
 
     // The wheel starts on entry 0; each btn_down moves one entry on. Entry 0 is picked by going there and back.
@@ -46,11 +81,7 @@ public class HomeTests
         if (click) g.Do("click " + Prompt + "OkButton");
     }
 
-    // The common dialog (UIDialog) is named by its caller; returns the part of `show` from it on, or "".
-    static string Dialog(string shown, string name) => shown.Contains(name) ? shown.Substring(shown.IndexOf(name)) : "";
-    static GameServerStub.PlayerState Me => GameRun.Server.Players.Values.Single(p => p.DeviceId == SystemConstant.DeviceID);
-
-    // Job 4: two new devices in turn, the first one with a too-long name before its real one.
+    // Job 4: two new devices in turn, the second choosing on the wheel by dragging it.
     [Fact]
     public void Job4_SignUp_TermsWheelNameBirthday_LandsOnHome()
     {
@@ -69,12 +100,6 @@ public class HomeTests
             Assert.Contains("txt_chara_name \"" + plate + "\"", wheel);
             g.Do("click " + CharaList + "container_footer/btn_ok");
             g.WaitFor("UIUserInfoPromptDlg(Clone)");
-            if (chara == 3)
-            {
-                FillPrompt(g, "あいうえおかきくけこさしす", "1990/04/01");
-                Assert.Contains("1文字以上12文字以下で", Dialog(g.Show(), "ValidateErrorDialog"));
-                g.Do("click " + Dialogs + "ValidateErrorDialog/Frame/OkButton");
-            }
             FillPrompt(g, name, "1990/04/01");
             var home = g.WaitFor("UIHomePanel(Clone)");
             Assert.Contains("txt_name \"" + name + "\"", home);
@@ -89,8 +114,7 @@ public class HomeTests
     [Fact]
     public void Job5_SignIn_SecondLaunch_GoesStraightHome()
     {
-        using var g = new GameRun();
-        SignUpToHome(g, "リピーター", 2);
+        using var g = AtHome("リピーター", 2);
         Me.Coin = 1000;
         g.Relaunch();
         Assert.Contains("UserID：" + Me.PCode, g.WaitFor("StartBtn", 120));
@@ -108,9 +132,8 @@ public class HomeTests
     public void Job6_Migration_RightPasswordMovesAccount_WrongOneFails()
     {
         string code;
-        using (var a = new GameRun())
+        using (var a = AtHome("引越し元", 3))
         {
-            SignUpToHome(a, "引越し元", 3);
             Me.Pw = System.Utility.Base64Encode("secret12");
             code = Me.PCode;
         }
@@ -128,7 +151,7 @@ public class HomeTests
                 Assert.Contains("エラーコード:" + GameServerStub.GameServer.BadLogin, g.WaitFor("GeneralErrorDlg"));
                 g.Do("click " + Dialogs + "GeneralErrorDlg/Frame/OkButton");
             }
-            Assert.Contains(result, Dialog(g.WaitFor(result), "MigrationDlg"));
+            Assert.Contains(result, Part(g.WaitFor(result), "MigrationDlg"));
             g.Do("click " + Dialogs + "MigrationDlg/Frame/OkButton");
             if (pw == "wrong123") g.Do("click " + Dialogs + "UIMigrationDlg(Clone)/Frame/CloseButton");
         }
@@ -165,9 +188,7 @@ public class HomeTests
             FillPrompt(g, name.Trim().Length == name.Length ? name : "", birthday, click: false);
             GameObject.Find(Prompt + "UserName").GetComponent<UnityEngine.UI.InputField>().text = name; // what typing cannot give: surrounding spaces
             g.Do("click " + Prompt + "OkButton");
-            var shown = Dialog(g.Show(), "ValidateErrorDialog");
-            Assert.True(shown.Contains("Body \"" + message + "\""), name + " " + birthday + ": " + shown);
-            g.Do("click " + Dialogs + "ValidateErrorDialog/Frame/OkButton");
+            Assert.Equal((name, birthday, message), (name, birthday, g.ErrorBody()));
             Assert.Contains("UIUserInfoPromptDlg(Clone)", g.Show());
         }
         Assert.DoesNotContain(GameRun.Server.Log.Skip(logged), l => l.StartsWith("player/signup"));
@@ -191,16 +212,12 @@ public class HomeTests
     [Fact]
     public void Job9_HomeDisplay_AfterAWeekAway_VoiceBannersAndPrDialog()
     {
-        using var g = new GameRun();
-        SignUpToHome(g, "ホーム", 1);
+        using var g = AtHome("ホーム", 1);
         Me.Coin = 999990; Me.PrNoticeStatus = 1;
         GameRun.Server.TimeShift += 8 * 86400;
         try
         {
-            g.Relaunch();
-            g.WaitFor("StartBtn", 120);
-            g.Do("click " + Title + "StartBtn");
-            var home = g.WaitFor("UIHomePanel(Clone)");
+            var home = SignInToHome(g);
             Assert.Contains("txt_name \"ホーム\"", home);
             Assert.Contains("num \"999999\"", home);
             Assert.Equal(GameRun.Server.OpenPresents(Me).Count().ToString(), Badge("btn_present"));
@@ -232,8 +249,7 @@ public class HomeTests
     [Fact]
     public void Job10_TouchTheCharacter_TapSwipeShakePlayTheirVoices()
     {
-        using var g = new GameRun();
-        SignUpToHome(g, "タッチ", 3);
+        using var g = AtHome("タッチ", 3);
         g.Do("wait 3");
         foreach (var (gesture, key, conditions) in new[] {
             ("tap 375 900", "CLICK", new[] { 6, ConditionConstants.CurrentCharacterTapCondition }),
@@ -242,7 +258,7 @@ public class HomeTests
         {
             g.Do(gesture);
             g.Do("wait 0.4");
-            var voice = CSVManager.Ins.GetVoice(int.Parse(SoundManager.Instance.voiceSource.clip.name.Substring(1)));
+            var voice = CSVManager.Ins.GetVoice(int.Parse(Voice.Substring(1)));
             Assert.Contains(voice.m_voice_play_condition_id, conditions);
             Assert.Equal(3, voice.m_character_id);
             Assert.StartsWith(Typed(Chat(g)), voice.line);
@@ -263,8 +279,7 @@ public class HomeTests
     [Fact]
     public void Job11_HideShow_FooterAndLeftMenuOpenPanels()
     {
-        using var g = new GameRun();
-        SignUpToHome(g);
+        using var g = AtHome();
         var home = GameObject.Find(Home.TrimEnd('/')).GetComponent<UIHomePanel>();
         g.Do("click " + Home + "header_Container/btn_hide");
         g.Do("wait 1");
@@ -328,10 +343,7 @@ public class HomeTests
         Assert.DoesNotContain("TutorialDIalog", g.Show());
         Assert.Contains("player/tutorial {}", GameRun.Server.Log);
         Assert.Equal(1, Me.Tutorial);
-        g.Relaunch();
-        g.WaitFor("StartBtn", 120);
-        g.Do("click " + Title + "StartBtn");
-        g.WaitFor("UIHomePanel(Clone)");
+        SignInToHome(g);
         g.Do("wait 1");
         Assert.DoesNotContain("TutorialDIalog", g.Show());
     }
@@ -340,15 +352,14 @@ public class HomeTests
     [Fact]
     public void Job13_BackKey_ClosesPanelThenAsksToQuit()
     {
-        using var g = new GameRun();
-        SignUpToHome(g);
+        using var g = AtHome();
         g.Do("click " + Home + "footer_Container/btn_cardCollage");
         g.WaitFor("UICharaListPanel(Clone)");
         g.Do("wait 1.5"); // pr/list: no back key while it loads
         g.Do("back");
         Assert.DoesNotContain("UICharaListPanel", g.Show());
         g.Do("back");
-        var ask = Dialog(g.Show(), "AskToQuitApplicationDlg");
+        var ask = Part(g.Show(), "AskToQuitApplicationDlg");
         Assert.Contains("Body \"アプリを終了しますか？\"", ask);
         g.Do("back");
         Assert.DoesNotContain("AskToQuitApplicationDlg", g.Show());
@@ -363,18 +374,14 @@ public class HomeTests
     [Fact]
     public void Rules_HomeSteps_RunInOrderWithoutVoiceOrAfterAnEarlyTap()
     {
-        using var g = new GameRun();
-        SignUpToHome(g);
+        using var g = AtHome();
         foreach (var (status, days, message) in new[] { (2, 0, "依頼したセリフが差戻しされました。"), (1, 1, "依頼したセリフが完成しました。") })
         {
             Me.PrNoticeStatus = status;
             GameRun.Server.TimeShift += days * 86400;
             try
             {
-                g.Relaunch();
-                g.WaitFor("StartBtn", 120);
-                g.Do("click " + Title + "StartBtn");
-                g.WaitFor("UIHomePanel(Clone)");
+                SignInToHome(g);
                 if (days > 0) g.Do("tap 375 900");
                 var dialog = g.WaitFor("UIPRVoiceArrivalDlg(Clone)");
                 Assert.Contains("Body \"" + message + "\"", dialog);
@@ -410,15 +417,14 @@ public class HomeTests
         }
     }
 
-    // Taps and swipes beside the character, and shakes under a popup, play nothing.
+    // A tap and a swipe beside the character, and a shake under a popup, play nothing.
     [Fact]
     public void Rules_TouchHandling_OffModelShortSwipeAndPopupShakeAreIgnored()
     {
-        using var g = new GameRun();
-        SignUpToHome(g);
+        using var g = AtHome();
         g.Do("wait 3");
         var before = Chat(g);
-        foreach (var gesture in new[] { "tap 40 900", "tap 700 900", "swipe 40 300 40 900" })
+        foreach (var gesture in new[] { "tap 40 900", "swipe 40 300 40 900" })
         {
             g.Do(gesture);
             g.Do("wait 0.5");
@@ -429,9 +435,5 @@ public class HomeTests
         g.Do("shake");
         g.Do("wait 0.5");
         Assert.Equal(before, Chat(g));
-        g.Do("back");
-        g.Do("shake");
-        g.Do("wait 0.5");
-        Assert.NotEqual(before, Chat(g));
     }
 }

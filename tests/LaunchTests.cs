@@ -8,14 +8,14 @@ using GarraRel;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 public class LaunchTests
 {
-    const string Dialogs = "UI Root/Canvas/layer_dialog/", Title = "UI Root/Canvas/layer_panel/UIStartUpPanel(Clone)/";
+    const string Dialogs = HomeTests.Dialogs, Title = HomeTests.Title;
     const string Mig = Dialogs + "UIMigrationDlg(Clone)/Frame/", Screen = "Canvas/UIContentsDownload(Clone)/";
     static GameServer S => GameRun.Server;
     static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-    static string Voice => SoundManager.Instance?.voiceSource?.clip?.name;
 
     // Runs frames until `until` holds, noting each scene the game passes through.
     static List<string> Scenes(Func<bool> until, double seconds = 60)
@@ -27,12 +27,12 @@ public class LaunchTests
 
     static bool AtTitle(GameRun g) => Scene == "Game" && g.Show().Contains("Ver.1.0.0");
 
-    // The title's migration dialog with a well-formed id and password: the request that job 8 answers.
-    static void SendMigration(GameRun g)
+    // The title's migration dialog with an id and password (well-formed by default: the request that job 8 answers).
+    static void SendMigration(GameRun g, string password = "abcdef")
     {
         g.Do("click " + Title + "MigrationBtn");
         g.Do("type " + Mig + "UserID 123456789");
-        g.Do("type " + Mig + "PassWord abcdef");
+        g.Do("type " + Mig + "PassWord " + password);
         g.Do("click " + Mig + "OkButton");
     }
 
@@ -102,13 +102,9 @@ public class LaunchTests
         Assert.True(alphas.Skip(alphas.IndexOf(alphas.Min())).Max() > 0.9f);
 
         int sent = S.Log.Count;
-        g.Do("click " + Title + "MigrationBtn");
-        g.Do("type " + Mig + "UserID 123456789");
-        g.Do("type " + Mig + "PassWord abc");
-        g.Do("click " + Mig + "OkButton");
-        Assert.Contains("Body \"パスワードは\\n6文字以上12文字以下で\\n入力してください。\"", g.Show());
+        SendMigration(g, "abc");
+        Assert.Equal("パスワードは\\n6文字以上12文字以下で\\n入力してください。", g.ErrorBody());
         Assert.Equal(sent, S.Log.Count);
-        g.Do("click " + Dialogs + "ValidateErrorDialog/Frame/OkButton");
         g.Do("click " + Mig + "CloseButton");
 
         g.Do("click " + Title + "StartBtn");   // a new device starts by signing up: the terms come first

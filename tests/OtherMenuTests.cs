@@ -1,63 +1,35 @@
 // Issue 8: the Other menu, user data, migration password, help, sound, PR script orders (jobs 27-32; job 33 is a DEVELOP build, see README).
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class OtherMenuTests
 {
     const string Panels = HomeTests.Panels, Dialogs = HomeTests.Dialogs, Top = Panels + "UIOtherTopPanel(Clone)/", Item = Top + "Scroll/Content/item(Clone)#";
     const string Own = Panels + "UIOwnticket(Clone)/", Cell = Own + "Scroll/Content/Prefabs/Other/UIOwnticketCell", Edit = Panels + "UIVoiceEdit(Clone)/", Detail = Panels + "UIOtherCommonVoiceDetailPanel(Clone)/";
-    const string Err = Dialogs + "ValidateErrorDialog/Frame/";
 
-    static PlayerState Me => GameRun.Server.Players.Values.Single(p => p.DeviceId == SystemConstant.DeviceID);
-
-    static void ToOtherTop(GameRun g)
+    static GameRun ToOtherTop()
     {
-        HomeTests.SignUpToHome(g);
+        var g = HomeTests.AtHome();
         g.Do("click " + HomeTests.Home + "footer_Container/btn_other");
         g.WaitFor("UIOtherTopPanel(Clone)");
+        return g;
     }
 
     // Opens entry n (1 = user data ... 8 = shop) of the Other top panel and pages through a tutorial that it brings.
-    static string Open(GameRun g, int n, string panel)
-    {
-        g.Do("click " + Item + n);
-        g.WaitFor(panel + "(Clone)", 10);
-        for (int i = 0; i < 6 && g.Show().Contains("TutorialDIalog(Clone)"); i++) g.Do("click " + Dialogs + "TutorialDIalog(Clone)/TutorialBtnImg");
-        g.Do("wait 1");
-        return g.Show();
-    }
-
-    // The lines of `show` from the first object named `name` on, while they stay indented below it.
-    static string Part(string shown, string name)
-    {
-        var lines = shown.Split('\n');
-        int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name));
-        if (i < 0) return "";
-        int ind = lines[i].Length - lines[i].TrimStart().Length;
-        return string.Join("\n", lines.Skip(i).TakeWhile((l, k) => k == 0 || l.Length - l.TrimStart().Length > ind));
-    }
+    static string Open(GameRun g, int n, string panel) => HomeTests.OpenPanel(g, Item + n, panel + "(Clone)", 10);
 
     static string[] Texts(string part, string name) => part.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(name + " \"")).Select(l => l.Substring(name.Length + 2).TrimEnd('"')).ToArray();
-
-    // Clicks OK on the validation dialog and returns its body.
-    static string ErrorBody(GameRun g)
-    {
-        var body = Texts(Part(g.Show(), "ValidateErrorDialog"), "Body").FirstOrDefault();
-        g.Do("click " + Err + "OkButton");
-        return body;
-    }
 
     // Job 27: the eight entries, each opening its panel; back closes it again.
     [Fact]
     public void Job27_OtherTop_ListsEntriesAndOpensEach()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         var titles = new[] { "ユーザー情報", "引き継ぎ", "ヘルプ", "設定", "お知らせ", "台本執筆", "演技補習", "こえ玉購入" };
         var top = Part(g.Show(), "UIOtherTopPanel(Clone)");
         Assert.Equal(titles, Texts(top, "txt_title"));
@@ -80,8 +52,7 @@ public class OtherMenuTests
     [Fact]
     public void Job28_UserData_ChangeName_ShownOnHome()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         var shown = Open(g, 1, "UIOtherUserDataPanel");
         Assert.Contains("txt_user_id \"" + Me.PCode + "\"", shown);
         Assert.Contains("txt_name \"マネージャー\"", Part(shown, "UIOtherUserDataPanel(Clone)"));
@@ -92,7 +63,7 @@ public class OtherMenuTests
         int logged = GameRun.Server.Log.Count;
         g.Do("type " + dlg + "input_username ばか太郎");
         g.Do("click " + dlg + "OkButton");
-        Assert.Equal("マネージャー名に\\n使用不可の文字や単語が含まれています。", ErrorBody(g));
+        Assert.Equal("マネージャー名に\\n使用不可の文字や単語が含まれています。", g.ErrorBody());
         g.Do("type " + dlg + "input_username(Clone)(Clone) 新しい名前");   // the dialog makes its input anew after each try
         g.Do("click " + dlg + "OkButton");
         g.Do("wait 2");
@@ -111,15 +82,14 @@ public class OtherMenuTests
     [Fact]
     public void Job29_MigrationPassword_SetThenChange()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         const string mig = Panels + "UIOtherMigrationPanel(Clone)/", set = Dialogs + "UIMigrationPassDlg(Clone)/Frame/", upd = Dialogs + "UIPassUpdateDlg(Clone)/Frame/";
         Assert.Contains("Text \"" + Me.PCode + "\"", Part(Open(g, 2, "UIOtherMigrationPanel"), "UserId"));
         g.Do("click " + mig + "Edit");
         g.Do("type " + set + "Password abc123");
         g.Do("type " + set + "Reentry abc124");
         g.Do("click " + set + "OkButton");
-        Assert.Equal("確認パスワードが一致しません。", ErrorBody(g));
+        Assert.Equal("確認パスワードが一致しません。", g.ErrorBody());
         g.Do("type " + set + "Reentry abc123");
         g.Do("click " + set + "OkButton");
         var shown = g.WaitFor("UpdateMigration/Password/Success");
@@ -158,8 +128,7 @@ public class OtherMenuTests
     [Fact]
     public void Job30_HelpCreditsContactAndBackToTop()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         var help = Part(Open(g, 3, "UIOtherHelpPanel"), "UIOtherHelpPanel(Clone)");
         Assert.Equal(new[] { "ヘルプ", "こえだまとは", "ギフトの贈り方", "引き継ぎについて", "利用規約", "プライバシーポリシー" }, Texts(help, "TitleTxt").Concat(Texts(help, "Text")));
         g.Do("click " + Panels + "UIOtherHelpPanel(Clone)/Scroll/Content/item(Clone)#2");
@@ -193,8 +162,7 @@ public class OtherMenuTests
     [Fact]
     public void Job31_Sound_SlidersAndNotificationSaved()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         const string snd = Panels + "UIOtherSoundPanel(Clone)/";
         var shown = Open(g, 4, "UIOtherSoundPanel");
         Assert.Contains("push_toggle <btn_push_on> [toggle on]", shown);
@@ -210,10 +178,7 @@ public class OtherMenuTests
         Assert.Equal(SoundManager.bgmSourceScale, sm.bgmSource.volume, 3);
         Assert.Equal(0, SystemConstant.isAppNotification);
 
-        g.Relaunch();
-        g.WaitFor("StartBtn", 120);
-        g.Do("click " + HomeTests.Title + "StartBtn");
-        g.WaitFor("UIHomePanel(Clone)");
+        HomeTests.SignInToHome(g);
         g.Do("click " + HomeTests.Home + "footer_Container/btn_other");
         g.WaitFor("UIOtherTopPanel(Clone)");
         shown = Open(g, 4, "UIOtherSoundPanel");
@@ -226,8 +191,7 @@ public class OtherMenuTests
     [Fact]
     public void Job32_PrScript_WriteConfirmOrder()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         var list = Part(Open(g, 6, "UIOwnticket"), "UIOwnticket(Clone)");
         Assert.Equal(new[] { "依頼する" }, Texts(list, "txt_status"));
         var t = Me.PrTickets.Single();
@@ -238,7 +202,7 @@ public class OtherMenuTests
         Assert.Contains("Motion [dropdown 0]", edit);
         Assert.Contains("Label \"うなずく\"", edit);
         g.Do("click " + Edit + "ConfirmButton");
-        Assert.Equal("セリフは\\n1文字以上50文字以下で\\n入力してください。", ErrorBody(g));
+        Assert.Equal("セリフは\\n1文字以上50文字以下で\\n入力してください。", g.ErrorBody());
         g.Do("type " + Edit + "Serif おはよう、今日も頑張ろう");
         g.Do("type " + Edit + "Description 元気に");
         g.Do("slide " + Edit + "Motion 2");
@@ -254,15 +218,13 @@ public class OtherMenuTests
         Assert.Equal(new[] { "依頼中" }, Texts(Part(shown, "UIOwnticket(Clone)"), "txt_status"));
         Assert.True(t.IsUsed);
         Assert.Equal(("おはよう、今日も頑張ろう", "元気に", 23, GameServer.PrPending), (t.Detail.Serif, t.Detail.Description, t.Detail.MotionId, t.Detail.Status));
-        g.Do("wait 2");   // lets the list's pr/list reply in: APIManager's busy flag is static and would outlive this run
     }
 
-    // Job 32: the stand-in's /control/pr finishes one order and rejects another; the list shows each and the finished one plays.
+    // Job 32: the server finishes one order and rejects another; the list shows each and the finished one plays.
     [Fact]
     public void Job32_PrOrders_PendingRejectedFinished()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         var tickets = new[] { Me.PrTickets[0], GameRun.Server.AddTicket(Me, 1, 10), GameRun.Server.AddTicket(Me, 3, 10) };
         var motions = new[] { 21, 12, 32 };
         for (int i = 0; i < 3; i++)
@@ -270,12 +232,8 @@ public class OtherMenuTests
             tickets[i].IsUsed = true; tickets[i].OrderAt = GameRun.Server.Now;
             tickets[i].Detail = new PrDetail { Serif = "セリフ" + i, Description = "演出" + i, MotionId = motions[i] };
         }
-        using (var http = new HttpClient())
-        {
-            var control = $"http://127.0.0.1:{GameRun.Server.Port}/control/pr?id=";
-            Assert.Contains("\"status\":1", http.GetStringAsync(control + tickets[1].Id + "&result=finish").Result);
-            Assert.Contains("\"status\":2", http.GetStringAsync(control + tickets[2].Id + "&result=reject&reason=" + Uri.EscapeDataString("表現を変えてください")).Result);
-        }
+        GameRun.Server.ControlPr(tickets[1].Id, "finish", null);
+        GameRun.Server.ControlPr(tickets[2].Id, "reject", "表現を変えてください");
         var list = Part(Open(g, 6, "UIOwnticket"), "UIOwnticket(Clone)");
         Assert.Equal(new[] { "依頼中", "受取完了", "差戻し中" }, Texts(list, "txt_status"));
 
@@ -307,15 +265,13 @@ public class OtherMenuTests
         g.Do("click " + Detail + "ActionBtn");
         g.WaitFor("PROrder Complete.");
         Assert.Equal(GameServer.PrPending, tickets[2].Detail.Status);
-        g.Do("wait 2");
     }
 
     // Rule: the list's texts for each ticket state, expired unused tickets left out, and the empty-list text.
     [Fact]
     public void Rules_TicketList_TextsByStateAndEmptyList()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         Me.PrTickets.Clear();
         var list = Part(Open(g, 6, "UIOwnticket"), "UIOwnticket(Clone)");
         Assert.Contains("txt_empty \"チケットはありません。\"", list);
@@ -340,8 +296,7 @@ public class OtherMenuTests
     [Fact]
     public void Rules_PasswordAndScriptChecks_ShowTheirMessage()
     {
-        using var g = new GameRun();
-        ToOtherTop(g);
+        using var g = ToOtherTop();
         Me.Pw = Convert.ToBase64String(Encoding.UTF8.GetBytes("abc123"));   // told to the client by the next reply (has_pw)
         Open(g, 6, "UIOwnticket");
         g.Do("click " + Cell);
@@ -349,13 +304,13 @@ public class OtherMenuTests
         int logged = GameRun.Server.Log.Count;
         foreach (var (serif, desc, message) in new[] {
             (new string('あ', 51), "元気に", "セリフは\\n1文字以上50文字以下で\\n入力してください。"),
-            ("こんにちは", "", "詳細演出は\\n1文字以上30文字以下で\\n入力してください。"),
-            ("こんにちは", new string('い', 31), "詳細演出は\\n1文字以上30文字以下で\\n入力してください。") })
+            ("こんにちは", new string('い', 31), "詳細演出は\\n1文字以上30文字以下で\\n入力してください。"),
+            ("こんにちは", "ｿﾌﾄに", "詳細演出が不正です。") })
         {
             GameObject.Find(Edit + "Serif").GetComponent<UnityEngine.UI.InputField>().text = serif;   // past the field's limit, as a paste would
             GameObject.Find(Edit + "Description").GetComponent<UnityEngine.UI.InputField>().text = desc;
             g.Do("click " + Edit + "ConfirmButton");
-            Assert.Equal(message, ErrorBody(g));
+            Assert.Equal(message, g.ErrorBody());
         }
         Assert.DoesNotContain("UIOtherCommonVoiceDetailPanel(Clone)", g.Show());
         g.Do("back");
@@ -374,7 +329,7 @@ public class OtherMenuTests
             g.Do("type " + upd + "Password " + pw);
             g.Do("type " + upd + "Reentry " + again);
             g.Do("click " + upd + "OkButton");
-            Assert.Equal(message, ErrorBody(g));
+            Assert.Equal(message, g.ErrorBody());
         }
         g.Do("click " + upd + "CloseButton");
         Assert.DoesNotContain("UIPassUpdateDlg", g.Show());

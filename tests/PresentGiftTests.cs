@@ -5,6 +5,7 @@ using System.Linq;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class PresentGiftTests
 {
@@ -14,26 +15,12 @@ public class PresentGiftTests
     const string Speak = P + "UISpeakingPanel(Clone)/", Card = Speak + "speakingGrid/speakingItem(Clone)/", Copy = Speak + "performItem";
     const string Gifts = P + "UIGiftPanel(Clone)/background/";
 
-    static PlayerState Me => GameRun.Server.Players.Values.Single(p => p.DeviceId == SystemConstant.DeviceID);
     static string[] Calls(int from) => GameRun.Server.Log.Skip(from).ToArray();
 
-    // A new player (character 2, 300 coins, gifts 日本酒 x2 and ワイン x1, five presents, a welcome notice) on home.
-    static GameRun NewPlayer()
-    {
-        var g = new GameRun();
-        HomeTests.SignUpToHome(g);
-        return g;
-    }
+    // Each test starts as a new player on home: character 2, 300 coins, gifts 日本酒 x2 and ワイン x1, five presents, a welcome notice.
 
     // Opens a panel from home and closes the tutorial pages its first visit shows.
-    static string Open(GameRun g, string button, string panel)
-    {
-        g.Do("click " + Home + button);
-        g.WaitFor(panel);
-        for (int i = 0; i < 5 && g.Show().Contains("TutorialDIalog(Clone)"); i++) g.Do("click " + D + "TutorialDIalog(Clone)/TutorialBtnImg");
-        g.Do("wait 1");
-        return g.Show();
-    }
+    static string Open(GameRun g, string button, string panel) => HomeTests.OpenPanel(g, Home + button, panel);
 
     // A gift slot's name, count and price as `show` prints them.
     static string[] Slot(string shown, int i) =>
@@ -51,15 +38,13 @@ public class PresentGiftTests
         return null;
     }
 
-    static string VoiceClip() => SoundManager.Instance.transform.Find(SoundManager.VOICE_PLYAERPREFS).GetComponent<AudioSource>().clip?.name;
-
     static Vector2 Anchored(string path) => ((RectTransform)Commands.Find(path).transform).anchoredPosition;
 
     // Job 14: receive one present, a gift over its limit refused on the client, receive all, then the empty list.
     [Fact]
     public void Job14_PresentBox_ReceiveOneThenAll_LimitDialog_EmptyText()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         var box = Open(g, "topright_container/btn_present", "UIPresentPanel(Clone)");
         Assert.Equal(5, box.Split("Item_presentBox").Length - 1);
         g.Do("click " + CellWith("こえだま") + "/btn_accept");
@@ -96,7 +81,7 @@ public class PresentGiftTests
     [Fact]
     public void Job15_Notices_ListAndDetailWithLink()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         var list = Open(g, "topright_container/btn_message", "UIHomeInfoCell");
         Assert.Contains("TitleTxt \"お知らせ\"", list);
         Assert.Equal(new[] { "マネージャーさん、ようこそ", "ガチャ開催中", "サービス開始のお知らせ" },
@@ -128,7 +113,7 @@ public class PresentGiftTests
     [Fact]
     public void Job16_Speaking_CardOnCharacterSpeaks_MissReturns()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         var panel = Open(g, "btn_speaking", "UISpeakingPanel(Clone)");
         foreach (var line in new[] { "今日もがんばろう", "一緒に歌おう", "ちょっと休憩しよう", "また明日" }) Assert.Contains(line, panel);
         g.Do("click " + Card + "item_2");
@@ -136,10 +121,10 @@ public class PresentGiftTests
         Assert.Contains("txt_speaking \"一緒に歌おう\"", g.Show().Split("performItem")[1]);
         var home = Anchored(Copy);
 
-        g.Do("drag " + Copy + " 0 300");
+        g.Do("drag " + Copy + " 0 950");   // just below the drop area
         g.Do("wait 0.5");
         Assert.Equal(home, Anchored(Copy));
-        Assert.NotEqual("v236", VoiceClip());
+        Assert.NotEqual("v236", Voice);
         Assert.True(Commands.Find(Speak + "btn_close").activeInHierarchy);
 
         g.Do("drag " + Copy + " 0 1100");
@@ -147,7 +132,7 @@ public class PresentGiftTests
         Assert.False(Commands.Find(Speak + "btn_close").activeInHierarchy);
         Assert.DoesNotContain("一緒に歌おうね。", g.Show());
         g.WaitFor("txt_chara_chat \"一緒に歌おうね。\"", 5);
-        Assert.Equal("v236", VoiceClip());   // condition 36 of character 2
+        Assert.Equal("v236", Voice);   // condition 36 of character 2
         g.Do("wait 1");
         var after = g.Show();
         Assert.Contains("item_2 <speaking_item_deselect>", after);
@@ -160,7 +145,7 @@ public class PresentGiftTests
     [Fact]
     public void Job17_Gifts_GiveByDrag_BuyConfirm_NotEnoughCoinsLeadsToShop()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         var panel = Open(g, "footer_Container/btn_gift", "UIGiftPanel(Clone)");
         Assert.Equal(new[] { "日本酒", "2", "100" }, Slot(panel, 1));
         Assert.Equal(new[] { "シャンパン", "0", "500" }, Slot(panel, 4));
@@ -198,7 +183,7 @@ public class PresentGiftTests
     [Fact]
     public void Rule_PresentRewardTexts_ByType()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock)
         {
             Me.Presents.Clear();
@@ -223,7 +208,7 @@ public class PresentGiftTests
     [Fact]
     public void Rule_GiftLimit_ClientRefusesOverMax_ServerSkipsInReceiveAll()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock)
         {
             Me.Presents.Clear();
@@ -252,19 +237,16 @@ public class PresentGiftTests
     [Fact]
     public void Rule_DropAreas_SpeakingAndGift()
     {
-        using var g = NewPlayer();
+        using var g = HomeTests.AtHome();
         Open(g, "btn_speaking", "UISpeakingPanel(Clone)");
         g.Do("click " + Card + "item_2");   // the card's copy sits at anchored y -590
         g.Do("wait 0.5");
-        foreach (var dy in new[] { 950, 1520 })
-        {
-            g.Do("drag " + Copy + " 0 " + dy);
-            g.Do("wait 0.5");
-            Assert.NotEqual("v236", VoiceClip());
-        }
+        g.Do("drag " + Copy + " 0 1520");   // above the area (just below it: job 16)
+        g.Do("wait 0.5");
+        Assert.NotEqual("v236", Voice);
         g.Do("drag " + Copy + " 0 1450");
         g.Do("wait 3");
-        Assert.Equal("v236", VoiceClip());
+        Assert.Equal("v236", Voice);
         g.Do("click " + Speak + "btn_close");
         g.Do("wait 1");
 

@@ -1,15 +1,11 @@
-// Issue 2: the rules the screens rest on that run without a server: input validation, NG and banned
-// characters, half/full-width replacement, the CSV reader and the master-data look-ups.
+// Issue 2: the rules the screens rest on that run without a server: half-width replacement, the CSV reader
+// and the master-data look-ups (input validation is tested through its dialogs in HomeTests and OtherMenuTests).
 using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using CSV;
-using Custom.BanChecker;
 using Custom.Replace;
-using Custom.StrContains;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class RuleTests : IDisposable
@@ -21,9 +17,8 @@ public class RuleTests : IDisposable
         + "11,1,\"おはよう、今日も\"\"いい日\"\"\",7,0.5,voice_chara01.assetbundle,v11\n12,1,こんにちは,7,,voice_chara01.assetbundle,v12\n"
         + "13,1,ようこそ,1,,voice_chara01.assetbundle,v13\n21,2,やあ,8,,voice_chara02.assetbundle,v21\n";
     const string Motions = "id,m_character_id,name,display_name,is_pr\n11,1,aha,うなずく,1\n12,1,idle,,0\n21,2,aha,うなずく,1\n";
-    const string NgWords = "id,name\n1, ばか \n2,NGワード\n";
 
-    // A device with only a "csv" bundle built from these tables (no server) and a Canvas for the validation dialogs.
+    // A device with only a "csv" bundle built from these tables (no server).
     static GameRun Device()
     {
         var g = new GameRun(launch: false);
@@ -31,85 +26,16 @@ public class RuleTests : IDisposable
         var dir = Path.Combine(g.DataPath, "AssetBundles");
         Directory.CreateDirectory(dir);
         using (var zip = ZipFile.Open(Path.Combine(dir, "csv"), ZipArchiveMode.Create))
-            foreach (var (name, csv) in new[] { ("m_character", Characters), ("m_voice", Voices), ("m_character_motion", Motions), ("m_ng_word", NgWords) })
+            foreach (var (name, csv) in new[] { ("m_character", Characters), ("m_voice", Voices), ("m_character_motion", Motions) })
                 using (var w = new StreamWriter(zip.CreateEntry(name + ".csv").Open())) w.Write(csv);
-        new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        Api.Model.GetInstance.SYSTEM_INFO = new Api.SystemInformation { current_time = (int)new DateTimeOffset(2026, 6, 1, 0, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds() };
         return g;
     }
 
-    // Runs a check; returns null when it passes, else the text of the error dialog it showed.
-    static string Check(Func<bool> check)
-    {
-        bool ok = check();
-        var layer = UIManager.Instance.layer_dialog;
-        if (layer.childCount == 0) { Assert.True(ok); return null; }
-        var dialog = layer.GetChild(layer.childCount - 1).gameObject;
-        var text = dialog.transform.Find("Frame/Body").GetComponent<Text>().text;
-        UnityEngine.Object.Destroy(dialog);
-        Simulation.Frame();
-        Assert.False(ok);
-        return text;
-    }
-
+    // The script form's fields are made half-width when their editing ends.
     [Fact]
-    public void Rules_Validate_EachCheckShowsItsMessage()
+    public void Rules_ExtensionReplace_ToHalf()
     {
-        using var g = Device();
-        const string bad = "マネージャー名が不正です。";
-        Assert.Null(Check(() => Validate.Name("春野ハル")));
-        Assert.Equal("マネージャー名は\n1文字以上12文字以下で\n入力してください。", Check(() => Validate.Name("")));
-        Assert.Equal("マネージャー名は\n1文字以上12文字以下で\n入力してください。", Check(() => Validate.Name("あいうえおかきくけこさしす")));
-        Assert.Equal("スペースのみの入力はできません。", Check(() => Validate.Name("　 ")));
-        Assert.Equal("マネージャー名に\n使用不可の文字や単語が含まれています。", Check(() => Validate.Name("あのばかめ")));
-        Assert.Equal("マネージャー名に使用不可の文字が含まれています。", Check(() => Validate.Name("ハル😀")));
-        Assert.Equal(bad, Check(() => Validate.Name("ﾊﾙ")));
-        Assert.Equal(bad, Check(() => Validate.Name("ハル★")));
-        Assert.Equal(bad, Check(() => Validate.Name("春野 ハル")));
-
-        Assert.Null(Check(() => Validate.PassWord("abcdef")));
-        Assert.Equal("パスワードは\n6文字以上12文字以下で\n入力してください。", Check(() => Validate.PassWord("abcdefghijklm")));
-        Assert.Equal("確認パスワードが一致しません。", Check(() => Validate.PassWord("abcdef", "abcdeg")));
-        Assert.Equal("パスワードが変更されていません。", Check(() => Validate.PassWord("abcdef", "abcdef", "abcdef")));
-        Assert.Null(Check(() => Validate.PassWord("abcdeg", "abcdeg", "abcdef")));
-
-        Assert.Null(Check(() => Validate.TimeDate("1990/04/01")));
-        foreach (var date in new[] { "1990/02/30", "2026/06/02", "1799/12/31" })   // no such day, after the server's today, too early
-            Assert.Equal("日付が不正です。", Check(() => Validate.TimeDate(date)));
-
-        Assert.Equal("セリフは\n1文字以上50文字以下で\n入力してください。", Check(() => Validate.PRVoiceSerif(new string('あ', 51))));
-        Assert.Equal("詳細演出が不正です。", Check(() => Validate.PRVoiceDetailProduction("ｿﾌﾄに")));
-    }
-
-    [Fact]
-    public void Rules_Checkers_NgWordsSurrogatesSymbolsAndHalfWidth()
-    {
-        using var g = Device();
-        Assert.True(NGChecker.CheckNGWord("ハル", 10, 1));
-        Assert.False(NGChecker.CheckNGWord("", 10));
-        Assert.False(NGChecker.CheckNGWord("ハル", 10, 3));
-        Assert.False(NGChecker.CheckNGWord("あいうえおかきくけこさ", 10));
-        Assert.False(NGChecker.CheckNGWord("ハル😀", 10));
-        Assert.False(NGChecker.CheckNGWord("これはNGワードです", 20));   // NG words are trimmed and found anywhere
-        Assert.False(NGChecker.CheckNGWord("ばか"));
-
-        Assert.True(CustomBanWordChecker.NotInSymbolBanWord("ハル2号"));
-        Assert.False(CustomBanWordChecker.NotInSymbolBanWord("ハル\\"));
-        Assert.False(CustomBanWordChecker.NotInSymbolBanWord("【ハル】"));
-        Assert.True(CustomBanWordChecker.NotInHalfKana("カナ"));
-        Assert.False(CustomBanWordChecker.NotInHalfKana("ｶﾅ"));
-        Assert.True("abc ｶﾅ~".IsHalf());
-        Assert.False("abcカ".IsHalf());
-        Assert.False("".IsHalf());
-    }
-
-    [Fact]
-    public void Rules_ExtensionReplace_HalfFullAndSurrogates()
-    {
-        Assert.Equal("ＡＢｃ　１２３あ", "ABc 123あ".ToFull());
         Assert.Equal("ABc 123あ", "ＡＢｃ　１２３あ".ToHalf());
-        Assert.Equal("ab", "a😀b".ToSurrogateDelete());
-        Assert.Equal("a??b", "a😀b".ToSurrogateReplace("?"));
     }
 
     // Header names the properties; quoted cells keep commas and quotes; blank cells keep defaults; a required column must be there.

@@ -3,28 +3,13 @@ using System.Linq;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using static GameRun;
 
 public class VoiceCollageTests
 {
-    static ITestOutputHelper output;
-    public VoiceCollageTests(ITestOutputHelper o) { output = o; }
-
-    // A typed command, echoed to the test output with its answer.
-    static string Do(GameRun g, string command)
-    {
-        var r = g.Do(command);
-        output.WriteLine(command + " -> " + r);
-        return r;
-    }
-
     const string P = HomeTests.Panels, D = HomeTests.Dialogs, List = HomeTests.CharaList, Home = HomeTests.Home;
     const string Edit = P + "UIVoiceEditingPanel(Clone)/", Row = Edit + "foot/Scroll Rect /grid/Item_VoiceEditing(Clone)#";
     const string Add = P + "UIVoiceEditingAddPanel(Clone)/", Cell = Add + "Scroll Rect/GSR/content/item_", Cards = P + "UICardCollagePanel(Clone)/";
-    static PlayerState Me => GameRun.Server.Players.Values.Single(p => p.DeviceId == SystemConstant.DeviceID);
-    static string Voice => SoundManager.Instance.voiceSource.clip?.name;
-
-    static bool Shown(string path) => Commands.Find(path)?.activeInHierarchy == true;
 
     // Runs until the voice source plays the clip (a voice starts after its motion's lead-in).
     static void Hears(string clip, double seconds = 5)
@@ -36,9 +21,7 @@ public class VoiceCollageTests
     // A new player of 秋月アキ (2) on home, past the home tutorial; the server then counts the tutorial as seen.
     static GameRun Start()
     {
-        var g = new GameRun();
-        HomeTests.SignUpToHome(g, "プロデューサー", 2);
-        while (g.Show().Contains("TutorialBtnImg")) { Do(g, "click " + D + "TutorialDIalog(Clone)/TutorialBtnImg"); Simulation.Run(0.5); }
+        var g = HomeTests.AtHome("プロデューサー", 2);
         Me.Tutorial = 1;
         return g;
     }
@@ -46,7 +29,7 @@ public class VoiceCollageTests
     // Home footer → the character list in voice (btn_voiceCollage) or collection (btn_cardCollage) mode.
     static string OpenList(GameRun g, string footer)
     {
-        Do(g, "click " + Home + "footer_Container/" + footer);
+        g.Do("click " + Home + "footer_Container/" + footer);
         return Settle(g);
     }
 
@@ -62,25 +45,25 @@ public class VoiceCollageTests
     static string OpenCollages(GameRun g)
     {
         OpenList(g, "btn_voiceCollage");
-        Do(g, "click " + List + "container_footer/btn_voice");
+        g.Do("click " + List + "container_footer/btn_voice");
         return g.WaitFor("UIVoiceEditingPanel(Clone)");
     }
 
     // Selects collage row n and opens the editor on it.
     static string OpenEditor(GameRun g, int n)
     {
-        Do(g, "click " + Row + n);
-        Do(g, "click " + Edit + "foot/btn_voiceEditor");
+        g.Do("click " + Row + n);
+        g.Do("click " + Edit + "foot/btn_voiceEditor");
         return g.WaitFor("UIVoiceEditingAddPanel(Clone)");
     }
 
     // Opens slot s's voice list (tapping the slot) and picks list cell c (cell 0 empties the slot).
     static void Fill(GameRun g, int s, int c)
     {
-        Do(g, "click " + Add + "btns/slot" + s);
-        Do(g, "wait 0.6");
-        Do(g, "click " + Cell + c);
-        Do(g, "wait 0.6");
+        g.Do("click " + Add + "btns/slot" + s);
+        g.Do("wait 0.6");
+        g.Do("click " + Cell + c);
+        g.Do("wait 0.6");
     }
 
     // A finished PR voice of the player's own ticket for character 2: its voice number.
@@ -105,24 +88,24 @@ public class VoiceCollageTests
         Assert.Contains("pr/list {}", GameRun.Server.Log.Skip(logged));
         Assert.Contains("txt_chara_name \"秋月アキ\"", shown);
         Assert.Contains("txt_chara_CVname \"CV : 見本かな\"", shown);
-        Assert.True(Shown(List + "container_footer/btn_voice") && !Shown(List + "container_footer/btn_collection"));
-        Do(g, "click " + List + "btn_down");
-        shown = Do(g, "wait 1") + g.Show();
+        Assert.True(Active(List + "container_footer/btn_voice") && !Active(List + "container_footer/btn_collection"));
+        g.Do("click " + List + "btn_down");
+        shown = g.Do("wait 1") + g.Show();
         Assert.Contains("txt_chara_name \"冬木トウヤ\"", shown);
         Assert.Contains("txt_chara_CVname \"CV : 見本しょう\"", shown);
         Assert.Contains("txt_chara_info \"穏やかな声の青年俳優。\"", shown);
         Assert.Contains("img_chara <illust_chara03>", shown);
         Hears("v304");
-        Do(g, "click " + List + "container_footer/btn_back");
+        g.Do("click " + List + "container_footer/btn_back");
         shown = OpenList(g, "btn_cardCollage");
         Assert.Contains("txt_chara_name \"秋月アキ\"", shown);
-        Assert.True(Shown(List + "container_footer/btn_collection") && !Shown(List + "container_footer/btn_voice"));
-        Assert.False(Shown(List + "container_footer/btn_setting"));   // the main character is in front
-        Do(g, "click " + List + "btn_up");
-        shown = Do(g, "wait 1") + g.Show();
+        Assert.True(Active(List + "container_footer/btn_collection") && !Active(List + "container_footer/btn_voice"));
+        Assert.False(Active(List + "container_footer/btn_setting"));   // the main character is in front
+        g.Do("click " + List + "btn_up");
+        shown = g.Do("wait 1") + g.Show();
         Assert.Contains("txt_chara_name \"春野ハル\"", shown);
         Assert.Contains("txt_chara_info \"明るく元気な新人アイドル。\"", shown);
-        Assert.True(Shown(List + "container_footer/btn_setting"));
+        Assert.True(Active(List + "container_footer/btn_setting"));
         Hears("v104");
     }
 
@@ -132,15 +115,15 @@ public class VoiceCollageTests
     {
         using var g = Start();
         OpenList(g, "btn_cardCollage");
-        Do(g, "click " + List + "btn_down");
-        Do(g, "click " + List + "container_footer/btn_setting");
+        g.Do("click " + List + "btn_down");
+        g.Do("click " + List + "container_footer/btn_setting");
         var shown = g.WaitFor("CharacterChangeSucceededDlg");
         Assert.Contains("Body \"メイン担当に設定しました。\"", shown);
         Assert.Contains("BG <bg_chara03>", shown);
-        Assert.False(Shown(List + "container_footer/btn_setting"));
+        Assert.False(Active(List + "container_footer/btn_setting"));
         Assert.Equal(3, Me.CurrentCharacter);
-        Do(g, "click " + D + "CharacterChangeSucceededDlg/Frame/OkButton");
-        Do(g, "click " + List + "container_footer/btn_back");
+        g.Do("click " + D + "CharacterChangeSucceededDlg/Frame/OkButton");
+        g.Do("click " + List + "container_footer/btn_back");
         shown = g.WaitFor("footer_Container");
         Assert.Contains("BG <bg_chara03>", shown);
         Assert.StartsWith("chara03", AnimController.GetCurrent().name);
@@ -159,52 +142,51 @@ public class VoiceCollageTests
         Me.FreeCoin = 150;
         var shown = OpenCollages(g);
         Assert.Contains("txt_voiceName \"ボイコラ3\"", shown);
-        Do(g, "click " + Row + "1/btn_changeName");
+        g.Do("click " + Row + "1/btn_changeName");
         foreach (var name in new[] { "朝のあいさつを集めたボイコラ", "朝のあいさつ" })   // 14 characters, then a valid retry in the same dialog
         {
-            Do(g, "type " + D + "UIChangeVoiceNameDialog(Clone)/Window/input_name " + name);
-            Do(g, "click " + D + "UIChangeVoiceNameDialog(Clone)/Window/OkButton");
+            g.Do("type " + D + "UIChangeVoiceNameDialog(Clone)/Window/input_name " + name);
+            g.Do("click " + D + "UIChangeVoiceNameDialog(Clone)/Window/OkButton");
             shown = Settle(g);
             if (name.Length <= 12) break;
-            Assert.Contains("12文字以下", shown);
             Assert.Equal("ボイコラ1", mine[0].Name);
-            Do(g, "click " + D + "ValidateErrorDialog/Frame/OkButton");
+            Assert.Contains("12文字以下", g.ErrorBody());
         }
         Assert.Contains("Body \"ボイコラ名を変更しました。\"", shown);
         Assert.DoesNotContain("UIChangeVoiceNameDialog", shown);
-        Do(g, "click " + D + "VoiceNameChangeDlg/Frame/OkButton");
+        g.Do("click " + D + "VoiceNameChangeDlg/Frame/OkButton");
         Assert.Contains("txt_voiceName \"朝のあいさつ\"", g.Show());
         Assert.Equal("朝のあいさつ", mine[0].Name);
 
-        Do(g, "click " + Row + "1/btn_play");
+        g.Do("click " + Row + "1/btn_play");
         Hears("v207");
-        Assert.True(Shown(Edit + "btn_back"));
+        Assert.True(Active(Edit + "btn_back"));
         Hears("v208");
-        Simulation.RunUntil(() => !Shown(Edit + "btn_back"), 5);
-        Assert.False(Shown(Edit + "btn_back"));
+        Simulation.RunUntil(() => !Active(Edit + "btn_back"), 5);
+        Assert.False(Active(Edit + "btn_back"));
 
-        Do(g, "click " + Row + "1");
-        Do(g, "click " + Edit + "foot/btn_remove");
-        Do(g, "click " + D + "RemoveItemDialog/Frame/OkButton");
+        g.Do("click " + Row + "1");
+        g.Do("click " + Edit + "foot/btn_remove");
+        g.Do("click " + D + "RemoveItemDialog/Frame/OkButton");
         Assert.Contains("Body \"リセットしました。\"", Settle(g));
-        Do(g, "click " + D + "RemoveItemDialogComplete/Frame/OkButton");
+        g.Do("click " + D + "RemoveItemDialogComplete/Frame/OkButton");
         Assert.Equal("", mine[0].Voices);
-        Assert.False(Shown(Edit + "foot/btn_remove"));
+        Assert.False(Active(Edit + "foot/btn_remove"));
 
-        Do(g, "click " + Edit + "foot/Scroll Rect /grid/btn_add");
+        g.Do("click " + Edit + "foot/Scroll Rect /grid/btn_add");
         shown = g.Show();
         Assert.Contains("now_coin \"150\"", shown);
         Assert.Contains("later_coin \"50\"", shown);
-        Do(g, "click " + D + "ItemDialog/Window/okBtn");
+        g.Do("click " + D + "ItemDialog/Window/okBtn");
         shown = Settle(g);
         Assert.Contains("txt_voiceName \"ボイコラ4\"", shown);
         Assert.Equal((4, 50), (mine.Count, Me.FreeCoin));
         Assert.Contains("num \"50\"", shown);
         Assert.Equal(new[] { 209, 210 }, Collages.voiceDic[mine[1].Id]);   // the reused row holds its voices once
 
-        Do(g, "click " + Edit + "foot/Scroll Rect /grid/btn_add");
+        g.Do("click " + Edit + "foot/Scroll Rect /grid/btn_add");
         Assert.Contains("こえ玉が足りません", g.Show());
-        Do(g, "click " + D + "UIDialog(Clone)/Frame/CancelButton");
+        g.Do("click " + D + "UIDialog(Clone)/Frame/CancelButton");
         Assert.Contains("UIShopPanel(Clone)", g.WaitFor("UIShopPanel(Clone)"));
         Assert.Equal(4, mine.Count);
     }
@@ -219,7 +201,7 @@ public class VoiceCollageTests
         var mine = GameRun.Server.Collages(Me, 2);
         OpenCollages(g);
         var shown = OpenEditor(g, 2);
-        Assert.False(Shown(Add + "btn_play"));
+        Assert.False(Active(Add + "btn_play"));
         Fill(g, 1, 1);
         Fill(g, 2, 2);
         Fill(g, 3, 6);
@@ -227,18 +209,18 @@ public class VoiceCollageTests
         Assert.Contains("slot1 [toggle off]\n          num \"" + pr + "\"", shown);
         Assert.Contains("num \"02001\"", shown);
         Assert.Contains("num \"02051\"", shown);
-        Assert.True(Shown(Add + "btn_play"));
+        Assert.True(Active(Add + "btn_play"));
 
-        Do(g, "click " + Add + "btn_play");
-        Assert.True(Shown(Add + "btn_playBack") && !Shown(Add + "btn_save"));
+        g.Do("click " + Add + "btn_play");
+        Assert.True(Active(Add + "btn_playBack") && !Active(Add + "btn_save"));
         Hears("pr_" + Me.PrTickets.First(t => t.Detail?.VoiceNo == pr).Id);
         Hears("v207");
         Hears("v251");
-        Simulation.RunUntil(() => Shown(Add + "btn_save"), 5);
-        Assert.True(Shown(Add + "btn_play") && !Shown(Add + "btn_playBack"));
+        Simulation.RunUntil(() => Active(Add + "btn_save"), 5);
+        Assert.True(Active(Add + "btn_play") && !Active(Add + "btn_playBack"));
 
-        Do(g, "click " + Add + "btn_save");
-        Do(g, "click " + D + "SaveVoice/Frame/OkButton");
+        g.Do("click " + Add + "btn_save");
+        g.Do("click " + D + "SaveVoice/Frame/OkButton");
         shown = Settle(g);
         Assert.DoesNotContain("UIVoiceEditingAddPanel", shown);
         var id = Me.PrTickets.First(t => t.Detail?.VoiceNo == pr).Id;
@@ -246,27 +228,27 @@ public class VoiceCollageTests
 
         OpenEditor(g, 2);
         Fill(g, 4, 3);
-        Do(g, "click " + Add + "btn_back");
+        g.Do("click " + Add + "btn_back");
         Assert.Contains("ボイコラ未保存", g.Show());
-        Do(g, "click " + D + "IsSave/Frame/OkButton");
+        g.Do("click " + D + "IsSave/Frame/OkButton");
         Assert.DoesNotContain("UIVoiceEditingAddPanel", Settle(g));
         Assert.Equal($"2_{id}|1_207|1_251", mine[1].Voices);
 
         Simulation.RunUntil(() => !AnimController.GetCurrent().isPlaying, 5);   // the previewed voice has ended
-        Do(g, "click " + Row + "2/btn_play");   // the saved collage plays from the downloaded PR sound on
+        g.Do("click " + Row + "2/btn_play");   // the saved collage plays from the downloaded PR sound on
         Hears("pr_" + id);
         Hears("v207");
         Hears("v251");
-        Simulation.RunUntil(() => !Shown(Edit + "btn_back"), 5);
+        Simulation.RunUntil(() => !Active(Edit + "btn_back"), 5);
 
-        Do(g, "click " + Edit + "btn_close");   // back on the list: the next character has collages of its own
-        Do(g, "click " + List + "btn_down");
-        Do(g, "wait 1");
-        Do(g, "click " + List + "container_footer/btn_voice");
+        g.Do("click " + Edit + "btn_close");   // back on the list: the next character has collages of its own
+        g.Do("click " + List + "btn_down");
+        g.Do("wait 1");
+        g.Do("click " + List + "container_footer/btn_voice");
         shown = g.WaitFor("UIVoiceEditingPanel(Clone)");
         Assert.Contains("Bg <bg_chara03>", shown);
-        Do(g, "click " + Row + "2");
-        Assert.False(Shown(Edit + "foot/btn_remove"));   // nothing saved there
+        g.Do("click " + Row + "2");
+        Assert.False(Active(Edit + "foot/btn_remove"));   // nothing saved there
         Assert.Equal(new[] { "", "", "" }, GameRun.Server.Collages(Me, 3).Select(c => c.Voices));
         Assert.Equal($"2_{id}|1_207|1_251", mine[1].Voices);
     }
@@ -278,12 +260,9 @@ public class VoiceCollageTests
         using var g = Start();
         Me.Voices[251] = 1;   // drawn earlier: the next sign-in brings it
         var pr = FinishedPr();
-        g.Relaunch();
-        g.WaitFor("StartBtn", 120);
-        Do(g, "click " + HomeTests.Title + "StartBtn");
-        g.WaitFor("UIHomePanel(Clone)");
+        HomeTests.SignInToHome(g);
         OpenList(g, "btn_cardCollage");
-        Do(g, "click " + List + "container_footer/btn_collection");
+        g.Do("click " + List + "container_footer/btn_collection");
         var shown = g.WaitFor("UICardCollagePanel(Clone)");
         var cards = shown.Substring(shown.IndexOf("content"));
         Assert.Equal(new[] { pr, "02001", "02002", "02003", "02004", "02051", "02052", "02053", "02061", "02071" },
@@ -291,17 +270,17 @@ public class VoiceCollageTests
         Assert.Contains("txt_content \"雨の日も君となら楽しいね。\"", cards);
         Assert.Contains("rarityIcon <icon_card_r>", cards);
         Assert.DoesNotContain("星がきれいな夜だね。", cards);   // 02052 and on are locked: numbers only
-        Do(g, "click " + Cards + "SR/GSR/content/item_0");
+        g.Do("click " + Cards + "SR/GSR/content/item_0");
         Hears("pr_" + Me.PrTickets.First(t => t.Detail?.VoiceNo == pr).Id);
         var list = Commands.Find(Cards + "SR").transform;
         Simulation.RunUntil(() => list.localPosition.y < -1000, 2);   // the list slides away while the card plays
         Assert.True(list.localPosition.y < -1000);
         Simulation.RunUntil(() => list.localPosition.y > -106, 5);
-        Do(g, "click " + Cards + "SR/GSR/content/item_5");
+        g.Do("click " + Cards + "SR/GSR/content/item_5");
         Hears("v251");
-        Do(g, "wait 2");
+        g.Do("wait 2");
         Assert.Equal(-105f, list.localPosition.y, 1);
-        Do(g, "click " + Cards + "btn_back");
+        g.Do("click " + Cards + "btn_back");
         Assert.DoesNotContain("UICardCollagePanel", Settle(g));
     }
 
@@ -318,26 +297,26 @@ public class VoiceCollageTests
         {
             Fill(g, slot, cell);
             Simulation.RunUntil(() => !AnimController.GetCurrent().isPlaying, 5);
-            Do(g, "click " + Add + "btn_play");
+            g.Do("click " + Add + "btn_play");
             var shown = g.Show();
             Assert.True(playable != shown.Contains("再生できません"), $"slot {slot} cell {cell}: {shown}");
             if (!playable)
             {
-                Do(g, "click " + D + "IsCannotPlay/Frame/OkButton");
-                Do(g, "click " + Add + "btn_save");
-                Do(g, "click " + D + "SaveVoice/Frame/OkButton");
+                g.Do("click " + D + "IsCannotPlay/Frame/OkButton");
+                g.Do("click " + Add + "btn_save");
+                g.Do("click " + D + "SaveVoice/Frame/OkButton");
                 Assert.Contains("保存できません", g.Show());
-                Do(g, "click " + D + "IsCannotSave/Frame/OkButton");
+                g.Do("click " + D + "IsCannotSave/Frame/OkButton");
                 Assert.Equal("", mine[2].Voices);
             }
             else
             {
-                Simulation.RunUntil(() => Shown(Add + "btn_save"), 10);
-                Assert.True(Shown(Add + "btn_save"));
+                Simulation.RunUntil(() => Active(Add + "btn_save"), 10);
+                Assert.True(Active(Add + "btn_save"));
             }
         }
-        Do(g, "click " + Add + "btn_save");
-        Do(g, "click " + D + "SaveVoice/Frame/OkButton");
+        g.Do("click " + Add + "btn_save");
+        g.Do("click " + D + "SaveVoice/Frame/OkButton");
         Settle(g);
         var id = Me.PrTickets.First(t => t.Detail?.VoiceNo == pr).Id;
         Assert.Equal($"2_{id}|1_209|1_208", mine[2].Voices);
@@ -356,13 +335,10 @@ public class VoiceCollageTests
         GameRun.Server.ControlPr(other.Id, "finish", null);
         var pending = GameRun.Server.AddTicket(Me, 2, 30);
         pending.IsUsed = true; pending.Detail = new PrDetail { Serif = "まだ収録中", Description = "保留", MotionId = 21 };
-        g.Relaunch();
-        g.WaitFor("StartBtn", 120);
-        Do(g, "click " + HomeTests.Title + "StartBtn");
-        g.WaitFor("UIHomePanel(Clone)");
+        HomeTests.SignInToHome(g);
 
         OpenList(g, "btn_cardCollage");
-        Do(g, "click " + List + "container_footer/btn_collection");
+        g.Do("click " + List + "container_footer/btn_collection");
         var shown = g.WaitFor("UICardCollagePanel(Clone)");
         var cards = shown.Substring(shown.IndexOf("content"));
         string Nums(string part) => string.Join(" ", System.Text.RegularExpressions.Regex.Matches(part, "txt_num \"([^\"]*)\"").Select(m => m.Groups[1].Value));
@@ -371,15 +347,15 @@ public class VoiceCollageTests
         foreach (var line in new[] { "雨の日も君となら楽しいね。", "君だけに歌う特別な歌ね。", "ハルへの台詞", "まだ収録中", "どの子が気になるのね。" }) Assert.DoesNotContain(line, cards);
         Assert.Contains("rarityIcon <icon_card_sr>", cards);
         Assert.Contains("achievementIcon <icon_card_achievement>", cards);
-        Do(g, "click " + Cards + "btn_back");
+        g.Do("click " + Cards + "btn_back");
         Settle(g);
-        Do(g, "click " + List + "container_footer/btn_back");
+        g.Do("click " + List + "container_footer/btn_back");
 
         OpenCollages(g);
         shown = OpenEditor(g, 1);
         Assert.Equal(pr + " 02001 02002 02003 02004 02052", Nums(shown.Substring(shown.IndexOf("GSR"))));   // a page of 7 cells, the delete cell first
-        Do(g, "click " + Add + "btns/slot1");
-        Do(g, "drag " + Add + "Scroll Rect/GSR 0 240");   // the list scrolls: its value-changed listener brings the next cell in
+        g.Do("click " + Add + "btns/slot1");
+        g.Do("drag " + Add + "Scroll Rect/GSR 0 240");   // the list scrolls: its value-changed listener brings the next cell in
         shown = g.Show();
         Assert.Equal(pr + " 02001 02002 02003 02004 02052 02071", Nums(shown.Substring(shown.IndexOf("GSR"))));
     }

@@ -241,7 +241,13 @@ namespace Api
 		public bool is_used;
 		public int order_at;
 		public PlayerPRVoiceDetail detail;
-		public static class Detail { public enum Status { Reject = (int)PrVoiceStatus.Remanded } }
+		public static class Detail
+		{
+			public enum Status
+			{
+				Reject = (int)PrVoiceStatus.Remanded
+			}
+		}
 	}
 
 	[System.Serializable]

@@ -1,8 +1,8 @@
 /*
  * Reads a comma-separated table whose first line names the columns. Each column goes to the
- * writable property of the same name (or CsvColumn Name, case ignored); columns without a
- * property are skipped. Quoted cells may hold commas, doubled quotes and line breaks. A blank
- * cell leaves the property at its default unless CsvColumn says CanBeNull = false.
+ * writable property of the same name (case ignored); columns without a property are skipped.
+ * Quoted cells may hold commas, doubled quotes and line breaks. A blank cell leaves the property
+ * at its default unless CsvColumn says CanBeNull = false.
  */
 using System;
 using System.Collections.Generic;
@@ -30,8 +30,7 @@ namespace CSV
             {
                 if (p.CanWrite)
                 {
-                    var attr = Column(p);
-                    props[attr != null && !string.IsNullOrEmpty(attr.Name) ? attr.Name : p.Name] = p;
+                    props[p.Name] = p;
                 }
             }
             var header = rows[0];
@@ -61,7 +60,6 @@ namespace CSV
                     continue;
                 }
                 var item = new T();
-                object boxed = item;
                 for (int i = 0; i < columns.Length; i++)
                 {
                     var p = columns[i];
@@ -80,46 +78,31 @@ namespace CSV
                     }
                     try
                     {
-                        p.SetValue(boxed, Convert(value, p.PropertyType), null);
+                        p.SetValue(item, Convert(value, p.PropertyType), null);
                     }
                     catch (Exception e)
                     {
                         throw new FormatException(string.Format("{0}: line {1}, column {2}: cannot read \"{3}\" as {4}", typeof(T).Name, r + 1, header[i], value, p.PropertyType.Name), e);
                     }
                 }
-                result.Add((T)boxed);
+                result.Add(item);
             }
             return result;
         }
 
-        static CsvColumnAttribute Column(PropertyInfo p)
-        {
-            return (CsvColumnAttribute)Attribute.GetCustomAttribute(p, typeof(CsvColumnAttribute));
-        }
-
         static bool CanBeNull(PropertyInfo p)
         {
-            var attr = Column(p);
+            var attr = (CsvColumnAttribute)Attribute.GetCustomAttribute(p, typeof(CsvColumnAttribute));
             return attr == null || attr.CanBeNull;
         }
 
         static object Convert(string value, Type type)
         {
-            type = Nullable.GetUnderlyingType(type) ?? type;
             if (type == typeof(string))
             {
                 return value;
             }
-            value = value.Trim();
-            if (type.IsEnum)
-            {
-                return Enum.Parse(type, value, true);
-            }
-            if (type == typeof(bool) && (value == "0" || value == "1"))
-            {
-                return value == "1";
-            }
-            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            return System.Convert.ChangeType(value.Trim(), type, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

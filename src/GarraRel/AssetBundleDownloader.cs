@@ -1,8 +1,6 @@
 using System.Collections;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Networking;
 
 namespace GarraRel
 {
@@ -53,22 +51,9 @@ namespace GarraRel
         IEnumerator FetchIfMissing(string assetBundleName)
         {
             string path = PathConstant.CLIENT_ASSETBUNDLES_PATH + assetBundleName;
-            if (FileManager.Exists(path) || string.IsNullOrEmpty(PathConstant.SERVER_DOWNLOAD_PATH))
+            if (!FileManager.Exists(path))
             {
-                yield break;
-            }
-            using (var request = UnityWebRequest.Get(PathConstant.SERVER_DOWNLOAD_PATH + DownloadingManager.SERVER_ASSETBUNDLES_DIR + assetBundleName))
-            {
-                yield return request.SendWebRequest();
-                if (string.IsNullOrEmpty(request.error) && request.responseCode == 200)
-                {
-                    Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    File.WriteAllBytes(path, request.downloadHandler.data);
-                }
-                else
-                {
-                    Debug.LogWarning("AssetBundle download error " + assetBundleName + ": " + (string.IsNullOrEmpty(request.error) ? "HTTP " + request.responseCode : request.error));
-                }
+                yield return DownloadingManager.DownloadFile(DownloadingManager.SERVER_ASSETBUNDLES_DIR + assetBundleName, path);
             }
         }
     }

@@ -239,6 +239,29 @@ namespace GarraRel
             Destroy(gameObject);
         }
 
+        /// <summary>
+        /// SERVER_DOWNLOAD_PATH + serverPath を取得して savePath に保存する（失敗は警告のみ）
+        /// </summary>
+        public static IEnumerator DownloadFile(string serverPath, string savePath)
+        {
+            if (string.IsNullOrEmpty(PathConstant.SERVER_DOWNLOAD_PATH))
+            {
+                yield break;
+            }
+            using (var request = UnityWebRequest.Get(PathConstant.SERVER_DOWNLOAD_PATH + serverPath))
+            {
+                yield return request.SendWebRequest();
+                if (IsSuccess(request))
+                {
+                    SaveFile(savePath, request.downloadHandler.data);
+                }
+                else
+                {
+                    Debug.LogWarning("Download error " + serverPath + ": " + ErrorMessage(request));
+                }
+            }
+        }
+
         static long Weight(VersionCSVStructure file)
         {
             return file.FileSize > 0 ? file.FileSize : 1;

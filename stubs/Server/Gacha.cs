@@ -15,14 +15,16 @@ namespace GameServerStub
         void RegisterGacha()
         {
             ExchangeStart = Now - 86400; ExchangeEnd = Now + 30 * 86400;
-            Route("gacha/list", r => r.Update["gacha_list"] = new JsonArray(OpenGachas().Select(g => (JsonNode)GachaJson(g)).ToArray()));
+            Route("gacha/list", r => r.Update["gacha_list"] = GachaList());
             Route("gacha/do", DoGacha);
             Route("exchange/list", r => { FullUpdate(r); r.Update["voice_exchange"] = ExchangeJson(); });
             Route("exchange/voice", Exchange);
         }
 
-        System.Collections.Generic.IEnumerable<Row> OpenGachas() =>
+        IEnumerable<Row> OpenGachas() =>
             Data.Gachas.Where(g => (g.I("start_time") == 0 || g.I("start_time") <= Now) && (g.I("end_time") == 0 || g.I("end_time") >= Now)).OrderBy(g => g.I("gacha_order"));
+
+        JsonArray GachaList() => new JsonArray(OpenGachas().Select(g => (JsonNode)GachaJson(g)).ToArray());
 
         static JsonObject GachaJson(Row g)
         {
@@ -60,7 +62,7 @@ namespace GameServerStub
             var p = r.Player;
             var g = OpenGachas().FirstOrDefault(x => x.Id == r.Int("m_gacha_id")) ?? throw new ApiError(NotFound, "no such gacha");
             int mode = r.Int("mode");
-            bool ten = mode == 2 || mode == 10;
+            bool ten = mode == 2;
             if (!ten && mode != 1) throw new ApiError(BadRequest, "mode");
             if (g.Ids("voice_list").Length == 0) throw new ApiError(NotFound, "empty gacha");
             int cost = ten ? g.I("multi_cost") : g.I("single_cost");
@@ -83,7 +85,7 @@ namespace GameServerStub
             }
             r.Api["player_voice_list"] = voices; r.Api["player_pr_item_list"] = prs; r.Api["player_gift_item_list"] = gifts;
             FullUpdate(r);
-            r.Update["gacha_list"] = new JsonArray(OpenGachas().Select(x => (JsonNode)GachaJson(x)).ToArray());
+            r.Update["gacha_list"] = GachaList();
         }
 
         JsonObject ExchangeJson() => new JsonObject

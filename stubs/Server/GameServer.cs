@@ -13,18 +13,17 @@ namespace GameServerStub
     public class ApiError : Exception
     {
         public int Code;
-        public ApiError(int code, string text = null) : base(text ?? "error") { Code = code; }
+        public ApiError(int code, string text) : base(text) { Code = code; }
     }
 
     // One API call: request body, player, and the reply sections being built.
     public class Req
     {
-        public string Path;
         public JsonObject Body = new JsonObject();
         public Func<string, string> Header;
         public PlayerState Player;
         public JsonObject Api = new JsonObject(), Update = new JsonObject(), Root = new JsonObject();
-        public int Int(string k, int d = 0) { var n = Body[k]; if (n == null) return d; try { return n.GetValue<int>(); } catch { int.TryParse(n.ToString(), out var v); return v; } }
+        public int Int(string k) { var n = Body[k]; if (n == null) return 0; try { return n.GetValue<int>(); } catch { int.TryParse(n.ToString(), out var v); return v; } }
         public string Str(string k) => Body[k]?.ToString();
     }
 
@@ -150,7 +149,7 @@ namespace GameServerStub
         {
             string text;
             using (var sr = new StreamReader(hr.InputStream, Encoding.UTF8)) text = sr.ReadToEnd();
-            var r = new Req { Path = path, Header = k => HeaderOf(hr, k) };
+            var r = new Req { Header = k => hr.Headers[k] };
             try { if (!string.IsNullOrWhiteSpace(text) && JsonNode.Parse(text) is JsonObject o) r.Body = o; } catch { }
             int code = 0, http = 0, delay = 0; string title = null, msg = null;
             JsonObject reply;
@@ -192,16 +191,9 @@ namespace GameServerStub
             return 0;
         }
 
-        static string HeaderOf(HttpListenerRequest hr, string key)
-        {
-            foreach (var k in new[] { key, key.Replace('_', '-'), "X-" + key.Replace('_', '-') })
-                if (!string.IsNullOrEmpty(hr.Headers[k])) return hr.Headers[k];
-            return null;
-        }
-
         public static int CompareVersion(string a, string b)
         {
-            var x = a.Split('.', '_', '-'); var y = b.Split('.', '_', '-');
+            var x = a.Split('.'); var y = b.Split('.');
             for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
             {
                 long.TryParse(i < x.Length ? x[i] : "0", out var p); long.TryParse(i < y.Length ? y[i] : "0", out var q);

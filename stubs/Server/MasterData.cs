@@ -9,20 +9,18 @@ namespace GameServerStub
 {
     public class Row : Dictionary<string, string>
     {
-        public int I(string k) => TryGetValue(k, out var v) && int.TryParse(v, out var n) ? n : (TryGetValue(k, out v) && double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? (int)d : 0);
+        public int I(string k) => int.TryParse(S(k), out var n) ? n : 0;
         public string S(string k) => TryGetValue(k, out var v) ? v : "";
         public int Id => I("id");
-        public int[] Ids(string k) => S(k).Split('|', ';', ' ').Where(x => x != "").Select(int.Parse).ToArray();
+        public int[] Ids(string k) => S(k).Split('|', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
     }
 
     public class MasterData
     {
         public readonly Dictionary<string, List<Row>> Tables = new Dictionary<string, List<Row>>();
-        public readonly string Dir;
 
         public MasterData(string dir)
         {
-            Dir = dir;
             if (!Directory.Exists(dir)) return;
             foreach (var f in Directory.GetFiles(dir, "*.csv"))
                 Tables[Path.GetFileNameWithoutExtension(f)] = Parse(File.ReadAllText(f, Encoding.UTF8));

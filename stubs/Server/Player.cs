@@ -8,7 +8,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServerStub
 {
-    public partial class PlayerState
+    public class PlayerState
     {
         public int Id, Coin, FreeCoin, CurrentCharacter, Tutorial, CreatedAt, LastLoginAt, FavSince, Birthday, Clips, GiftsGiven, PrNoticeStatus;
         public string DeviceId, PCode, Name, Pw, ShopBirthday;
@@ -38,8 +38,7 @@ namespace GameServerStub
             Route("player/tutorial", r => { r.Player.Tutorial = 1; });
             Route("player/character", r =>
             {
-                int id = r.Int("m_character_id");
-                if (Data.Character(id) == null) throw new ApiError(BadRequest, "unknown character");
+                int id = CharaOf(r);
                 if (r.Player.CurrentCharacter != id) { r.Player.CurrentCharacter = id; r.Player.FavSince = Now; }
             });
         }
@@ -62,7 +61,7 @@ namespace GameServerStub
         // Birthday "yyyy/MM/dd" (JST) -> unix seconds of its midnight in JST; -1 when not a past date.
         public int ParseBirthday(string s)
         {
-            if (!DateTime.TryParseExact(s ?? "", new[] { DateFormat, "yyyy/M/d", "yyyy-MM-dd" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) return -1;
+            if (!DateTime.TryParseExact(s ?? "", DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) return -1;
             var ts = (int)(new DateTimeOffset(d, TimeSpan.FromHours(9)).ToUnixTimeSeconds());
             return ts > Now ? -1 : ts;
         }
@@ -70,8 +69,7 @@ namespace GameServerStub
         void Signup(Req r)
         {
             var name = ValidName(r.Str("name"));
-            int chara = r.Int("m_character_id");
-            if (Data.Character(chara) == null) throw new ApiError(BadRequest, "unknown character");
+            int chara = CharaOf(r);
             int bd = ParseBirthday(r.Str("birthday"));
             if (bd == -1) throw new ApiError(BadRequest, "birthday");
             var p = new PlayerState

@@ -42,8 +42,7 @@ namespace GameServerStub
         void Order(Req r)
         {
             var p = r.Player;
-            int.TryParse(r.Str("p_id"), out var id);
-            var t = p.PrTickets.FirstOrDefault(x => x.Id == id) ?? throw new ApiError(NotFound, "no such ticket");
+            var t = p.PrTickets.FirstOrDefault(x => x.Id == r.Int("p_id")) ?? throw new ApiError(NotFound, "no such ticket");
             if (t.IsUsed && t.Detail?.Status != PrRejected) throw new ApiError(BadRequest, "already ordered");
             if (!t.IsUsed && t.EndAt <= Now) throw new ApiError(Expired, "ticket expired");
             string serif = r.Str("serif") ?? "", desc = r.Str("description") ?? "";

@@ -59,13 +59,11 @@ namespace GameServerStub
                 Files["version.csv"] = Encoding.UTF8.GetBytes(csv.ToString());
                 Files["resource_version.csv"] = Encoding.UTF8.GetBytes(res.ToString());
                 builtVersion = Hash(Files["version.csv"].Concat(Files["resource_version.csv"]).ToArray());
-                Files["version.txt"] = Encoding.UTF8.GetBytes(builtVersion);
             }
         }
 
-        // The client's resource version is older when missing, lower (numbers) or different (hashes) from the server's.
-        public bool ResourceOutdated(string client) =>
-            string.IsNullOrEmpty(client) || (long.TryParse(client, out var c) && long.TryParse(ResourceVersion, out var s) ? c < s : client != ResourceVersion);
+        // The client's resource version (the hash of its two version lists) is outdated when missing or not the server's.
+        public bool ResourceOutdated(string client) => string.IsNullOrEmpty(client) || client != ResourceVersion;
 
         static string Hash(byte[] b) => Convert.ToHexString(MD5.HashData(b)).ToLowerInvariant();
 

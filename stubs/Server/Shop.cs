@@ -68,13 +68,18 @@ namespace GameServerStub
                 if (ParseBirthday(bd) == -1) throw new ApiError(BadRequest, "birthday");
                 p.ShopBirthday = bd;
             }
-            if (p.ChargeMonth != Month(Now)) { p.ChargeMonth = Month(Now); p.ChargedThisMonth = 0; }
+            NewMonth(p);
             r.Api["can_charge"] = (long)p.ChargedThisMonth + r.Int("price") <= MonthlyLimit(p);
+        }
+
+        // A new month (JST) starts the month's charges again from 0.
+        void NewMonth(PlayerState p)
+        {
+            if (p.ChargeMonth != Month(Now)) { p.ChargeMonth = Month(Now); p.ChargedThisMonth = 0; }
         }
 
         public int CoinsOf(Row product)
         {
-            if (product.I("coin") > 0) return product.I("coin");
             var m = Regex.Match(product.S("name"), "[0-9]+");
             return m.Success ? int.Parse(m.Value) : product.I("jpy_amount");
         }
@@ -88,7 +93,7 @@ namespace GameServerStub
             bool fresh = Receipts.Add(receipt);
             if (fresh)
             {
-                if (p.ChargeMonth != Month(Now)) { p.ChargeMonth = Month(Now); p.ChargedThisMonth = 0; }
+                NewMonth(p);
                 p.Coin += CoinsOf(product);
                 p.ChargedThisMonth += product.I("jpy_amount");
             }

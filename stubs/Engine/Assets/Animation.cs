@@ -46,23 +46,9 @@ namespace UnityEngine
 
         static void Send(GameObject go, AnimationEvent e)
         {
-            bool any = false;
-            foreach (var c in go.GetComponents<MonoBehaviour>())
-            {
-                var m = Simulation.FindMethod(c.GetType(), e.functionName, true);
-                if (m == null) continue;
-                any = true;
-                var ps = m.GetParameters();
-                object arg = null;
-                if (ps.Length == 1)
-                {
-                    var t = ps[0].ParameterType;
-                    arg = t == typeof(int) ? e.intParameter : t == typeof(float) ? e.floatParameter : t == typeof(string) ? e.stringParameter
-                        : t == typeof(AnimationEvent) ? e : t.IsEnum ? Enum.ToObject(t, e.intParameter) : typeof(Object).IsAssignableFrom(t) ? e.objectReferenceParameter : null;
-                }
-                Simulation.Call(c, m, ps.Length == 0 ? null : new[] { arg });
-            }
-            if (!any) Debug.LogError($"'{go.name}' AnimationEvent '{e.functionName}' has no receiver! Are you missing a component?");
+            if (!go.Deliver(e.functionName, t => t == typeof(int) ? e.intParameter : t == typeof(float) ? e.floatParameter : t == typeof(string) ? e.stringParameter
+                    : t == typeof(AnimationEvent) ? e : t.IsEnum ? Enum.ToObject(t, e.intParameter) : typeof(Object).IsAssignableFrom(t) ? e.objectReferenceParameter : null))
+                Debug.LogError($"'{go.name}' AnimationEvent '{e.functionName}' has no receiver! Are you missing a component?");
         }
     }
 
@@ -89,7 +75,7 @@ namespace UnityEngine
         public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    // Ticks animators and legacy animations once a frame after Update (Simulation.Updated), on scaled time.
+    // Ticks animators and legacy animations once a frame after Update (Simulation.Updated).
     internal static class AnimationClock
     {
         static readonly List<Behaviour> s_All = new();
@@ -109,7 +95,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        // A transition to "to": from "from" (empty = any state) when "trigger" (a trigger or bool parameter) is set;
+        // A transition to "to": from "from" (empty = any state) when "trigger" is set;
         // without a trigger, or with "atEnd", only once the current clip has played to its end.
         internal sealed class Transition { public string from, to, trigger; public bool atEnd; }
 
@@ -158,7 +144,6 @@ namespace UnityEngine
         void OnDisable() { m_State = null; }
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             var clip = Find(stateName);
@@ -166,8 +151,6 @@ namespace UnityEngine
             if (float.IsNegativeInfinity(normalizedTime)) { if (clip == m_State) return; normalizedTime = 0; }
             Enter(clip, normalizedTime);
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, -1, float.NegativeInfinity);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime = float.NegativeInfinity) => Play(stateName, layer, normalizedTime);
 
         bool Known(string name)
         {
@@ -177,10 +160,8 @@ namespace UnityEngine
         }
         public void SetTrigger(string name) { if (Known(name)) m_Triggers.Add(name); }
         public void ResetTrigger(string name) { if (Known(name)) m_Triggers.Remove(name); }
-        public void SetBool(string name, bool value) { if (Known(name)) m_Values[name] = value; }
         public void SetInteger(string name, int value) { if (Known(name)) m_Values[name] = value; }
         public void SetFloat(string name, float value) { if (Known(name)) m_Values[name] = value; }
-        public bool GetBool(string name) => m_Values.TryGetValue(name, out var v) && v is bool b && b;
         public int GetInteger(string name) => m_Values.TryGetValue(name, out var v) && v is int i ? i : 0;
         public float GetFloat(string name) => m_Values.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public bool IsInTransition(int layerIndex) => false; // states switch at once: there is no blending
@@ -204,7 +185,7 @@ namespace UnityEngine
             {
                 if (!string.IsNullOrEmpty(t.from) && t.from != clip.name) continue;
                 bool trig = !string.IsNullOrEmpty(t.trigger);
-                if (trig && !m_Triggers.Contains(t.trigger) && !GetBool(t.trigger)) continue;
+                if (trig && !m_Triggers.Contains(t.trigger)) continue;
                 if ((!trig || t.atEnd) && m_T < clip.length) continue;
                 var to = Find(t.to);
                 if (to == null) continue;

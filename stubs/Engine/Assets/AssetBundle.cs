@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest, Caching (Unity engine): a bundle is a zip archive of assets by file name (<name>.prefab.json, .png/.jpg, .wav, .csv/.json/.txt/.bytes).
+// Stand-in for UnityEngine.AssetBundle, Caching (Unity engine): a bundle is a zip archive of assets by file name (<name>.prefab.json, .png/.jpg, .wav, .csv/.json/.txt/.bytes).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,19 +11,6 @@ namespace UnityEngine
     public static class Caching
     {
         public static bool CleanCache() => true;
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_Bundle;
-        public AssetBundle assetBundle => m_Bundle;
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        internal Object[] m_All = new Object[0];
-        public Object asset => m_All.FirstOrDefault();
-        public Object[] allAssets => m_All;
     }
 
     public sealed class AssetBundle : Object
@@ -40,8 +27,6 @@ namespace UnityEngine
             if (!File.Exists(path)) { Debug.LogError($"Unable to open archive file: {path}"); return null; }
             return Open(File.ReadAllBytes(path), Path.GetFullPath(path), Path.GetFileName(path));
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => Done(new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) });
-        static T Done<T>(T op) where T : AsyncOperation { op.Complete(); return op; }
 
         static AssetBundle Open(byte[] bytes, string source, string name)
         {
@@ -67,8 +52,6 @@ namespace UnityEngine
             return b;
         }
 
-        public string[] GetAllAssetNames() => m_Entries.Keys.Select(k => k.ToLowerInvariant()).ToArray();
-        public bool Contains(string name) => Entries(name).Any();
 
         // Entries whose full name, file name, or file name without extension equals the asked name (case-insensitive).
         IEnumerable<string> Entries(string name) => m_Entries.Keys.Where(k =>
@@ -89,7 +72,6 @@ namespace UnityEngine
             if (!this) throw new InvalidOperationException("The AssetBundle has been unloaded.");
             return Entries(name).Select(e => Make(e, type)).FirstOrDefault(x => x != null);
         }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => Done(new AssetBundleRequest { m_All = new Object[] { LoadAsset<T>(name) }.Where(x => x != null).ToArray() });
 
         public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
         public Object[] LoadAllAssets(Type type) => m_Entries.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(e => Make(e, type)).Where(x => x != null).ToArray();

@@ -5,16 +5,16 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, IT = 10, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
+    public enum AudioType { WAV = 20 }
 
     public sealed class AudioClip : Object
     {
-        internal int m_Samples, m_Channels = 1, m_Frequency = 44100;
+        internal int m_Samples, m_Frequency = 44100;
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
-        internal static AudioClip Create(string name, int lengthSamples, int channels, int frequency)
+        internal static AudioClip Create(string name, int lengthSamples, int frequency)
         {
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
 
         // Reads the RIFF/WAVE header (fmt and data chunks); null when the bytes are not a WAV file.
@@ -31,7 +31,7 @@ namespace UnityEngine
             }
             if (rate <= 0 || data < 0) return null;
             int frame = Math.Max(1, channels * Math.Max(1, bits / 8));
-            return Create(name, data / frame, channels, rate);
+            return Create(name, data / frame, rate);
         }
     }
 
@@ -39,17 +39,16 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        // Playback runs on unscaled simulated time, like Unity's audio (not slowed by Time.timeScale).
-        [NonSerialized] double m_Start = double.NaN, m_PausedAt = double.NaN, m_OneShotEnd = double.NegativeInfinity;
+        // Playback runs on simulated time.
+        [NonSerialized] double m_Start = double.NaN, m_OneShotEnd = double.NegativeInfinity;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float panStereo { get; set; }
 
-        static double Now => Time.unscaledTimeAsDouble;
+        static double Now => Time.s_Time;
 
         public bool isPlaying
         {
@@ -57,7 +56,7 @@ namespace UnityEngine
             {
                 if (!isActiveAndEnabled) return false;
                 if (m_OneShotEnd > Now) return true;
-                if (double.IsNaN(m_Start) || !double.IsNaN(m_PausedAt) || clip == null) return false;
+                if (double.IsNaN(m_Start) || clip == null) return false;
                 return loop || Now - m_Start < clip.length;
             }
         }
@@ -67,17 +66,14 @@ namespace UnityEngine
             get
             {
                 if (double.IsNaN(m_Start) || clip == null || clip.length <= 0) return 0f;
-                double t = (double.IsNaN(m_PausedAt) ? Now : m_PausedAt) - m_Start;
+                double t = Now - m_Start;
                 return (float)(loop ? t % clip.length : Math.Min(t, clip.length));
             }
-            set { double now = double.IsNaN(m_PausedAt) ? Now : m_PausedAt; if (!double.IsNaN(m_Start)) m_Start = now - value; }
         }
 
-        public void Play() { m_Start = Now; m_PausedAt = double.NaN; }
-        public void Stop() { m_Start = double.NaN; m_PausedAt = double.NaN; m_OneShotEnd = double.NegativeInfinity; }
-        public void Pause() { if (!double.IsNaN(m_Start) && double.IsNaN(m_PausedAt)) m_PausedAt = Now; }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void Play() { m_Start = Now; }
+        public void Stop() { m_Start = double.NaN; m_OneShotEnd = double.NegativeInfinity; }
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip == null) return;
             m_OneShotEnd = Math.Max(m_OneShotEnd, Now + clip.length);

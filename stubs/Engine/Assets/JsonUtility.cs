@@ -31,7 +31,7 @@ namespace UnityEngine
         {
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
             if (string.IsNullOrEmpty(json)) return;
-            using var doc = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
+            using var doc = JsonDocument.Parse(json, Options);
             if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
             Fill(doc.RootElement, objectToOverwrite);
         }
@@ -60,7 +60,9 @@ namespace UnityEngine
             return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Namespace == "UnityEngine");
         }
 
-        static Type Element(Type t)
+        internal static readonly JsonDocumentOptions Options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
+
+        internal static Type Element(Type t)
         {
             if (t.IsArray) return t.GetElementType();
             return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;

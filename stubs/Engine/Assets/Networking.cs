@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -52,8 +51,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
+        public const string kHttpVerbGET = "GET";
         static readonly HttpClient s_Http = new HttpClient(new SocketsHttpHandler { UseCookies = false }) { Timeout = Timeout.InfiniteTimeSpan };
 
         readonly System.Collections.Generic.Dictionary<string, string> m_Headers = new();
@@ -63,23 +61,14 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
-        public static UnityWebRequest Post(string uri, string postData) => new UnityWebRequest(uri, kHttpVerbPOST)
-        {
-            uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? "")) /* Unity URL-encodes the whole string */) { contentType = "application/x-www-form-urlencoded" },
-            downloadHandler = new DownloadHandlerBuffer()
-        };
 
         public string url { get; set; }
         public string method { get; set; }
-        public int timeout { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
-        public Result result { get; private set; }
         public bool isDone { get; private set; }
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
         public float downloadProgress => isDone ? 1f : m_Progress;
 
         public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
@@ -93,29 +82,28 @@ namespace UnityEngine.Networking
             if (m_Op != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be changed");
             m_Op = new UnityWebRequestAsyncOperation { webRequest = this };
             m_Cancel = new CancellationTokenSource();
-            if (timeout > 0) m_Cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             Simulation.BeginRealWork();
             var token = m_Cancel.Token;
             Task.Run(async () =>
             {
-                (long code, byte[] body, string err, Result res) r;
+                (long code, byte[] body, string err) r;
                 try { r = await Transfer(token); }
-                catch (OperationCanceledException) { r = (0, null, m_Disposed ? "Request aborted" : "Request timeout", Result.ConnectionError); }
-                catch (Exception e) { r = (0, null, e is HttpRequestException || e is IOException || e is UriFormatException ? "Cannot connect to destination host" : e.Message, Result.ConnectionError); }
-                Simulation.Post(() => Finish(r.code, r.body, r.err, r.res));
+                catch (OperationCanceledException) { r = (0, null, m_Disposed ? "Request aborted" : "Request timeout"); }
+                catch (Exception e) { r = (0, null, e is HttpRequestException || e is IOException || e is UriFormatException ? "Cannot connect to destination host" : e.Message); }
+                Simulation.Post(() => Finish(r.code, r.body, r.err));
                 Simulation.EndRealWork();
             });
             return m_Op;
         }
 
-        async Task<(long, byte[], string, Result)> Transfer(CancellationToken token)
+        async Task<(long, byte[], string)> Transfer(CancellationToken token)
         {
             var uri = new Uri(url);
             if (uri.IsFile)
             {
-                if (!File.Exists(uri.LocalPath)) return (0, null, "Cannot connect to destination host", Result.ConnectionError);
+                if (!File.Exists(uri.LocalPath)) return (0, null, "Cannot connect to destination host");
                 var bytes = await File.ReadAllBytesAsync(uri.LocalPath, token);
-                return (0, bytes, null, Result.Success);
+                return (0, bytes, null);
             }
             using var req = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), uri);
             if (uploadHandler?.data != null)
@@ -135,14 +123,13 @@ namespace UnityEngine.Networking
                 ms.Write(buf, 0, n);
                 if (total > 0) m_Progress = Math.Min(0.999f, (float)ms.Length / total);
             }
-            int code = (int)resp.StatusCode;
-            // As in the Unity versions this game targets, an HTTP error status leaves `error` empty and sets isHttpError.
-            return (code, ms.ToArray(), null, code >= 400 ? Result.ProtocolError : Result.Success);
+            // As in the Unity versions this game targets, an HTTP error status leaves `error` empty.
+            return ((int)resp.StatusCode, ms.ToArray(), null);
         }
 
-        void Finish(long code, byte[] body, string err, Result res)
+        void Finish(long code, byte[] body, string err)
         {
-            responseCode = code; error = err; result = res;
+            responseCode = code; error = err;
             if (body != null) downloadHandler?.Received(body);
             isDone = true; m_Progress = 1f;
             m_Op.Complete();

@@ -16,7 +16,7 @@
 //     enums: name (flags "A, B") or number; [Serializable] classes/structs: JSON objects; numbers, strings, booleans as is; null -> null/default.
 //   Animator: "clips": [ { "name": "Show", "length": 0.5, "loop": false, "events": [ { "time": 0.5, "function": "OnShown",
 //     "stringParameter": "", "intParameter": 0, "floatParameter": 0 } ] } ], "parameters": [ "tap" ] (if given, other names warn and are ignored),
-//     "transitions": [ { "from": "Idle" (omit = any state), "trigger": "tap" (trigger or bool; omit = when "from" ends), "atEnd": false, "to": "Show" } ],
+//     "transitions": [ { "from": "Idle" (omit = any state), "trigger": "tap" (omit = when "from" ends), "atEnd": false, "to": "Show" } ],
 //     "default": "Idle" (omit = first clip). State name = clip name. Animation (legacy): "clips" the same; Play(name) plays a clip.
 using System;
 using System.Collections;
@@ -30,7 +30,6 @@ namespace UnityEngine
 {
     internal static class PrefabLoader
     {
-        static readonly JsonDocumentOptions Options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
         static readonly Dictionary<string, Type> s_Types = new();
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -46,7 +45,7 @@ namespace UnityEngine
         {
             try
             {
-                using var doc = JsonDocument.Parse(Assets.Text(data), Options);
+                using var doc = JsonDocument.Parse(Assets.Text(data), JsonUtility.Options);
                 return doc.RootElement.ValueKind == JsonValueKind.Object && (doc.RootElement.TryGetProperty("components", out _) || doc.RootElement.TryGetProperty("children", out _));
             }
             catch (JsonException e) { Debug.LogError($"{source}: not valid JSON: {e.Message}"); return false; }
@@ -54,7 +53,7 @@ namespace UnityEngine
 
         internal static GameObject Build(string json, string name, Func<string, Type, Object> resolve)
         {
-            using var doc = JsonDocument.Parse(json, Options);
+            using var doc = JsonDocument.Parse(json, JsonUtility.Options);
             var ctx = new Ctx { Resolve = resolve };
             using (Simulation.AssetScope())
             {
@@ -187,7 +186,6 @@ namespace UnityEngine
             return t?.gameObject;
         }
 
-        static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
         static object Convert(JsonElement v, Type t, Ctx ctx, object existing)
         {
@@ -221,7 +219,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t == typeof(decimal))
                 return v.ValueKind == JsonValueKind.String ? System.Convert.ChangeType(v.GetString(), t, System.Globalization.CultureInfo.InvariantCulture)
                     : v.TryGetInt64(out var i) ? System.Convert.ChangeType(i, t) : System.Convert.ChangeType(v.GetDouble(), t);
-            var el = ElementType(t);
+            var el = JsonUtility.Element(t);
             if (el != null)
             {
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(el));

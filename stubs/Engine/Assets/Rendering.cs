@@ -55,7 +55,6 @@ namespace UnityEngine
     {
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
         // The first enabled camera tagged MainCamera, else the first enabled camera in the scenes.
@@ -75,7 +74,7 @@ namespace UnityEngine
             float x = pos.x / Mathf.Max(1, Screen.width) * 2f - 1f, y = pos.y / Mathf.Max(1, Screen.height) * 2f - 1f;
             if (orthographic)
                 return new Ray(t.position + t.right * (x * orthographicSize * aspect) + t.up * (y * orthographicSize), t.forward);
-            float h = (float)Math.Tan(fieldOfView * 0.5 * Math.PI / 180);
+            float h = (float)Math.Tan(30 * Math.PI / 180);
             return new Ray(t.position, t.forward + t.right * (x * h * aspect) + t.up * (y * h));
         }
     }

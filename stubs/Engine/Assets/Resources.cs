@@ -25,14 +25,13 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        internal byte[] m_Data;
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
         // Reads the size from a PNG or JPEG header; the pixels are not decoded.
         public bool LoadImage(byte[] data)
         {
             var size = Assets.ImageSize(data);
             if (size == null) return false;
-            (m_Width, m_Height) = size.Value; m_Data = data;
+            (m_Width, m_Height) = size.Value;
             return true;
         }
     }
@@ -44,9 +43,8 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        internal Texture2D m_Texture; // the image, bytes kept
         public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => texture == null ? null : new Sprite { m_Texture = texture, rect = rect, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => texture == null ? null : new Sprite { rect = rect, name = texture.name };
     }
 
     public static class Resources
@@ -159,8 +157,8 @@ namespace UnityEngine
             else if (kind == typeof(Texture2D))
             {
                 var tex = new Texture2D(Placeholder, Placeholder) { name = name };
-                tex.LoadImage(Data()); // art that cannot be read stays a blank placeholder of that name, bytes kept
-                tex.m_Data = Data(); o = tex;
+                tex.LoadImage(Data()); // art that cannot be read stays a blank placeholder of that name
+                o = tex;
             }
             else o = FillBytes(ScriptableObject.CreateInstance(kind), Data());
             if (o == null) return null;
@@ -194,7 +192,7 @@ namespace UnityEngine
             Object o;
             if (t == typeof(Sprite)) { var tex = (Texture2D)NamedPlaceholder(name, typeof(Texture2D)); o = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)); }
             else if (t == typeof(Texture) || t == typeof(Texture2D)) o = new Texture2D(Placeholder, Placeholder);
-            else if (t == typeof(AudioClip)) o = AudioClip.Create(name, 0, 1, 44100);
+            else if (t == typeof(AudioClip)) o = AudioClip.Create(name, 0, 44100);
             else if (t == typeof(Material)) o = new Material(Shader.Find("Standard"));
             else if (typeof(ScriptableObject).IsAssignableFrom(t)) o = ScriptableObject.CreateInstance(t);
             else if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) o = (Object)Activator.CreateInstance(t);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     public sealed class GameObject : Object
     {
@@ -34,14 +33,12 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy { get { for (var t = transform; t != null; t = t.m_Parent) if (!t.gameObject.m_ActiveSelf) return false; return !m_Destroyed; } }
-        public SceneManagement.Scene scene => new SceneManagement.Scene(transform.root.gameObject.m_DontDestroy ? "DontDestroyOnLoad" : SceneManagement.SceneManager.s_Active);
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
             m_ActiveSelf = value;
             Simulation.Refresh(this);
         }
-        public bool CompareTag(string tag) => m_Tag == tag;
 
         internal void ReplaceTransform(Type t)
         {
@@ -66,26 +63,21 @@ namespace UnityEngine
                 return transform;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t.IsAbstract ? FindConcrete(t) : t);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c, !m_Building);
             return c;
         }
-        static Type FindConcrete(Type t) => t.Assembly.GetTypes().First(x => t.IsAssignableFrom(x) && !x.IsAbstract);
 
         internal IEnumerable<Component> Live(Type type) { foreach (var c in m_Components.ToArray()) if (IsAlive(c) && type.IsInstanceOfType(c)) yield return c; }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => Live(type).FirstOrDefault();
         public T[] GetComponents<T>() => Live(typeof(T)).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)InChildren(typeof(T), includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
+        public T GetComponentInParent<T>() => (T)(object)InParent(typeof(T)).FirstOrDefault();
         IEnumerable<Component> InChildren(Type type, bool inactive)
         {
             if (!inactive && !activeInHierarchy) yield break;
@@ -93,39 +85,23 @@ namespace UnityEngine
             foreach (var ch in transform.m_Children.ToArray())
                 foreach (var c in ch.gameObject.InChildren(type, inactive)) yield return c;
         }
-        IEnumerable<Component> InParent(Type type, bool inactive)
+        IEnumerable<Component> InParent(Type type)
         {
             for (var t = transform; t != null; t = t.m_Parent)
-                if (inactive || t.gameObject.activeInHierarchy) foreach (var c in t.gameObject.Live(type)) yield return c;
+                if (t.gameObject.activeInHierarchy) foreach (var c in t.gameObject.Live(type)) yield return c;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        // Calls the named method on every live MonoBehaviour here (SendMessage's way); arg gives the argument for a one-parameter method by its type.
+        internal bool Deliver(string method, Func<Type, object> arg)
         {
             bool any = false;
-            void Walk(GameObject g) { if (!g.activeInHierarchy) return; any |= g.Deliver(methodName, parameter); foreach (var c in g.transform.m_Children.ToArray()) Walk(c.gameObject); }
-            Walk(this);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
-        }
-        internal bool Deliver(string method, object value)
-        {
-            bool any = false;
-            foreach (var c in m_Components.ToArray())
+            foreach (var c in Live(typeof(MonoBehaviour)).ToArray())
             {
-                if (!(c is MonoBehaviour) || !IsAlive(c)) continue;
                 var m = Simulation.FindMethod(c.GetType(), method, true);
                 if (m == null) continue;
                 any = true;
                 var ps = m.GetParameters();
-                Simulation.Call(c, m, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
+                Simulation.Call(c, m, ps.Length == 0 ? null : new[] { arg?.Invoke(ps[0].ParameterType) });
             }
             return any;
         }
@@ -156,21 +132,14 @@ namespace UnityEngine
         public Transform transform => m_GameObject?.transform;
         public override string name { get => m_GameObject?.name; set { if (m_GameObject != null) m_GameObject.name = value; } }
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-        public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type t, bool includeInactive = false) => m_GameObject.GetComponentInChildren(t, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => m_GameObject.BroadcastMessage(methodName, parameter);
+        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

@@ -7,13 +7,11 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -30,7 +28,6 @@ namespace UnityEngine
         public static void SimulateKey(KeyCode key) => s_Queue.Enqueue(() => s_KeysDown.Add(key));
         // Sets the device acceleration (persisting) from the next frame on; a shake is a large value then back to (0,0,-1).
         public static void SimulateAcceleration(Vector3 value) => s_Queue.Enqueue(() => s_Accel = value);
-        public static int PendingSimulatedEvents => s_Queue.Count;
         static void Move(Vector2 p) { s_Delta = p - (Vector2)s_Mouse; s_Mouse = p; }
 
         internal static void BeginFrame()
@@ -54,8 +51,8 @@ namespace UnityEngine
         {
             if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
             var ph = s_Down ? TouchPhase.Began : s_Up ? TouchPhase.Ended : s_Delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = 0, position = s_Mouse, deltaPosition = s_Delta, phase = ph };
+            return new Touch { position = s_Mouse, phase = ph };
         }
-        public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key) || key == KeyCode.Mouse0 && s_Down;
+        public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
     }
 }

@@ -9,12 +9,11 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Simulation.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             var m = Simulation.FindMethod(GetType(), methodName, true);
             if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-            var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+            var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null });
             return Simulation.StartCoroutine(this, r, methodName);
         }
         public void StopCoroutine(IEnumerator routine) => Simulation.StopCoroutines(c => c.m_Owner == this && c.m_Root == routine);
@@ -23,8 +22,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => Simulation.StopCoroutines(c => c.m_Owner == this);
 
         public void Invoke(string methodName, float time) => Simulation.AddInvoke(this, methodName, time);
-        public void CancelInvoke() => Simulation.s_Invokes.RemoveAll(i => i.Owner == this);
-        public void CancelInvoke(string methodName) => Simulation.s_Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
     }
 
     public class ScriptableObject : Object
@@ -60,21 +57,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
-        internal float m_Progress;
-        public virtual bool isDone => m_Done;
-        public virtual float progress => m_Done ? 1f : m_Progress;
+        public bool isDone => m_Done;
+        public virtual float progress => m_Done ? 1f : 0f;
         // Marks the operation finished; call on the main thread (e.g. through Simulation.Post).
-        internal void Complete() { m_Done = true; m_Progress = 1f; }
+        internal void Complete() { m_Done = true; }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         [NonSerialized] int m_Id = System.Threading.Interlocked.Decrement(ref s_NextId);
         [NonSerialized] string m_Name;
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => m_Id;
         public override int GetHashCode() => m_Id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !IsAlive(this);
         public override string ToString() => IsAlive(this) ? $"{name} ({GetType().FullName})" : "null";
@@ -28,8 +27,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) { if (IsAlive(obj)) Simulation.ScheduleDestroy(obj, t); }
+        public static void Destroy(Object obj) { if (IsAlive(obj)) Simulation.ScheduleDestroy(obj); }
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (IsAlive(obj)) Simulation.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
@@ -38,19 +36,15 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.m_DontDestroy = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => FindObjectsOfType(type, includeInactive).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T), false).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var r = new List<Object>();
+            var r = new List<T>();
             foreach (var go in Simulation.AllObjects())
             {
-                if (!includeInactive && !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) r.Add(go);
-                foreach (var c in go.m_Components) if (type.IsInstanceOfType(c) && IsAlive(c)) r.Add(c);
+                if (!go.activeInHierarchy) continue;
+                if (go is T g) r.Add(g);
+                foreach (var c in go.m_Components) if (c is T t && IsAlive(c)) r.Add(t);
             }
             return r.ToArray();
         }
@@ -58,13 +52,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, false, (position, rotation));
 
         static Object Clone(Object original, Transform parent, bool worldStays, (Vector3 p, Quaternion r)? pose)
         {

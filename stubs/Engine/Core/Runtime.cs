@@ -6,15 +6,13 @@ namespace UnityEngine
     public static class Time
     {
         internal static int s_FrameCount;
-        internal static double s_Time, s_Unscaled;
-        public static float timeScale { get; set; } = 1f;
+        internal static double s_Time;
         public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_Unscaled;
-        public static double unscaledTimeAsDouble => s_Unscaled;
-        public static float deltaTime => Simulation.FrameTime * timeScale;
+        public static float unscaledTime => (float)s_Time;
+        public static float deltaTime => Simulation.FrameTime;
         public static float unscaledDeltaTime => Simulation.FrameTime;
         public static int frameCount => s_FrameCount;
-        internal static void Reset() { s_FrameCount = 0; s_Time = s_Unscaled = 0; timeScale = 1f; }
+        internal static void Reset() { s_FrameCount = 0; s_Time = 0; }
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
@@ -25,26 +23,18 @@ namespace UnityEngine
         static void Emit(LogType type, string text, string stack = "")
         {
             Console.Error.WriteLine(type == LogType.Log ? text : $"[{type}] {text}" + (stack.Length > 0 ? "\n" + stack : ""));
-            Application.Raise(text, stack, type);
         }
         public static void Log(object message) => Emit(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Emit(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Emit(LogType.Error, message?.ToString() ?? "Null");
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Emit(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
     }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        internal static void Raise(string c, string s, LogType t) => logMessageReceived?.Invoke(c, s, t);
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -56,13 +46,7 @@ namespace UnityEngine
         // Records the URL (there is no browser): last one in OpenedUrl.
         public static string OpenedUrl { get; private set; }
         public static void OpenURL(string url) { OpenedUrl = url; Debug.Log("OpenURL " + url); }
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
-        {
-            if (Simulation.QuitRequested) return;
-            foreach (var go in Simulation.AllObjects()) go.Deliver("OnApplicationQuit", null);
-            Simulation.QuitRequested = true;
-        }
+        public static void Quit() { Simulation.QuitRequested = true; }
     }
 
     // The clipboard: a process-wide string.
@@ -82,12 +66,9 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier => "standin-device-0001";
     }
 
-    [Serializable]
     public struct LayerMask
     {
         static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        int m_Mask;
-        public static implicit operator int(LayerMask m) => m.m_Mask;
         public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName) is var i && i >= 0 && layerName != "" ? i : -1;
     }
 
@@ -99,7 +80,7 @@ namespace UnityEngine
     }
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Transform transform;
     }

@@ -26,7 +26,6 @@ namespace UnityEngine
         static int s_PendingRealWork;
 
         // While > 0 (a web request in flight), frames keep real time: each frame lasts at least FrameTime of wall clock.
-        public static int PendingRealWork => s_PendingRealWork;
         public static void BeginRealWork() => Interlocked.Increment(ref s_PendingRealWork);
         public static void EndRealWork() => Interlocked.Decrement(ref s_PendingRealWork);
         // Runs an action on the main thread at the start of the next frame (thread-safe).
@@ -62,8 +61,7 @@ namespace UnityEngine
             Guard(() => LateUpdated?.Invoke());
             DestroyDue();
             Input.EndFrame();
-            Time.s_Time += FrameTime * Time.timeScale;
-            Time.s_Unscaled += FrameTime;
+            Time.s_Time += FrameTime;
             if (s_PendingRealWork > 0)
             {
                 var left = FrameTime - (s_Real.Elapsed.TotalSeconds - start);
@@ -80,10 +78,10 @@ namespace UnityEngine
 
         public static bool RunUntil(Func<bool> condition, double maxSeconds)
         {
-            var end = Time.s_Unscaled + maxSeconds;
+            var end = Time.s_Time + maxSeconds;
             while (!condition())
             {
-                if (Time.s_Unscaled >= end - 1e-6 || QuitRequested) return false;
+                if (Time.s_Time >= end - 1e-6 || QuitRequested) return false;
                 Frame();
             }
             return true;
@@ -152,9 +150,9 @@ namespace UnityEngine
             if (only == null) foreach (var ch in go.transform.m_Children.ToArray()) Refresh(ch.gameObject);
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (!s_Destroys.Any(d => ReferenceEquals(d.Obj, obj) && d.Time <= Time.time + t)) s_Destroys.Add((obj, Time.time + t));
+            if (!s_Destroys.Any(d => ReferenceEquals(d.Obj, obj) && d.Time <= Time.time)) s_Destroys.Add((obj, Time.time));
         }
 
         internal static void DestroyNow(Object obj)
@@ -274,7 +272,6 @@ namespace UnityEngine
                         WaitForSeconds _ => co.m_Frame < Time.frameCount && Time.time + 1e-5f >= co.m_WaitUntil,
                         Coroutine c => c.m_Done,
                         AsyncOperation op => op.isDone,
-                        CustomYieldInstruction cy => !cy.keepWaiting,
                         _ => co.m_Frame < Time.frameCount,
                     };
                 if (ready) Step(co);
@@ -301,7 +298,6 @@ namespace UnityEngine
                 co.m_Frame = Time.frameCount;
                 switch (y)
                 {
-                    case CustomYieldInstruction cy: if (!cy.keepWaiting) continue; co.m_Wait = cy; return;
                     case IEnumerator nested: co.m_Stack.Push(nested); continue;
                     case WaitForSeconds ws: co.m_Wait = ws; co.m_WaitUntil = Time.time + ws.m_Seconds; return;
                     case Coroutine c: if (c.m_Done) { co.m_Frame = -1; co.m_Wait = null; } else co.m_Wait = c; return;

@@ -8,14 +8,8 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc,
-        InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce,
-        Flash, InFlash, OutFlash, InOutFlash, INTERNAL_Zero, INTERNAL_Custom
-    }
+    public enum LoopType { Restart, Yoyo }
+    public enum Ease { Linear, OutQuad }
 
     public abstract class Tween
     {
@@ -89,38 +83,7 @@ namespace DG.Tweening
             return n;
         }
 
-        static float In(int family, float t)
-        {
-            switch (family)
-            {
-                case 0: return 1 - MathF.Cos(t * MathF.PI / 2);
-                case 1: case 2: case 3: case 4: return MathF.Pow(t, family + 1);
-                case 5: return t == 0 ? 0 : MathF.Pow(2, 10 * t - 10);
-                case 6: return 1 - MathF.Sqrt(1 - t * t);
-                case 7: return t == 0 || t == 1 ? t : -MathF.Pow(2, 10 * t - 10) * MathF.Sin((t * 10 - 10.75f) * 2 * MathF.PI / 3);
-                case 8: return 2.70158f * t * t * t - 1.70158f * t * t;
-                default: return 1 - OutBounce(1 - t);
-            }
-        }
-
-        static float OutBounce(float t)
-        {
-            const float n = 7.5625f, d = 2.75f;
-            if (t < 1 / d) return n * t * t;
-            if (t < 2 / d) return n * (t -= 1.5f / d) * t + .75f;
-            if (t < 2.5f / d) return n * (t -= 2.25f / d) * t + .9375f;
-            return n * (t -= 2.625f / d) * t + .984375f;
-        }
-
-        internal static float Evaluate(Ease e, float t)
-        {
-            if (e == Ease.Unset) e = Ease.OutQuad;
-            if (e < Ease.InSine || e > Ease.InOutBounce) return t;
-            int family = (e - Ease.InSine) / 3, kind = (e - Ease.InSine) % 3;
-            if (kind == 0) return In(family, t);
-            if (kind == 1) return 1 - In(family, 1 - t);
-            return t < .5f ? In(family, 2 * t) / 2 : 1 - In(family, 2 - 2 * t) / 2;
-        }
+        internal static float Evaluate(Ease e, float t) => e == Ease.Linear ? t : 1 - MathF.Pow(1 - t, 2);
     }
 
     public static class TweenSettingsExtensions

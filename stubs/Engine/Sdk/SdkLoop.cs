@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             DG.Tweening.DOTween.Clear();
-            com.adjust.sdk.Adjust.TrackedEvents.Clear();
             Repro.Reset();
         }
     }

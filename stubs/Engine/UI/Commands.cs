@@ -148,7 +148,7 @@ namespace UnityEngine
             EventSystem.manualPointer = true;
             try
             {
-                EventSystem.Press(go, new RaycastResult { gameObject = go, screenPosition = pos }, pos);
+                EventSystem.Press(go, new RaycastResult { gameObject = go }, pos);
                 Simulation.Frame();
                 EventSystem.Release(pos, go);
                 Simulation.Frame();
@@ -217,7 +217,7 @@ namespace UnityEngine
             {
                 Input.SimulateMouseDown(from);
                 Input.BeginFrame(); // the pointer-down handlers see the mouse already down at `from`, as in Unity
-                EventSystem.Press(go, new RaycastResult { gameObject = go, screenPosition = from }, from);
+                EventSystem.Press(go, new RaycastResult { gameObject = go }, from);
                 Simulation.Frame();
                 for (int i = 1; i <= MoveSteps; i++)
                 {

@@ -12,27 +12,15 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 
         protected override void Awake() { base.Awake(); if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
 
         // Interactable unless switched off here or by a CanvasGroup above (up to one that ignores its parents).
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled) continue;
-                    if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
-                }
-            return true;
-        }
+        public virtual bool IsInteractable() { return m_Interactable && CanvasGroup.Allow(transform, g => g.interactable); }
 
-        public virtual void Select() { var es = EventSystem.current; if (es != null) es.SetSelectedGameObject(gameObject); }
-        public virtual void OnPointerDown(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left && IsInteractable()) Select(); }
+        // Selection (focus) is not simulated; as a pointer-down handler a Selectable still takes the press.
+        public virtual void OnPointerDown(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -142,7 +130,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard, IntegerNumber, Password }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] protected Text m_TextComponent;
@@ -179,14 +167,7 @@ namespace UnityEngine.UI
 
         bool Accepts(char ch, System.Text.StringBuilder sofar)
         {
-            switch (m_ContentType)
-            {
-                case ContentType.IntegerNumber: return char.IsDigit(ch) || (ch == '-' && sofar.Length == 0);
-                case ContentType.DecimalNumber: return char.IsDigit(ch) || (ch == '-' && sofar.Length == 0) || (ch == '.' && !sofar.ToString().Contains('.'));
-                case ContentType.Pin: return char.IsDigit(ch);
-                case ContentType.Alphanumeric: return ch < 128 && char.IsLetterOrDigit(ch);
-                default: return true;
-            }
+            return m_ContentType != ContentType.IntegerNumber || char.IsDigit(ch) || (ch == '-' && sofar.Length == 0);
         }
 
         protected override void Start() { base.Start(); UpdateLabel(); }
@@ -194,11 +175,11 @@ namespace UnityEngine.UI
         void UpdateLabel()
         {
             if (m_TextComponent != null)
-                m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
+                m_TextComponent.text = m_ContentType == ContentType.Password ? new string('*', m_Text.Length) : m_Text;
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
-        public void ActivateInputField() { if (IsActive() && IsInteractable()) Select(); }
+        public void ActivateInputField() { }
         // The typed command's end of editing: what the on-screen keyboard's "done" does.
         internal void EndEdit() { m_OnEndEdit.Invoke(m_Text); }
     }
@@ -242,12 +223,11 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, ICanvasElement
+    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
         [SerializeField] MovementType m_MovementType = MovementType.Elastic;
@@ -260,25 +240,18 @@ namespace UnityEngine.UI
         [NonSerialized] bool m_Dragging, m_HasPrev;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
         public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
         public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        protected RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
+        protected RectTransform viewRect { get { return (RectTransform)transform; } }
 
         public override bool IsActive() { return base.IsActive() && m_Content != null; }
         public virtual void Rebuild(CanvasUpdate executing) { }
 
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
-        }
-        public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } set { SetNormalizedPosition(value, 0); } }
+        public Vector2 normalizedPosition { get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); } }
+        public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } }
         public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
 
         // Bounds in screen pixels; the ratio is what Unity computes in view space.

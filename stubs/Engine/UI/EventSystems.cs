@@ -23,7 +23,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
 
@@ -58,7 +57,6 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public bool useDragThreshold { get; set; } = true;
         public Camera pressEventCamera { get { var m = pointerPressRaycast.module; return m != null ? m.eventCamera : null; } }
     }
 
@@ -66,15 +64,10 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public BaseRaycaster module;
-        public int depth;
-        public int sortingOrder;
-        public Vector2 screenPosition;
-        public bool isValid { get { return module != null && gameObject != null; } }
     }
 
     public abstract class BaseRaycaster : UIBehaviour
     {
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
         public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority { get { return int.MinValue; } }
     }
@@ -90,7 +83,6 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag(P(d));
         public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag(P(d));
         public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag(P(d));
-        public static readonly EventFunction<IDropHandler> dropHandler = (h, d) => h.OnDrop(P(d));
 
         static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
         {
@@ -136,8 +128,6 @@ namespace UnityEngine.EventSystems
 
         [SerializeField] int m_DragThreshold = 10;
         public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
         // While a typed command drives the pointer itself, Update leaves the mouse alone.
         internal static bool manualPointer;
@@ -147,13 +137,7 @@ namespace UnityEngine.EventSystems
         protected override void OnEnable() { base.OnEnable(); if (!s_Systems.Contains(this)) s_Systems.Add(this); }
         protected override void OnDisable() { s_Systems.Remove(this); base.OnDisable(); }
 
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            var hits = new List<RaycastResult>();
-            UI.GraphicRaycaster.RaycastAllGraphics(Input.mousePosition, hits);
-            return hits.Count > 0;
-        }
+        public bool IsPointerOverGameObject() { return HitAt(Input.mousePosition, out _) != null; }
 
         internal static GameObject HitAt(Vector2 pos, out RaycastResult hit)
         {
@@ -189,7 +173,7 @@ namespace UnityEngine.EventSystems
             var d = m_Pointer;
             d.delta = pos - d.position; d.position = pos;
             if (d.pointerDrag == null) return;
-            if (!d.dragging && (!d.useDragThreshold || (pos - d.pressPosition).sqrMagnitude >= Sq(current != null ? current.pixelDragThreshold : 10)))
+            if (!d.dragging && (pos - d.pressPosition).sqrMagnitude >= Sq(current != null ? current.pixelDragThreshold : 10))
             {
                 ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
                 d.dragging = true; d.eligibleForClick = false;
@@ -207,8 +191,6 @@ namespace UnityEngine.EventSystems
             var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
             if (d.pointerPress != null && d.pointerPress == clickHandler && d.eligibleForClick)
                 ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerClickHandler);
-            else if (d.dragging && over != null)
-                ExecuteEvents.ExecuteHierarchy(over, d, ExecuteEvents.dropHandler);
             if (d.dragging && d.pointerDrag != null) ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.endDragHandler);
             d.dragging = false; d.pointerPress = null; d.pointerDrag = null;
         }

@@ -18,12 +18,9 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
         public Vector2 uv0;
         public Vector2 uv1;
-        public static UIVertex simpleVert = new UIVertex { color = new Color32(255, 255, 255, 255), normal = new Vector3(0, 0, -1), tangent = new Vector4(1, 0, 0, -1) };
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -32,7 +29,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
         public bool isRootCanvas { get { var p = transform.parent; return p == null || p.GetComponentInParent<Canvas>() == null; } }
-        public float scaleFactor { get { var s = GetComponent<CanvasScaler>(); return s != null && s.isActiveAndEnabled ? s.ComputeScale() : 1f; } }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -42,6 +38,19 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
+
+        // The enabled groups from t up (to one that ignores its parents) all allow it.
+        internal static bool Allow(Transform t, Func<CanvasGroup, bool> allows)
+        {
+            for (; t != null; t = t.parent)
+                foreach (var g in t.GetComponents<CanvasGroup>())
+                {
+                    if (!g.enabled) continue;
+                    if (!allows(g)) return false;
+                    if (g.ignoreParentGroups) return true;
+                }
+            return true;
+        }
     }
 
     public static class RectTransformUtility
@@ -53,12 +62,7 @@ namespace UnityEngine
             var rt = t as RectTransform;
             if (rt == null) return false;
             var canvas = rt.GetComponent<Canvas>();
-            if (canvas != null && canvas.isRootCanvas)
-            {
-                float s = canvas.scaleFactor;
-                size = new Vector2(Screen.width / s, Screen.height / s); k = new Vector2(s, s);
-                return true;
-            }
+            if (canvas != null && canvas.isRootCanvas) { size = new Vector2(Screen.width, Screen.height); return true; }
             Vector2 pmin, psize, pk;
             if (!Frame(rt.parent, out pmin, out psize, out pk)) { size = rt.sizeDelta; return false; }
             Vector2 aMin = rt.anchorMin, aMax = rt.anchorMax, pivot = rt.pivot;
@@ -99,18 +103,15 @@ namespace UnityEngine
 namespace UnityEngine.UI
 {
     public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
-    public interface ICanvasElement { void Rebuild(CanvasUpdate executing); Transform transform { get; } }
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
 
     public class VertexHelper : IDisposable
     {
         readonly List<UIVertex> m_Verts = new List<UIVertex>();
         readonly List<int> m_Indices = new List<int>();
-        public int currentVertCount { get { return m_Verts.Count; } }
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void Dispose() { Clear(); }
-        public void AddVert(UIVertex v) { m_Verts.Add(v); }
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { var v = UIVertex.simpleVert; v.position = position; v.color = color; v.uv0 = uv0; m_Verts.Add(v); }
+        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { m_Verts.Add(new UIVertex { position = position, color = color, uv0 = uv0 }); }
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
@@ -125,7 +126,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public abstract class Graphic : UIBehaviour, ICanvasElement
+    public abstract class Graphic : UIBehaviour
     {
         static Material s_DefaultUI;
         static readonly HashSet<Graphic> s_Dirty = new HashSet<Graphic>(ReferenceEqualityComparer.Instance);
@@ -143,16 +144,12 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-        public virtual Material defaultMaterial { get { if (s_DefaultUI == null) s_DefaultUI = new Material(Shader.Find("UI/Default")); return s_DefaultUI; } }
-        public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
+        public virtual Material material { get { if (m_Material != null) return m_Material; if (s_DefaultUI == null) s_DefaultUI = new Material(Shader.Find("UI/Default")); return s_DefaultUI; } set { m_Material = value; } }
         public RectTransform rectTransform { get { if (m_RectTransform == null) m_RectTransform = GetComponent<RectTransform>(); return m_RectTransform; } }
 
-        public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
-        public virtual void SetLayoutDirty() { }
         public virtual void SetVerticesDirty() { m_VertsDirty = true; s_Dirty.Add(this); }
-        public virtual void SetMaterialDirty() { }
 
-        protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
+        protected override void OnEnable() { base.OnEnable(); SetVerticesDirty(); }
 
         // Builds the mesh the way the canvas would before drawing: the graphic's own quad, then each IMeshModifier.
         public virtual void Rebuild(CanvasUpdate update)
@@ -180,16 +177,10 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
-        public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
-        public Type type { get; set; }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
+        public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetVerticesDirty(); } }
 
         public virtual void SetNativeSize()
         {
@@ -197,17 +188,17 @@ namespace UnityEngine.UI
             var r = sprite.rect;
             rectTransform.anchorMax = rectTransform.anchorMin;
             rectTransform.sizeDelta = new Vector2(r.width, r.height);
-            SetAllDirty();
+            SetVerticesDirty();
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] protected string m_Text = "";
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
-        public virtual string text { get { return m_Text; } set { value ??= ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public Font font { get { return m_Font; } set { m_Font = value; SetAllDirty(); } }
+        public virtual string text { get { return m_Text; } set { value ??= ""; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); } }
+        public Font font { get { return m_Font; } set { m_Font = value; SetVerticesDirty(); } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; SetVerticesDirty(); } }
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
@@ -257,40 +248,18 @@ namespace UnityEngine.UI
         }
     }
 
+    // Only the constant pixel size (scale 1) is simulated.
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        [SerializeField] ScaleMode m_UiScaleMode = ScaleMode.ConstantPixelSize;
-        [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800, 600);
-        [SerializeField] float m_MatchWidthOrHeight;
-        public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
-        public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
-        public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = Mathf.Clamp01(value); } }
-
-        // Unity's "match width or height" scale: logarithmic blend of the width and height ratios.
-        internal float ComputeScale()
-        {
-            if (m_UiScaleMode != ScaleMode.ScaleWithScreenSize || m_ReferenceResolution.x <= 0 || m_ReferenceResolution.y <= 0) return m_ScaleFactor;
-            float lw = (float)Math.Log(Screen.width / m_ReferenceResolution.x, 2), lh = (float)Math.Log(Screen.height / m_ReferenceResolution.y, 2);
-            return Mathf.Pow(2, Mathf.Lerp(lw, lh, m_MatchWidthOrHeight));
-        }
+        public Vector2 referenceResolution { get { return m_ReferenceResolution; } }
     }
 
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         public override Camera eventCamera { get { return null; } }
-        public override int sortOrderPriority { get { var c = GetComponent<Canvas>(); return c != null ? c.sortingOrder : base.sortOrderPriority; } }
-
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
-        {
-            var all = new List<RaycastResult>();
-            RaycastAllGraphics(eventData.position, all);
-            foreach (var r in all) if (r.module == this) resultAppendList.Add(r);
-        }
 
         // Hit test of every raycast-target graphic under the root canvases, topmost first.
         internal static void RaycastAllGraphics(Vector2 pos, List<RaycastResult> results)
@@ -306,7 +275,7 @@ namespace UnityEngine.UI
                     if (!g.raycastTarget || !g.isActiveAndEnabled || !RectTransformUtility.ScreenRect(g.rectTransform).Contains(pos)) continue;
                     GraphicRaycaster module; int order;
                     if (!Reachable(g.transform, out module, out order)) continue;
-                    found.Add((new RaycastResult { gameObject = g.gameObject, module = module, depth = depth, sortingOrder = order, screenPosition = pos }, order, depth));
+                    found.Add((new RaycastResult { gameObject = g.gameObject, module = module }, order, depth));
                 }
             }
             found.Sort((a, b) => a.order != b.order ? b.order.CompareTo(a.order) : b.depth.CompareTo(a.depth));
@@ -317,17 +286,11 @@ namespace UnityEngine.UI
         internal static bool Reachable(Transform t, out GraphicRaycaster module, out int order)
         {
             module = null; order = 0;
-            bool groupsDone = false, orderDone = false;
+            if (!CanvasGroup.Allow(t, g => g.blocksRaycasts)) return false;
+            bool orderDone = false;
             for (; t != null; t = t.parent)
             {
                 if (module == null) { module = t.GetComponent<GraphicRaycaster>(); if (module != null && !module.enabled) return false; }
-                if (!groupsDone)
-                    foreach (var g in t.GetComponents<CanvasGroup>())
-                    {
-                        if (!g.enabled) continue;
-                        if (!g.blocksRaycasts) return false;
-                        if (g.ignoreParentGroups) groupsDone = true;
-                    }
                 var c = t.GetComponent<Canvas>();
                 if (c != null && !orderDone) { order = c.sortingOrder; orderDone = c.overrideSorting || c.isRootCanvas; }
             }

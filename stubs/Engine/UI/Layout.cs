@@ -53,29 +53,17 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         [SerializeField] Vector2 m_CellSize = new Vector2(100, 100);
         [SerializeField] Vector2 m_Spacing;
-        [SerializeField] Constraint m_Constraint;
-        [SerializeField] int m_ConstraintCount = 2;
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
         public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-        public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; } }
-        public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = System.Math.Max(1, value); } }
 
         public override void SetLayoutHorizontal()
         {
             var kids = rectChildren;
-            int cols;
-            if (m_Constraint == Constraint.FixedColumnCount) cols = m_ConstraintCount;
-            else if (m_Constraint == Constraint.FixedRowCount) cols = Mathf.CeilToInt(kids.Count / (float)m_ConstraintCount);
-            else
-            {
-                Vector2 min, size, k;
-                RectTransformUtility.Frame(transform, out min, out size, out k);
-                cols = Mathf.FloorToInt((size.x + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x));
-            }
-            cols = System.Math.Max(1, cols);
+            Vector2 min, size, k;
+            RectTransformUtility.Frame(transform, out min, out size, out k);
+            int cols = System.Math.Max(1, Mathf.FloorToInt((size.x + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
             for (int i = 0; i < kids.Count; i++)
                 Place(kids[i], (i % cols) * (m_CellSize.x + m_Spacing.x), (i / cols) * (m_CellSize.y + m_Spacing.y), m_CellSize);
         }
