@@ -13,11 +13,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { Transform(typeof(Transform)); }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            Transform(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
-            foreach (var t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-        }
         internal GameObject(string name, bool clone)
         {
             this.name = name;
