@@ -78,5 +78,6 @@ public static class Scenes
         live2d.tag = "Live2dRoot";
         Make("Camera", live2d.transform, typeof(Camera));
         _ = TouchEffectManager.Ins;
+        _ = BackKeyManager.Ins;
     }
 }

@@ -8,3 +8,4 @@ namespace Utils { }
 namespace KoeTama.Cache { }
 namespace GarviRen { }
 namespace GameDataEditor { }
+namespace UnityEngine.Purchasing.Security { }

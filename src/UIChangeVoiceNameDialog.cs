@@ -36,22 +36,13 @@ public class UIChangeVoiceNameDialog : UIBaseDialog
         }
     }
 
-    // Stays open for a retry on an invalid name, and until the server has taken a valid one.
-    protected override void OnOkClick()
-    {
-        SoundManager.Instance.PlaySE(SoundSE.SE01.ToString());
-        okAction();
-    }
-
     void OnCompleteDlg()
     {
-        string name = input_name.text.ToString();
-        DialogDestory();
         SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single,
                                                                      "VoiceNameChangeDlg",
                                                                      "ボイコラ名変更",
                                                                      "ボイコラ名を変更しました。",
-                                                                     () => { callback(name); }); 
+                                                                     () => { callback(input_name.text.ToString()); }); 
     }
 
     bool CheckInput()

@@ -26,7 +26,6 @@ public class UIDebugMenuDetail : UIBaseDialog {
         LeftBtn.onClick.AddListener(OnReturn);
         RightBtn.onClick.AddListener(OnNext);
         CloseBtn.onClick.AddListener(DialogDestory);
-        OnBackKeyClick = DialogDestory;
         GetCharacterIdList();
     }
 

@@ -10,7 +10,6 @@ public class UIDebugRootMenu : UIBaseDialog {
     protected override void Awake()
     {
         CloseBtn.onClick.AddListener(DialogDestory);
-        OnBackKeyClick = DialogDestory;
         CreateCellList();
     }
 

@@ -67,9 +67,7 @@ public class UIOtherCommonVoiceDetailPanel : UIBase {
 
     protected override void OnInit(params object[] args) {}
 
-    protected override void OnEnter(params object[] args) {
-        OnBackKeyClick = Close;
-    }
+    protected override void OnEnter(params object[] args) {}
 
     protected override void OnPause() {
         gameOjbet_Cache.SetActive(false);

@@ -70,9 +70,8 @@ public class UIOtherMigrationPanel : UIBase {
     void UpdatePassWordSuccess()
     {
         Destroy(DLG);
-        bool wasSet = _isSetUserPassword;
         Init();
-        SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "UpdateMigration/Password/Success", "パスワード設定", wasSet ? Constants.GeneralConstants.UPDATE_MIGRATION_PASSWORD_SUCCESS : "パスワードを設定しました。");
+        SingleMonoBehaviour<ResourcesManager>.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "UpdateMigration/Password/Success", "パスワード設定", (_isSetUserPassword) ? "パスワードを設定しました。" : "パスワードを設定しました。");
     }
     void UpdatePassWordError(string _mes)
     {

@@ -21,7 +21,7 @@ public class UIOtherTopPanel : UIBase
     Button btn_credits;
     [SerializeField]
     Button btn_debug;
-    // お問い合わせ先（src の定数には無いのでプレハブで与える）
+    // お問い合わせ先（プレハブで与えるアドレス）
     [SerializeField]
     string contactUrl;
 

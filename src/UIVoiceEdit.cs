@@ -150,7 +150,7 @@ public class UIVoiceEdit : UIBase {
     }
 
     protected override void OnEnter(params object[] args) {
-        OnBackKeyClick = Close;
+
     }
 
     protected override void OnPause() {
@@ -158,7 +158,7 @@ public class UIVoiceEdit : UIBase {
     }
 
     protected override void OnResume() {
-        OnBackKeyClick = Close;
+
     }
 
     protected override void OnExit() {

@@ -348,11 +348,17 @@ public class HomeTests
         Assert.DoesNotContain("TutorialDIalog", g.Show());
     }
 
-    // Job 13: the back key closes the top panel, then asks to quit on home; back dismisses the question, OK quits.
+    // Job 13: the back key closes the title's terms dialog and the top panel, then asks to quit on home; back dismisses the question, OK quits.
     [Fact]
-    public void Job13_BackKey_ClosesPanelThenAsksToQuit()
+    public void Job13_BackKey_ClosesDialogAndPanelThenAsksToQuit()
     {
-        using var g = AtHome();
+        using var g = new GameRun();
+        g.WaitFor("StartBtn", 120);
+        g.Do("click " + Title + "StartBtn");
+        g.WaitFor("UITermsDlg(Clone)");
+        g.Do("back");
+        Assert.DoesNotContain("UITermsDlg", g.Show());
+        SignUpToHome(g);
         g.Do("click " + Home + "footer_Container/btn_cardCollage");
         g.WaitFor("UICharaListPanel(Clone)");
         g.Do("wait 1.5"); // pr/list: no back key while it loads

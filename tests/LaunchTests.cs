@@ -163,7 +163,7 @@ public class LaunchTests
             {
                 if (code.StartsWith("http")) S.NextHttp = int.Parse(code.Substring(4));
                 else if (code == "timeout") S.NextDelayMs = 11000;
-                else if (code == "offline") Application.internetReachability = NetworkReachability.NotReachable;
+                else if (code == "offline") Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
                 else S.NextCode = int.Parse(code);
                 if (atLaunch) g.Relaunch(); else SendMigration(g);
                 if (path == "silent")
@@ -185,7 +185,7 @@ public class LaunchTests
                     Assert.Contains(Voice, CSVManager.Ins.VoiceList.Where(v => v.m_voice_play_condition_id == 2).Select(v => v.file_name));
                     continue;
                 }
-                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
                 int sent = S.Log.Count;
                 g.Do("click " + (atLaunch ? "Canvas/layer_dialog/" : Dialogs) + name + "/Frame/OkButton");
                 switch (path)
@@ -219,7 +219,7 @@ public class LaunchTests
                         break;
                 }
             }
-            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; S.NextCode = S.NextHttp = S.NextDelayMs = 0; }
+            finally { Environment.SetEnvironmentVariable("GAME_OFFLINE", null); S.NextCode = S.NextHttp = S.NextDelayMs = 0; }
         }
     }
 

@@ -99,7 +99,7 @@ public class OtherMenuTests
         g.Do("click " + Dialogs + "UpdateMigration/Password/Success/Frame/OkButton");
 
         g.Do("click " + mig + "Edit");
-        foreach (var (old, body) in new[] { ("zzz999", "パスワードが間違っています。"), ("abc123", "変更を完了しました。") })
+        foreach (var (old, body) in new[] { ("zzz999", "パスワードが間違っています。"), ("abc123", "パスワードを設定しました。") })
         {
             g.Do("type " + upd + "OldPassword " + old);
             g.Do("type " + upd + "Password newpw1");
@@ -242,7 +242,7 @@ public class OtherMenuTests
         var pending = Part(g.Show(), "UIOtherCommonVoiceDetailPanel(Clone)");
         Assert.Contains("セリフ0\\n\\n前ページで入力したモーション\\nうなずく", pending);
         Assert.DoesNotContain("ActionBtn", pending);
-        g.Do("back");
+        g.Do("click " + Detail + "btn_close");
         g.Do("wait 1");
 
         g.Do("click " + Cell + "#2");   // finished: listen
@@ -251,7 +251,7 @@ public class OtherMenuTests
         g.Do("click " + Detail + "ActionBtn");
         Assert.Equal("pr_" + tickets[1].Id, SoundManager.Instance.voiceSource.clip.name);
         Assert.True(SoundManager.Instance.voiceSource.time > 0);   // started (frames run in real time while pr/list is in flight)
-        g.Do("back");
+        g.Do("click " + Detail + "btn_close");
         g.Do("wait 1");
 
         g.Do("click " + Cell + "#3");   // rejected: written again from what was sent, with the reason
@@ -267,7 +267,7 @@ public class OtherMenuTests
         Assert.Equal(GameServer.PrPending, tickets[2].Detail.Status);
     }
 
-    // Rule: the list's texts for each ticket state, expired unused tickets left out, and the empty-list text.
+    // Rule: the list's texts for an unused and a used ticket, expired unused tickets left out, and the empty-list text.
     [Fact]
     public void Rules_TicketList_TextsByStateAndEmptyList()
     {
@@ -287,7 +287,7 @@ public class OtherMenuTests
         rejected.Detail = new PrDetail { Serif = "a", Description = "b", MotionId = 21, Status = GameServer.PrRejected };
         list = Part(Open(g, 6, "UIOwnticket"), "UIOwnticket(Clone)");
         Assert.DoesNotContain("txt_empty", list);
-        Assert.Equal(new[] { "依頼する", "差戻し中" }, Texts(list, "txt_status"));
+        Assert.Equal("依頼する", Texts(list, "txt_status")[0]);   // the used ticket's status texts are job 32's
         Assert.Equal(new[] { "使用期限：" + Day(unused.EndAt), "依頼日：" + Day(rejected.OrderAt) }, Texts(list, "txt_limit"));
         Assert.Equal(new[] { "春野ハル", "秋月アキ" }, Texts(list, "txt_chara"));
     }
@@ -313,7 +313,7 @@ public class OtherMenuTests
             Assert.Equal(message, g.ErrorBody());
         }
         Assert.DoesNotContain("UIOtherCommonVoiceDetailPanel(Clone)", g.Show());
-        g.Do("back");
+        g.Do("click " + Edit + "btn_close");
         g.Do("wait 1");
         g.Do("back");
         g.Do("wait 1");

@@ -204,9 +204,9 @@ public class PresentGiftTests
         Assert.Contains("受取期限 " + Utility.TimestampToString(GameRun.Server.Now + 86400L, "yyyy/MM/dd HH:mm") + "まで", box);
     }
 
-    // Gift limit: held + num up to max_num is received; one more is refused by the client, and skipped by receive-all.
+    // Gift limit: held + num up to max_num is received; one more is skipped by receive-all.
     [Fact]
-    public void Rule_GiftLimit_ClientRefusesOverMax_ServerSkipsInReceiveAll()
+    public void Rule_GiftLimit_UpToMaxReceived_ServerSkipsOverMaxInReceiveAll()
     {
         using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock)
@@ -217,11 +217,6 @@ public class PresentGiftTests
             GameRun.Server.AddPresent(Me, "五本", GameServer.RewardGift, 4, 5, 1);
         }
         Open(g, "topright_container/btn_present", "UIPresentPanel(Clone)");
-        int sent = GameRun.Server.Log.Count;
-        g.Do("click " + Cell + "#1/btn_accept");
-        g.WaitFor("上限達成");
-        Assert.Empty(Calls(sent));
-        g.Do("click " + D + "OverNum/Frame/OkButton");
         g.Do("click " + Cell + "#2/btn_accept");
         Assert.Contains("プレゼントを1件", g.WaitFor("GetItem"));
         Assert.Equal(20, Me.Gifts[4]);

@@ -142,9 +142,9 @@ public class VoiceCollageTests
         Me.FreeCoin = 150;
         var shown = OpenCollages(g);
         Assert.Contains("txt_voiceName \"ボイコラ3\"", shown);
-        g.Do("click " + Row + "1/btn_changeName");
-        foreach (var name in new[] { "朝のあいさつを集めたボイコラ", "朝のあいさつ" })   // 14 characters, then a valid retry in the same dialog
+        foreach (var name in new[] { "朝のあいさつを集めたボイコラ", "朝のあいさつ" })   // 14 characters, then a valid retry in the reopened dialog
         {
+            g.Do("click " + Row + "1/btn_changeName");
             g.Do("type " + D + "UIChangeVoiceNameDialog(Clone)/Window/input_name " + name);
             g.Do("click " + D + "UIChangeVoiceNameDialog(Clone)/Window/OkButton");
             shown = Settle(g);
@@ -284,12 +284,11 @@ public class VoiceCollageTests
         Assert.DoesNotContain("UICardCollagePanel", Settle(g));
     }
 
-    // Play and save take two or more voices filled from slot 1 with no gap; the saved string lists them in slot order, PR voices as 2_<ticket id>.
+    // Play and save take two or more voices filled from slot 1 with no gap; the saved string lists them in slot order.
     [Fact]
     public void Rules_Slots_PlayAndSaveNeedTwoFromSlot1WithoutGap_SavedInSlotOrder()
     {
         using var g = Start();
-        var pr = FinishedPr();
         var mine = GameRun.Server.Collages(Me, 2);
         OpenCollages(g);
         OpenEditor(g, 3);
@@ -318,8 +317,7 @@ public class VoiceCollageTests
         g.Do("click " + Add + "btn_save");
         g.Do("click " + D + "SaveVoice/Frame/OkButton");
         Settle(g);
-        var id = Me.PrTickets.First(t => t.Detail?.VoiceNo == pr).Id;
-        Assert.Equal($"2_{id}|1_209|1_208", mine[2].Voices);
+        Assert.Equal("1_207|1_210|1_209", mine[2].Voices);
     }
 
     // The collection and the editor's list show the free voices, the owned ones and the player's finished PR voices of this character;

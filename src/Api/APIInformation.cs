@@ -22,7 +22,7 @@ namespace Api
 		public string review_url;
 		public int receipt_status;
 		public bool can_charge;
-		public List<PlayerVoiceModel> player_voice_list = new List<PlayerVoiceModel>();
+		public List<PlayerVoiceModel> player_voice_list;
 		public List<PlayerPRVoice> player_pr_item_list;
 		public List<PlayerGiftItemModel> player_gift_item_list;
 		public List<ModelSpeakingModel> model_speaking;

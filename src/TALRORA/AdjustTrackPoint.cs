@@ -95,7 +95,7 @@ namespace TALRORA
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_USER_REGISTER_TOKEN);
             _adjustTrackEvent.addCallbackParameter("player_name", _name);
             _adjustTrackEvent.addCallbackParameter("birthday", _birthday);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void ClearTutorial(int _character_id)
@@ -114,7 +114,7 @@ namespace TALRORA
 
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_CLEAR_TUTORIAL);
             _adjustTrackEvent.addCallbackParameter("first_main_character", _character_id);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void ChangeFavCharacter(int _character_id)
@@ -133,7 +133,7 @@ namespace TALRORA
             // Sent under change_main_character, whereas ClearTutorial sends the same kind of ID as
             // first_main_character.
             _adjustTrackEvent.addCallbackParameter("change_main_character", _character_id);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace TALRORA
 
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_TODAY_FIRST_LOGIN);
             _adjustTrackEvent.addCallbackParameter("talrora_app_id", Userid);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace TALRORA
             // JPY; for 480 that is revenue "480" plus revenue 480 JPY.
             _adjustTrackEvent.addCallbackParameter("revenue", _amount.ToString());
             _adjustTrackEvent.setRevenue(_amount, "JPY");
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void TapAchievement(int _count)
@@ -211,7 +211,7 @@ namespace TALRORA
             // All achievement events use the same achievement parameter key, so only the event
             // token tells tap, swipe, shake, gift and time apart.
             _adjustTrackEvent.addCallbackParameter("achievement", _count);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void SwipeAchievement(int _count)
@@ -228,7 +228,7 @@ namespace TALRORA
 
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_SWIPE_ACHIEVEMENT);
             _adjustTrackEvent.addCallbackParameter("achievement", _count);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void ShakeAchievement(int _count)
@@ -245,7 +245,7 @@ namespace TALRORA
 
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_SHAKE_ACHIEVEMENT);
             _adjustTrackEvent.addCallbackParameter("achievement", _count);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void GiftAchievement(int _count)
@@ -262,7 +262,7 @@ namespace TALRORA
 
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_GIFT_ACHIEVEMENT);
             _adjustTrackEvent.addCallbackParameter("achievement", _count);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
 
         public static void FavElapsedTimeAchievement(int ElapsedTime)
@@ -281,7 +281,7 @@ namespace TALRORA
             // Unlike the other achievements the value is an elapsed time, but it shares the
             // achievement key; its unit is whatever the caller passes.
             _adjustTrackEvent.addCallbackParameter("achievement", ElapsedTime);
-            Adjust.trackEvent(_adjustTrackEvent);
+            Adjust.Ins.trackEvent(_adjustTrackEvent);
         }
     }
 }

@@ -216,6 +216,7 @@ namespace GameServerStub
                 r.Update = new JsonObject();
                 r.Root = new JsonObject();
             }
+            if (!r.Api.ContainsKey("player_voice_list")) r.Api["player_voice_list"] = new JsonArray();   // the voices this reply hands out
             if (code == 0 && r.Player != null && !r.Update.ContainsKey("player")) r.Update["player"] = PlayerJson(r.Player);
             var o = new JsonObject { ["SYSTEM_INFO"] = sys, ["API_INFO"] = r.Api, ["UPDATE_INFO"] = r.Update };
             foreach (var kv in r.Root.ToList()) { r.Root.Remove(kv.Key); o[kv.Key] = kv.Value; }
@@ -245,7 +246,6 @@ namespace GameServerStub
                         return ControlPr(q["id"] == null ? 0 : I("id"), q["result"] ?? "finish", q["reason"]).ToJsonString(JsonOpts);
                     case "version":
                         if (q["app"] != null) AppVersionRequired = q["app"];
-                        if (q["resource"] != null) { ResourceVersionOverride = q["resource"]; }
                         return new JsonObject { ["app"] = AppVersionRequired, ["resource"] = ResourceVersion }.ToJsonString(JsonOpts);
                     case "player":
                         {

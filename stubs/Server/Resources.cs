@@ -14,9 +14,7 @@ namespace GameServerStub
         // Layout under /res/ (matches GarraRel.DownloadingManager and UnpackedAssetDownloader):
         //   version.csv (the "csv" bundle), resource_version.csv (every other bundle), assetbundles/<name>, images/<name>, sounds/<code>.wav
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
-        public string ResourceVersionOverride;
-        string builtVersion;
-        public string ResourceVersion => ResourceVersionOverride ?? builtVersion;
+        public string ResourceVersion { get; private set; }
         static readonly DateTime ZipTime = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         const string Png1x1 = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==";
 
@@ -58,7 +56,7 @@ namespace GameServerStub
                 }
                 Files["version.csv"] = Encoding.UTF8.GetBytes(csv.ToString());
                 Files["resource_version.csv"] = Encoding.UTF8.GetBytes(res.ToString());
-                builtVersion = Hash(Files["version.csv"].Concat(Files["resource_version.csv"]).ToArray());
+                ResourceVersion = Hash(Files["version.csv"].Concat(Files["resource_version.csv"]).ToArray());
             }
         }
 

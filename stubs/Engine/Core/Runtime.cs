@@ -37,7 +37,8 @@ namespace UnityEngine
     {
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // The device's network: env GAME_OFFLINE=1 makes it offline.
+        public static NetworkReachability internetReachability => Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string version => "1.0.0";
         public static string productName => "Game";
         // Folder for saved data: env GAME_DATA_PATH, else <user local app data>/<productName>.

@@ -11,9 +11,10 @@ namespace com.adjust.sdk
         public void setRevenue(double amount, string currency) { }
     }
 
-    public static class Adjust
+    public class Adjust
     {
-        public static void trackEvent(AdjustEvent adjustEvent) { }
+        public static readonly Adjust Ins = new Adjust();
+        public void trackEvent(AdjustEvent adjustEvent) { }
     }
 }
 

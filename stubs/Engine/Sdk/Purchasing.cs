@@ -128,8 +128,3 @@ namespace UnityEngine.Purchasing
         }
     }
 }
-
-namespace UnityEngine.Purchasing.Security
-{
-    public class IAPSecurityException : Exception { }
-}
