@@ -207,7 +207,7 @@ public class AnimController : MonoBehaviour
                 pos = Input.GetTouch(0).position;
             }
 
-            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+            Ray ray = Camera.main.ScreenPointToRay(pos);
             RaycastHit infoUI;
             if (Physics.Raycast(ray, out infoUI, 300.0f, 1 << LayerMask.NameToLayer("UI")))
             {

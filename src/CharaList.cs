@@ -128,6 +128,7 @@ public class CharaList : MonoBehaviour
     public void Init(List<ItemData> itemDataList)
     {
         mItemDataList = itemDataList;
+        mCurrentIndex = 0;
 
         // 初期化前に座標をもとに戻す
         for (int i = 0; i < items.Count; i++)

@@ -79,25 +79,25 @@ public class CharaListNew : MonoBehaviour
     /// <summary>
     /// アイテムデータ反映
     /// </summary>
-    void SetItemDatas()
+    void SetItemDatas(int start = 0)
     {
-        // The first half of the wheel gets entries 0,1,2…; the second half, counted back from the
-        // last object, gets the last entry, then the one before, so entries run on across object 0
-        // both ways. With 24 objects and 30 entries, objects 0..11 get 0..11 and objects 23..12
-        // get 29..18.
+        // The first half of the wheel gets entries start, start+1…; the second half, counted back
+        // from the last object, gets the entry before start, then the one before that, so entries
+        // run on across object 0 both ways. With 24 objects, 30 entries and start 0, objects 0..11
+        // get 0..11 and objects 23..12 get 29..18.
         for (int i = 0; i < goList.Count / 2; i++)
         {
             Image image = goList[i].transform.Find("img_head_0/img_icon").GetComponent<Image>();
-            image.sprite = GetItemData(i).head;
-            goList[i].GetOrAddComponent<CharaListItem>().data = GetItemData(i);
+            image.sprite = GetItemData(start + i).head;
+            goList[i].GetOrAddComponent<CharaListItem>().data = GetItemData(start + i);
             image.SetNativeSize();
         }
         
         for (int i = 0; i < goList.Count / 2; i++)
         {
             Image image = goList[goList.Count - 1 - i].transform.Find("img_head_0/img_icon").GetComponent<Image>();
-            image.sprite = GetNegativeItemData(i).head;
-            goList[goList.Count - 1 - i].GetOrAddComponent<CharaListItem>().data = GetNegativeItemData(i);
+            image.sprite = GetNegativeItemData(i - start).head;
+            goList[goList.Count - 1 - i].GetOrAddComponent<CharaListItem>().data = GetNegativeItemData(i - start);
             image.SetNativeSize();
         }
     }
@@ -187,11 +187,11 @@ public class CharaListNew : MonoBehaviour
             charaId = Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id;
         }
 
-        // Rotates the wheel back by index slots so object number index reaches +x; SetItemDatas
-        // gave it entry index when index is below goList.Count / 2. mTargetAngle is set too, so
-        // Update's easing keeps that angle.
-        int index = -GetIndexByCharaId(charaId);
-        transform.localEulerAngles = new Vector3(0, 0, mDeltaAngle * index);
+        // Refills the wheel from the current character's entry, so object 0 holds it, and turns the
+        // wheel back so object 0 is at +x. mTargetAngle is set too, so Update's easing keeps that
+        // angle.
+        SetItemDatas(GetIndexByCharaId(charaId));
+        transform.localEulerAngles = Vector3.zero;
         mTargetAngle = transform.localEulerAngles;
         // Setting size, highlight and mCurrentItem now means the first UpdateEvent does not report
         // the starting character as a change.
@@ -276,12 +276,13 @@ public class CharaListNew : MonoBehaviour
 
     CharaList.ItemData GetNegativeItemData(int index)
     {
-        // Negative remainders are made positive; 0 gives the last entry, 1 the one before it.
+        // Negative remainders wrap to the end; 0 gives the last entry, 1 the one before it, -1 the
+        // first.
         int i = index % mItemDatas.Count;
 
         if (i < 0)
         {
-            i =-i;
+            i += mItemDatas.Count;
         }
         return mItemDatas[mItemDatas.Count - 1 - i];
     }
@@ -364,9 +365,9 @@ public class CharaListNew : MonoBehaviour
 
             mStartPos = Input.mousePosition;
             mTotalY += pos.y;
-            float deltaSpeed = direct * pos.y * pos.y * Time.deltaTime / 100;
-            // Turns by 3·dy·dt plus direct·dy²·dt/100 degrees; dy = 10 pixels at dt = 0.016 gives
-            // 0.48 + 0.016 = 0.496 degrees.
+            float deltaSpeed = direct * pos.y * Mathf.Abs(pos.y) * Time.deltaTime / 100;
+            // Turns by 3·dy·dt plus direct·dy·|dy|·dt/100 degrees, both in the drag's direction; dy =
+            // 10 pixels at dt = 0.016 gives 0.48 + 0.016 = 0.496 degrees.
             transform.Rotate(new Vector3(0, 0, 1), pos.y * Time.deltaTime * 3 + deltaSpeed);
         }
         else

@@ -43,6 +43,8 @@ public class Download : MonoBehaviour {
 
 	void OnDownloadError(string errorName,string errorMsg)
 	{
-		 
+		ResourcesManager.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "DownloadErrorDlg", "エラー", "通信環境の良いところでお試しください。", () => {
+			GarraRel.DownloadingManager.Download(OnDownloadComplete,OnDownloading,OnDownloadError);
+		});
 	}
 }

@@ -55,7 +55,7 @@ public class ItemPool : MonoBehaviour
         {
             for (int i = 0; i < itemObjs.Count; i++)
             {
-                if (!itemObjs[i].activeInHierarchy)
+                if (!itemObjs[i].activeSelf)
                 {
                     return itemObjs[i];
                 }
@@ -96,7 +96,7 @@ public class ItemPool : MonoBehaviour
     {
         for (int i = 0; i < itemObjs.Count; i++)
         {
-            if (itemObjs[i].activeInHierarchy)
+            if (itemObjs[i].activeSelf)
             {
                 itemObjs[i].SetActive(false);
             }

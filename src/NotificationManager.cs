@@ -67,8 +67,10 @@ public class NotificationManager : SingleMonoBehaviour<NotificationManager>
         {
             using (AndroidJavaObject currentActivity = _plugin1.GetStatic<AndroidJavaObject>("currentActivity"))
             {
-                AndroidJavaObject _java = new AndroidJavaObject("com.sdk.PushPlugin");
-                _java.CallStatic("RemoveNotification",currentActivity,string.Empty);
+                using (AndroidJavaObject _java = new AndroidJavaObject("com.sdk.PushPlugin"))
+                {
+                    _java.CallStatic("RemoveNotification",currentActivity,string.Empty);
+                }
             }
         }
 #endif

@@ -404,7 +404,7 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
             GameObject.Destroy(currentCharacter);
         }
 
-        if(currentCharacterId != -1)
+        if(currentCharacterId != -1 && currentCharacterId != charaId)
         {
             MCharacterCSVStructure ch = CSVManager.Ins.GetCharacter(currentCharacterId);
             if (ch != null)

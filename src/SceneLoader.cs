@@ -58,6 +58,7 @@ public class SceneLoader : SingleMonoBehaviour<SceneLoader>
 
         if (loadingGame)
         {
+            loadingGame = false;
             UIManager.Instance.ShowPanel(UIPanelType.UIStartUpPanel);
         }
 

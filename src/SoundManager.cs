@@ -345,8 +345,8 @@ public class SoundManager : MonoBehaviour
     {
         //セリフアニメーション再生
         AnimController animController = AnimController.GetCurrent();
-        // With an AnimController present it receives the clip, line and onComplete; only the other
-        // branch plays the clip and shows the line here.
+        // With an AnimController present it receives the clip, line and onComplete; otherwise the
+        // clip plays and the line shows here, and onComplete runs when the clip has played.
         if (hasAnim && animController != null)
         {
             animController.PlayAnimation(clip, motion, charaId, serif, onComplete, pan, isOneShot, isImm);
@@ -359,7 +359,17 @@ public class SoundManager : MonoBehaviour
                 SerifViewerSwitch(charaId, serif);
                 Debug.Log(serif);
             }
+            if (onComplete != null)
+            {
+                StartCoroutine(_VoiceComplete(clip.length, onComplete));
+            }
         }
+    }
+
+    IEnumerator _VoiceComplete(float length, UnityAction onComplete)
+    {
+        yield return new WaitForSeconds(length);
+        onComplete();
     }
 
     /// <summary>
@@ -517,6 +527,11 @@ public class SoundManager : MonoBehaviour
     /// <param name="clipList"></param>
     public void PlayMultipleVoice(List<int> clipList, UnityAction<string, string> callBack = null, UnityAction Complete = null)
     {
+        // A sequence still playing is stopped, so only the latest request reads the lists.
+        if (coroutine != null)
+        {
+            StopCoroutine(coroutine);
+        }
         // Earlier contents are dropped, so the lists only ever describe the latest request.
         clips.Clear();
         clipPans.Clear();
@@ -550,6 +565,7 @@ public class SoundManager : MonoBehaviour
                 Api.PlayerPRVoice data = dataList.Find(item => item.id == -clipList[i] );
 
 				audioClip = UnpackedAssetDownloader.Ins.GetDownloadSound(data.detail.resource_code);
+                pan = 0.0f;
 
                 serif = data.detail.serif;
                 motionStr = motionStr = CSVManager.Ins.CharacterMotionDic[data.detail.motion_id].name; 

@@ -42,7 +42,7 @@ public class TouchEffectManager : SingleMonoBehaviour<TouchEffectManager>
             }
             else if (duration < 0.5f)
             {
-                OnClick(Input.GetTouch(0).position);
+                OnClick(Input.mousePosition);
             }
         }
     }

@@ -203,11 +203,14 @@ public class UICharaListPanel : UIBase {
 			{
 				var go = SingleMonoBehaviour<ResourcesManager>.Ins.GetCharacterPrefab(currentCharaId, 1);
                 int id = currentCharaId;
-                if (!go_old)
+                if (!go_old && GameObject.FindGameObjectWithTag("Live2dRoot").transform.childCount > 1)
 				{
 					go_old = GameObject.FindGameObjectWithTag("Live2dRoot").transform.GetChild(1);
 				}
-				go_old.gameObject.SetActive(false);
+				if (go_old)
+				{
+					go_old.gameObject.SetActive(false);
+				}
 				UIManager.Instance.ShowPanel(UIPanelType.UICardCollagePanel,go,go_old,id);
 			}
 		);
@@ -262,7 +265,7 @@ public class UICharaListPanel : UIBase {
 			voicecollageLogic.m_character_id = currentCharaId;
 			voicecollageLogic.complete = (
 				() => {
-					if(!go_old){
+					if(!go_old && GameObject.FindGameObjectWithTag("Live2dRoot").transform.childCount > 1){
 						go_old = GameObject.FindGameObjectWithTag("Live2dRoot").transform.GetChild(1);
 					}
 					if(go_old){

@@ -205,6 +205,7 @@ public class UIGachaResultPanel : UIBase
                     TenTimeGachaContainer.transform.GetChild(a).gameObject.SetActive(false);
                 }
                 mIsDetailPlaying = true;
+                mPrIndex = i;
                 var data = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic[voiceModel.m_voice_id];
 
                 float delay = normalDelay;
@@ -485,6 +486,10 @@ public class UIGachaResultPanel : UIBase
                     mIsDetailPlaying = false;
                 });
             }, 0, false, true, false);
+        }
+        else
+        {
+            btn.onClick.AddListener(() => { mSkip = false; mIsDetailPlaying = false; });
         }
     }
 

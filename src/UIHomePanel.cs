@@ -314,6 +314,7 @@ public class UIHomePanel : UIBase
         if (hideCharacter) {
             AnimController.GetCurrent ().gameObject.SetActive (false);
             btn_model_speaking_mask.gameObject.SetActive (true);
+            btn_model_speaking_mask.onClick.RemoveAllListeners();
             btn_model_speaking_mask.onClick.AddListener(()=>{
                 OnPlayModelSpeaking();
             });

@@ -27,7 +27,7 @@ public class UIManager
     /// </summary>
     public Transform layer_mask;
 
-    private Stack<UIBase> panelStack;
+    private Stack<UIBase> panelStack = new Stack<UIBase>();
 
     /// <summary>
     /// Canvas
@@ -344,7 +344,8 @@ public class UIManager
         Transform shortLoadingObj = canvas.Find("Loading/UILoadingShort");
         if (shortLoadingObj == null)
         {
-            loadingShort = ResourcesManager.Ins.GetUIPrefab("Prefabs/Common/Loading/UILoadingShort");
+            loadingShort = (GameObject)GameObject.Instantiate(ResourcesManager.Ins.GetUIPrefab("Prefabs/Common/Loading/UILoadingShort"));
+            loadingShort.name = "UILoadingShort";
             loadingShort.transform.SetParent(canvas.Find("Loading"), false);
         }
         else

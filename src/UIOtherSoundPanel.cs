@@ -29,9 +29,9 @@ public class UIOtherSoundPanel : UIBase {
         txt_se = transform.Find ("bg_sound/SE/txt_value").GetComponent<Text> ();
         sl_bgm = transform.Find ("bg_sound/BGM/Slider").GetComponent<Slider> ();
         txt_bgm = transform.Find ("bg_sound/BGM/txt_value").GetComponent<Text> ();
-        sl_voice.value = (int)SoundManager.Instance.GetRelativeVoiceVolume () * 5;
-        sl_se.value = (int)SoundManager.Instance.GetRelativeSEVolume () * 5;
-        sl_bgm.value = (int)SoundManager.Instance.GetRelativeBGMVolume () * 5;
+        sl_voice.value = Mathf.RoundToInt(SoundManager.Instance.GetRelativeVoiceVolume () * 5);
+        sl_se.value = Mathf.RoundToInt(SoundManager.Instance.GetRelativeSEVolume () * 5);
+        sl_bgm.value = Mathf.RoundToInt(SoundManager.Instance.GetRelativeBGMVolume () * 5);
 
         txt_voice.text = sl_voice.value.ToString ();
         txt_se.text = sl_se.value.ToString ();

@@ -25,7 +25,12 @@ public class UIPagebatch : MonoBehaviour
 
     void CreateBatchIcon(int _count)
     {
+        foreach (var old in BatchIcon)
+        {
+            Destroy(old.gameObject);
+        }
         BatchIcon = new List<Image>();
+        _batchIndex = 0;
 
         float initPosition = _count % 2 == 1 ? -_iconSpace * Mathf.Floor(_count / 2) : -(_iconSpace / 2 + _iconSpace * ((_count / 2) - 1));
         for (int _i = 0; _i < _count; _i++)

@@ -61,10 +61,14 @@ public class UISpeakingDragItem : MonoBehaviour, IBeginDragHandler, IEndDragHand
 				}
 				else
 				{
-					panel.SelectItem(null);
+					speakingPanel.SelectItem(null);
 					RecoverSpeakingPanel();
 				}
 
+			}
+			else
+			{
+				OnSoundComplete();
 			}
 		}
 		else
@@ -77,7 +81,7 @@ public class UISpeakingDragItem : MonoBehaviour, IBeginDragHandler, IEndDragHand
 	{
 		UISpeakingPanel panel = UIManager.Instance.GetUIPanel<UISpeakingPanel>(UIPanelType.UISpeakingPanel);
 		mCloneTarget.gameObject.SetActive(true);
-		panel.SelectItem(null);
+		speakingPanel.SelectItem(null);
 		RecoverSpeakingPanel();
 		if (panel != null)
 		{

@@ -49,6 +49,7 @@ public class UISpeakingItem : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 		speakingPanel.performItem.gameObject.SetActive(false);
+		transform.DOKill();
 		transform.DOScale(1, scaleDuration);
 
 		btn_speaking.GetComponent<Image>().sprite =sprite;

@@ -174,7 +174,7 @@ public class UISpeakingPanel : UIBase
 			var inAnimation = mSpeakingItems[mCurrentIndex + 1].GetComponent<Animation>();
 			inAnimation[ANIMATION_CLIP_LEFTINSPEAK].speed = mAnimSpeed;
 			inAnimation.Play(ANIMATION_CLIP_LEFTINSPEAK);
-			float time = inAnimation[ANIMATION_CLIP_LEFTOUTSPEAK].length;
+			float time = inAnimation[ANIMATION_CLIP_LEFTINSPEAK].length;
 			Vector2 vector = speakingGrid.GetComponent<RectTransform>().anchoredPosition;
 			speakingGrid.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1080 * (mCurrentIndex), vector.y);
 			mCurrentIndex++;

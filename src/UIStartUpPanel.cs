@@ -82,6 +82,7 @@ public class UIStartUpPanel : UIBase
 		private void SetDebugBtn()
 		{
 				DeleteUserIDBtn.gameObject.SetActive (true);	
+				DeleteUserIDBtn.onClick.RemoveAllListeners ();
 				DeleteUserIDBtn.onClick.AddListener (OnBtnDeleteUserID);
 		}
 
@@ -123,6 +124,8 @@ public class UIStartUpPanel : UIBase
 								FileManager.DeleteFile (PathConstant.CLIENT_SERVER_VERSION_CSV);
 								FileManager.DeleteFile (PathConstant.CLIENT_SERVER_RESOURCE_VERSION_CSV);
 						} catch (Exception) {
+								ResourcesManager.Ins.CreateCommonDialog (Dialog.DialogButtonType.Single, "CacheClearError", "キャッシュクリア", "キャッシュクリアに失敗しました。");
+								return;
 						}
 
 						ResourcesManager.Ins.CreateCommonDialog (Dialog.DialogButtonType.Single, "CacheClearComplete", "キャッシュクリア", "キャッシュクリア完了", () => {

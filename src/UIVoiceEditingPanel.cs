@@ -61,6 +61,7 @@ public class UIVoiceEditingPanel : UIBase
         {
             itemList = new List<Item_VoiceEditing>();
         }
+        itemList.Clear();
 
         for (int i = 0; i < voicecollageList.Count; i++)
         {

@@ -92,8 +92,8 @@ public class HomeTests
             g.Do("click " + Title + "StartBtn");
             Assert.Contains("利用規約", g.WaitFor("UITermsDlg(Clone)"));
             g.Do("click " + Dialogs + "UITermsDlg(Clone)/Frame/OkButton");
-            if (chara == 1) // the wheel's own pointer events: a short drag turns it one entry, up then back down
-                foreach (var dy in new[] { 60, -60 }) { g.Do("drag " + CharaList + "touch_area 0 " + dy); g.Do("wait 0.5"); }
+            if (chara == 1) // the wheel's own pointer events: a fast drag down undoes one up; a short drag turns it one entry, up then back down
+                foreach (var dy in new[] { 600, -600, 60, -60 }) { g.Do("drag " + CharaList + "touch_area 0 " + dy); g.Do("wait 0.5"); }
             else ChooseCharacter(g, chara);
             var wheel = g.Show();
             Assert.Contains("プロデュースするタレントを選んでください。", wheel);

@@ -87,6 +87,20 @@ public class LaunchTests
         finally { S.ResourceDelayMs = 0; }
     }
 
+    // Job 2: a file that fails to download shows the network dialog; its OK downloads again and the launch goes on.
+    [Fact]
+    public void Job2_DownloadError_DialogThenDownloadsAgain()
+    {
+        using var g = new GameRun();
+        Assert.True(Simulation.RunUntil(() => Scene == "Download", 30));
+        var resources = PathConstant.SERVER_DOWNLOAD_PATH;
+        PathConstant.SERVER_DOWNLOAD_PATH = resources + "missing/";
+        Assert.Contains("通信環境の良いところでお試しください。", g.WaitFor("DownloadErrorDlg"));
+        PathConstant.SERVER_DOWNLOAD_PATH = resources;
+        g.Do("click Canvas/layer_dialog/DownloadErrorDlg/Frame/OkButton");
+        Assert.Equal(new[] { "Download", "Game" }, Scenes(() => AtTitle(g)));
+    }
+
     [Fact]
     public void Job3_Title_VersionBlinkingStartAndTheMigrationPasswordCheck()
     {
@@ -221,6 +235,39 @@ public class LaunchTests
             }
             finally { Environment.SetEnvironmentVariable("GAME_OFFLINE", null); S.NextCode = S.NextHttp = S.NextDelayMs = 0; }
         }
+    }
+
+    // Job 8, one request after another at the title: a refused connection shows the network dialog and then the caller's
+    // failure; a reply that comes just before the time-out, while the loading shows, is still taken; after a time-out
+    // the next request (the sign-up) runs its own callbacks.
+    [Fact]
+    public void Job8_RefusedLateAndTimedOutRequests()
+    {
+        using var g = new GameRun();
+        Scenes(() => AtTitle(g));
+        var api = PathConstant.SERVER_PATH;
+        PathConstant.SERVER_PATH = $"http://127.0.0.1:{GameServer.FreePort()}/";
+        SendMigration(g);
+        Assert.Contains("通信環境の良いところでお試しください。", g.WaitFor("ErrorDlg"));
+        PathConstant.SERVER_PATH = api;
+        g.Do("click " + Dialogs + "ErrorDlg/Frame/OkButton");
+        g.WaitFor("引き継ぎ失敗しました。");
+        g.Do("click " + Dialogs + "MigrationDlg/Frame/OkButton");
+        g.Do("click " + Mig + "CloseButton");
+
+        S.NextDelayMs = 9400;
+        SendMigration(g);
+        Assert.DoesNotContain("通信環境の良いところでお試しください。", g.WaitFor("GeneralErrorDlg", 15));
+        g.Do("click " + Dialogs + "GeneralErrorDlg/Frame/OkButton");
+        g.Do("click " + Dialogs + "MigrationDlg/Frame/OkButton");
+        g.Do("click " + Mig + "CloseButton");
+
+        S.NextDelayMs = 11000;
+        SendMigration(g);
+        g.WaitFor("通信環境の良いところでお試しください。", 15);
+        g.Do("click " + Dialogs + "ErrorDlg/Frame/OkButton");
+        g.Do("click " + Mig + "CloseButton");
+        HomeTests.SignUpToHome(g);
     }
 
     // Which files a download fetches: new, changed (hash) or missing on disk; unnamed rows are skipped.

@@ -38,6 +38,13 @@ public class RuleTests : IDisposable
         Assert.Equal("ABc 123あ", "ＡＢｃ　１２３あ".ToHalf());
     }
 
+    // A gacha card's line is cut by its width (a half-width character counts 0.6) and ends in "...".
+    [Fact]
+    public void Rules_OverFormatterDetail_CutsByWidth()
+    {
+        Assert.Equal("abcdefghijklmno...", Utility.OverFormatterDetail("abcdefghijklmnopqrstuvwxyz", 10));
+    }
+
     // Header names the properties; quoted cells keep commas and quotes; blank cells keep defaults; a required column must be there.
     [Fact]
     public void Rules_CsvContext_ReadsByHeader()

@@ -482,8 +482,8 @@ namespace GarraRel
 				return;
 			}
 
-			// Every miss adds a new manager component, even one that only joins an existing
-			// download, and this field keeps only the newest.
+			// Every miss adds a new manager component; one that only joins an existing download is
+			// destroyed again, and this field keeps only the newest.
 			assetBundleDownloaderManager = gameObject.AddComponent<AssetBundleDownloaderManager>();
 			var alreadyDownloading = assetBundleDownloaderManager.CheckIfAlreadyStartDownloading(assetBundleName, 
 			downloadCompleteCallback);
@@ -491,6 +491,7 @@ namespace GarraRel
 			// The manager that started this download will invoke the callback when it finishes.
 			if (alreadyDownloading)
 			{
+				Destroy(assetBundleDownloaderManager);
 				return;
 			}
 

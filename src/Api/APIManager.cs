@@ -47,8 +47,8 @@ namespace Api
         /// </summary>
         float time;
         /// <summary>
-        /// True from request creation until the response and the loading delay are done, and the
-        /// timeout only fires while it is true.
+        /// True from request creation until the response arrives, and the timeout only fires while
+        /// it is true.
         /// </summary>
         bool isLoading;
         /// <summary>
@@ -153,6 +153,9 @@ namespace Api
                     request.Dispose();
                     isLoading = false;
                     isSending = false;
+                    // The aborted request's callbacks are dropped, so the next request can set its own.
+                    comp = null;
+                    err = null;
                     // Hides the overlay only if Send showed it.
                     if (loadingOn)
                     {
@@ -181,7 +184,9 @@ namespace Api
             isSending = true;
             // The full URL is PathConstant.SERVER_PATH plus a relative path such as gacha/list,
             // and ApiStatusError can change SERVER_PATH for later requests.
-            request = new UnityWebRequest(PathConstant.SERVER_PATH + apiPath, "POST");
+            // The local copy keeps this coroutine on its own request when another Send starts during
+            // the loading delay; the field lets Update abort the newest one.
+            var request = this.request = new UnityWebRequest(PathConstant.SERVER_PATH + apiPath, "POST");
             var uH = new UploadHandlerRaw(byteArray);
             uH.contentType = "application/json";
             request.uploadHandler = uH;
@@ -198,6 +203,8 @@ namespace Api
             // after, so a new send can begin even during the loading delay below.
             yield return request.Send();
             isSending = false;
+            // 通信完了
+            isLoading = false;
 
             // ローディング解除
             if (loadingOn)
@@ -207,10 +214,8 @@ namespace Api
                 loadingOn = false;
             }
 
-            // 通信完了
-            isLoading = false;
-            // A transport error, meaning a non-empty request.error, shows nothing and calls
-            // neither callback, but both are still cleared at the end.
+            // A transport error, meaning a non-empty request.error, shows the network dialog and
+            // hands the error to the error callback once it is confirmed.
             if (request.isDone)
             {
                 // エラーが存在しない場合
@@ -249,11 +254,24 @@ namespace Api
                         HttpStatusError((int)request.responseCode);
                     }
                 }
+                else
+                {
+                    var onError = err;
+                    var message = request.error;
+                    ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "ErrorDlg", "エラー", "通信環境の良いところでお試しください。", () =>
+                    {
+                        if (onError != null)
+                        {
+                            onError(message);
+                        }
+                    });
+                }
             }
             // Clearing both lets the next caller set fresh callbacks through the
             // first-assignment-wins setters.
             comp = null;
             err = null;
+            request.Dispose();
         }
 
         // 新規パースはJsonUtilityを使用

@@ -86,7 +86,7 @@ namespace System
                 }
                 else
                 {
-                    return sb.ToString().Substring(0, limit - 1) + "...";
+                    return sb.ToString().Substring(0, sb.Length - 1) + "...";
                 }
             }
 

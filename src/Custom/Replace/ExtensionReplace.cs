@@ -74,7 +74,7 @@ namespace Custom.Replace
 			}
 
 			string replaceWord = string.Empty;
-			if (!string.IsNullOrEmpty(j.separator.ToString()))
+			if (j.separator != default(char))
 			{
 				string[] deleteKeys = j.key.Split(j.separator);
 				for (int i = 0; i < deleteKeys.Length; i++)
@@ -109,7 +109,7 @@ namespace Custom.Replace
 			string preWord, postWord;
 
 			// 区切り文字あり & 強制置き換えモード
-			if (!string.IsNullOrEmpty(j.separator.ToString()) && j.is_force_replace)
+			if (j.separator != default(char) && j.is_force_replace)
 			{
 				string[] preKeys = j.key.Split(j.separator);
 				string[] postKeys = j.value.Split(j.separator);
@@ -157,7 +157,7 @@ namespace Custom.Replace
 		/// <returns></returns>
 		public static string ToHalf(this string self, int id = 0)
 		{
-			string replaceString = ToForceReplace(self);
+			string replaceString = ToForceReplace(self, id);
 			List<ReplaceClass> ReplaceData = id < 0 ? ReplaceList : ReplaceList.Where(w => w.id == id).ToList();
 			foreach (ReplaceClass data in ReplaceData)
 			{
@@ -173,7 +173,7 @@ namespace Custom.Replace
 		/// <returns></returns>
 		public static string ToFull(this string self, int id = 0)
 		{
-			string replaceString = ToForceReplace(self);
+			string replaceString = ToForceReplace(self, id);
 			List<ReplaceClass> ReplaceData = id < 0 ? ReplaceList : ReplaceList.Where(w => w.id == id).ToList();
 			foreach (ReplaceClass data in ReplaceData)
 			{
