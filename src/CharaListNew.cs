@@ -37,9 +37,8 @@ public class CharaListNew : MonoBehaviour
     public void Init(List<CharaList.ItemData> itemDatas)
     {
         mItemDatas = itemDatas;
-        SetItemDatas();
-        // Integer division gives exactly 15 degrees per slot, and SetCurrentCharaData needs this
-        // before it runs.
+        // Integer division gives exactly 15 degrees per slot, and SetCurrentCharaData, which also
+        // fills the wheel, needs this before it runs.
         mDeltaAngle = 360 / 24;
         SetCurrentCharaData();
 
@@ -79,7 +78,7 @@ public class CharaListNew : MonoBehaviour
     /// <summary>
     /// アイテムデータ反映
     /// </summary>
-    void SetItemDatas(int start = 0)
+    void SetItemDatas(int start)
     {
         // The first half of the wheel gets entries start, start+1…; the second half, counted back
         // from the last object, gets the entry before start, then the one before that, so entries

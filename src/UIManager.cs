@@ -119,7 +119,7 @@ public class UIManager
     {
         get
         {
-            if (panelStack != null && panelStack.Count > 0)
+            if (panelStack.Count > 0)
             {
                 return panelStack.Peek().gameObject;
             }
@@ -213,10 +213,6 @@ public class UIManager
     /// <param name="args">引数</param>
     public void ShowPanel(UIPanelType panelType, params object[] args)
     {
-        if (panelStack == null)
-        {
-            panelStack = new Stack<UIBase>();
-        }
         if (panelStack.Count > 0)//有打开了UI界面
         {
             UIBase topPanel = panelStack.Peek();
@@ -238,10 +234,6 @@ public class UIManager
     /// </summary>
     public void HidePanel()
     {
-        if (panelStack == null)
-        {
-            panelStack = new Stack<UIBase>();
-        }
         UIBase topPanel = panelStack.Pop();
         topPanel.Exit();
 
