@@ -120,14 +120,14 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
     {
         string realPath = path + "/" + audioName;
 
-        AudioClip audiojson = Resources.Load(realPath, typeof(AudioClip)) as AudioClip;
+        AudioClip audioClip = Resources.Load(realPath, typeof(AudioClip)) as AudioClip;
 
-        if (audiojson == null)
+        if (audioClip == null)
         {
             return null;
         }
         else
-            return audiojson;
+            return audioClip;
     }
 
     /// <summary>
@@ -322,38 +322,38 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
         go.transform.localScale = Vector3.one * 10f;
         go.transform.localEulerAngles = Vector3.zero;
 
-        float posyy;
+        float posY;
         if (charaId == 1 || charaId == 3 || charaId == 5)
         {
-            posyy = -2.3f;
+            posY = -2.3f;
         }
         else if (charaId == 2)
         {
-            posyy = -2f;
+            posY = -2f;
         }
         else if (charaId == 4)
         {
-            posyy = -2.6f;
+            posY = -2.6f;
         }
         else if (charaId == 6 || charaId == 8)
         {
-            posyy = -2.5f;
+            posY = -2.5f;
         }
         else if (charaId == 9 || charaId == 10)
         {
-            posyy = -2.8f;
+            posY = -2.8f;
         }
         else if (charaId == 7)
         {
-            posyy = -3.1f;
+            posY = -3.1f;
         }
         else
         {
-            posyy = -1f;
+            posY = -1f;
         }
-        if (go && posyy != -1f)
+        if (go && posY != -1f)
         {
-            go.transform.localPosition = new Vector3(0, posyy, 90);
+            go.transform.localPosition = new Vector3(0, posY, 90);
         }
     }
 
@@ -394,8 +394,8 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
         {
             return currentCharacter;
         }
-        Transform charctorBase = GameObject.FindGameObjectWithTag("Live2dRoot").transform;
-        var currentCharacterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), charctorBase)as GameObject;
+        Transform characterBase = GameObject.FindGameObjectWithTag("Live2dRoot").transform;
+        var currentCharacterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), characterBase)as GameObject;
 
         SetCharacterPositionAndScale(currentCharacterTemp, charaId, panel_name);
 
@@ -432,8 +432,8 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
     }
     public GameObject GetCharacterPrefab(int charaId, int sortLayer = 1)
     {
-        Transform charctorBase = GameObject.FindGameObjectWithTag("Live2dRoot").transform;
-        GameObject characterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), charctorBase) as GameObject;
+        Transform characterBase = GameObject.FindGameObjectWithTag("Live2dRoot").transform;
+        GameObject characterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), characterBase) as GameObject;
 
         SetCharacter(charaId, characterTemp);
 

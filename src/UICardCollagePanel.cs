@@ -101,15 +101,15 @@ public class UICardCollagePanel : UIBase
         if (AnimController.GetCurrent().isPlaying)
         {
             AnimController.StopCurrentAnimationWithVoice();
-            AnimController.GetCurrent().onAnimationCompete = OnAnimationStoped;
+            AnimController.GetCurrent().onAnimationCompete = OnAnimationStopped;
         }
         else
         {
-            OnAnimationStoped();
+            OnAnimationStopped();
         }
     }
 
-    void OnAnimationStoped()
+    void OnAnimationStopped()
     {
         SR.DOLocalMoveY(-105, 0.5f).OnComplete(()=> {
             // The back handler is registered again only once the slide finishes.
@@ -202,13 +202,13 @@ public class UICardCollagePanel : UIBase
         // Maps each voice id with is_collection 1 to an unlocked flag. Category 0 is always
         // unlocked; any other category is unlocked only if the player's voice_list contains that
         // id as m_voice_id. A repeated id in voiceList makes Add throw.
-        var dics = new Dictionary<int, bool>();
+        var unlockedByVoiceId = new Dictionary<int, bool>();
         for (int i = 0; i < voiceList.Count; i++)
         {
             if (voiceList[i].is_collection == 1) // show it in collection
             {         
                 if (voiceList[i].category == 0)
-                    dics.Add(voiceList[i].id, true);
+                    unlockedByVoiceId.Add(voiceList[i].id, true);
                 else
                 {
                     bool isFind = false;
@@ -222,26 +222,26 @@ public class UICardCollagePanel : UIBase
                     }
                     if (isFind)
                     {
-                        dics.Add(voiceList[i].id, true);
+                        unlockedByVoiceId.Add(voiceList[i].id, true);
                     }
                     else
                     {
-                        dics.Add(voiceList[i].id, false);
+                        unlockedByVoiceId.Add(voiceList[i].id, false);
                     }
                 }
             }
         }
 
         var wc_count = 0;
-        foreach (var pair in dics)
+        foreach (var pair in unlockedByVoiceId)
         {
             if (pair.Value) wc_count++;
         }
-        var lc_count = dics.Count - (wc_count);
+        var lc_count = unlockedByVoiceId.Count - (wc_count);
         // Example: ids 3 (category 0), 5 (category 2, owned) and 7 (category 2, not owned) give
         // cards for 3 and 5 and a placeholder showing 7's collection_number. VoiceDic must contain
         // every id, or the lookup throws.
-        foreach (var pair in dics)
+        foreach (var pair in unlockedByVoiceId)
         {
             if (pair.Value)
             {
@@ -249,8 +249,8 @@ public class UICardCollagePanel : UIBase
                 AddItem(v);
             } else
             {
-                MVoiceCSVStructure no = VoiceDic[pair.Key];
-                string num = no.collection_number.ToString();
+                MVoiceCSVStructure lockedVoice = VoiceDic[pair.Key];
+                string num = lockedVoice.collection_number.ToString();
                 AddItemNo(num);
             }
         }

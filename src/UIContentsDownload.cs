@@ -15,7 +15,7 @@ public class UIContentsDownload : MonoBehaviour {
     List<MCharacterCSVStructure> characterInfoList;
     
     UIScrollViewController _uiScrollViewController;
-    List<UICharacterContent> _charactorContent = new List<UICharacterContent>();
+    List<UICharacterContent> _characterContent = new List<UICharacterContent>();
     Vector2 _charaContentSize = Vector2.zero;
     int _defaultCharacterIndex;
     float _animationTime = 0.3f;
@@ -66,8 +66,8 @@ public class UIContentsDownload : MonoBehaviour {
 
         if (_charaContentSize == Vector2.zero)
             _charaContentSize = _charaCon.GetComponent<RectTransform>().sizeDelta;
-        _charaCon.transform.localPosition = new Vector3(_charactorContent.Count * _charaContentSize.x, 0, 0);
-        _charactorContent.Add(_charaCon);
+        _charaCon.transform.localPosition = new Vector3(_characterContent.Count * _charaContentSize.x, 0, 0);
+        _characterContent.Add(_charaCon);
     }
 
     void MoveContents(UnityEngine.EventSystems.PointerEventData _event)
@@ -76,10 +76,10 @@ public class UIContentsDownload : MonoBehaviour {
 
         bool beyondThreshold = Mathf.Abs(_event.pressPosition.x - _event.position.x) > 100;
         bool swipeLeft = _event.pressPosition.x - _event.position.x > 0;
-        float anitionPosition = _uiScrollViewController.OffSetPosition.x - _charaContentSize.x / 2;
+        float animationPosition = _uiScrollViewController.OffSetPosition.x - _charaContentSize.x / 2;
 
-        anitionPosition += beyondThreshold ? (swipeLeft ? -_charaContentSize.x : _charaContentSize.x) : 0;
-        Tweener DOLocalmove = PageScrollRect.content.DOLocalMoveX(anitionPosition, _animationTime);
+        animationPosition += beyondThreshold ? (swipeLeft ? -_charaContentSize.x : _charaContentSize.x) : 0;
+        Tweener DOLocalmove = PageScrollRect.content.DOLocalMoveX(animationPosition, _animationTime);
 
         int _mainCharacterIndex = N_Remainder(PageBatch.BatchIndex + (beyondThreshold ? (swipeLeft ? 1 : -1) : 0), characterImagesList.Count);
 
@@ -99,9 +99,9 @@ public class UIContentsDownload : MonoBehaviour {
 
     void RefreshCharacter(int _index)
     {
-        _SetCharacterData(_charactorContent[0], N_Remainder(_index - 1, characterImagesList.Count));
-        _SetCharacterData(_charactorContent[1], N_Remainder(_index, characterImagesList.Count));
-        _SetCharacterData(_charactorContent[2], N_Remainder(_index + 1, characterImagesList.Count));
+        _SetCharacterData(_characterContent[0], N_Remainder(_index - 1, characterImagesList.Count));
+        _SetCharacterData(_characterContent[1], N_Remainder(_index, characterImagesList.Count));
+        _SetCharacterData(_characterContent[2], N_Remainder(_index + 1, characterImagesList.Count));
     }
 
     void _SetCharacterData(UICharacterContent _charaCon, int _index)
@@ -115,9 +115,9 @@ public class UIContentsDownload : MonoBehaviour {
         _charaCon.transform.SetParent(PageScrollRect.content, false);
     }
 
-    int N_Remainder(int _self, int quotient)
+    int N_Remainder(int _self, int divisor)
     {
-        int _mod = _self % quotient;
-        return (_mod < 0) ? quotient + _mod : _mod;
+        int _mod = _self % divisor;
+        return (_mod < 0) ? divisor + _mod : _mod;
     }
 }

@@ -50,11 +50,11 @@ public class UIDebugMenuDetail : UIBaseDialog {
 
     void CreateCell(string title,UnityEngine.Events.UnityAction action)
     {
-        var obj = GetPrefabsCell();
-        obj.transform.SetAsLastSibling();
-        obj.SetActive(true);
-        obj.GetComponentInChildren<Text>().text = title;
-        obj.GetComponent<Button>().onClick.AddListener( action );
+        var cell = GetPrefabsCell();
+        cell.transform.SetAsLastSibling();
+        cell.SetActive(true);
+        cell.GetComponentInChildren<Text>().text = title;
+        cell.GetComponent<Button>().onClick.AddListener( action );
     }
 
     /* ------------------ click action ------------------ */

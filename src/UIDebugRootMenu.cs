@@ -21,10 +21,10 @@ public class UIDebugRootMenu : UIBaseDialog {
 
     void CreateCell(string title,UnityEngine.Events.UnityAction action)
     {
-        var obj = Instantiate(item, scrollRect.content);
-        obj.GetComponentInChildren<Text>().text = title;
-        obj.SetActive(true);
-        obj.GetComponent<Button>().onClick.AddListener( action );
+        var cell = Instantiate(item, scrollRect.content);
+        cell.GetComponentInChildren<Text>().text = title;
+        cell.SetActive(true);
+        cell.GetComponent<Button>().onClick.AddListener( action );
     }
 
     void OnClickCell(UISoundDebugType type)
