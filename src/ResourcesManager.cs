@@ -52,7 +52,7 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
 
     public GameObject GetPrefab(string path)
     {
-        var go = (GameObject)GameObject.Instantiate(LoadPrefab(path));
+        var go = GameObject.Instantiate(LoadPrefab(path));
         go.name = path;
         return go;
     }
@@ -395,7 +395,7 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
             return currentCharacter;
         }
         Transform characterBase = GameObject.FindGameObjectWithTag("Live2dRoot").transform;
-        var currentCharacterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), characterBase)as GameObject;
+        var currentCharacterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), characterBase);
 
         SetCharacterPositionAndScale(currentCharacterTemp, charaId, panel_name);
 
@@ -433,7 +433,7 @@ public class ResourcesManager : SingleMonoBehaviour<ResourcesManager>
     public GameObject GetCharacterPrefab(int charaId, int sortLayer = 1)
     {
         Transform characterBase = GameObject.FindGameObjectWithTag("Live2dRoot").transform;
-        GameObject characterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), characterBase) as GameObject;
+        GameObject characterTemp = GameObject.Instantiate(GetCharacterPrefabById(charaId), characterBase);
 
         SetCharacter(charaId, characterTemp);
 

@@ -568,7 +568,7 @@ public class SoundManager : MonoBehaviour
                 pan = 0.0f;
 
                 serif = data.detail.serif;
-                motionStr = motionStr = CSVManager.Ins.CharacterMotionDic[data.detail.motion_id].name; 
+                motionStr = CSVManager.Ins.CharacterMotionDic[data.detail.motion_id].name; 
                 characterId = data.m_character_id;
             }
             else

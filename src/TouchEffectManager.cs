@@ -70,7 +70,7 @@ public class TouchEffectManager : SingleMonoBehaviour<TouchEffectManager>
         CanvasScaler cs = CommonController.UICanvas.GetComponent<CanvasScaler>();
         RectTransform swipe = go.GetComponent<RectTransform>();
         float fScale = 0;
-        fScale = (float)cs.referenceResolution.y / (float)Screen.height;
+        fScale = cs.referenceResolution.y / Screen.height;
         Vector3 vScreenPos = Input.mousePosition;
         vScreenPos = new Vector3(vScreenPos.x - Screen.width / 2.0f, vScreenPos.y - Screen.height / 2.0f, 0) * fScale;
         swipe.anchoredPosition3D = vScreenPos;
@@ -110,7 +110,7 @@ public class TouchEffectManager : SingleMonoBehaviour<TouchEffectManager>
         
         CanvasScaler cs = CommonController.UICanvas.GetComponent<CanvasScaler>();
         float fScale = 0;
-        fScale = (float)cs.referenceResolution.y / (float)Screen.height;
+        fScale = cs.referenceResolution.y / Screen.height;
         pos = new Vector3(pos.x - Screen.width / 2.0f, pos.y - Screen.height / 2.0f, 0) * fScale;
         go.GetComponent<RectTransform>().anchoredPosition3D = pos;
         go.SetActive(true);

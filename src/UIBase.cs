@@ -119,8 +119,6 @@ public abstract class UIBase : MonoBehaviour
             var thisType = this.GetType().ToString();
             if (thisType == "UIVoiceEditingAddPanel")
             {
-                var ui = UIManager.Instance.GetUIPanel(UIPanelType.UIVoiceEditingAddPanel) as UIVoiceEditingAddPanel;
-
             }
 
         }

@@ -179,7 +179,6 @@ public class UICardCollagePanel : UIBase
 
     void HandlePR()
     {
-        int prCount = 0;
         if (pr_voice_list.Count > 0)
         {
             for (int i = 0; i < pr_voice_list.Count; i++)
@@ -190,7 +189,6 @@ public class UICardCollagePanel : UIBase
                 if (pr_voice_list[i].is_used)
                 {
                     AddItemPR(pr_voice_list[i]);
-                    prCount ++;
                 }
             }
 
@@ -232,12 +230,6 @@ public class UICardCollagePanel : UIBase
             }
         }
 
-        var wc_count = 0;
-        foreach (var pair in unlockedByVoiceId)
-        {
-            if (pair.Value) wc_count++;
-        }
-        var lc_count = unlockedByVoiceId.Count - (wc_count);
         // Example: ids 3 (category 0), 5 (category 2, owned) and 7 (category 2, not owned) give
         // cards for 3 and 5 and a placeholder showing 7's collection_number. VoiceDic must contain
         // every id, or the lookup throws.

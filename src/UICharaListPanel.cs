@@ -44,7 +44,6 @@ public class UICharaListPanel : UIBase {
 			};
 			mCharaList.onValueChange = (CharaListItem item) => {
 				currentCharaId = item.data.charaId;
-				var texTp = img_chara.sprite;
 				img_chara.sprite = null;
 				img_chara.sprite = item.data.body;;
 				img_chara.SetNativeSize();
