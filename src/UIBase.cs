@@ -91,7 +91,7 @@ public abstract class UIBase : MonoBehaviour
 
     protected void PlayDownAnimtionAndHide()
     {
-        transform_Cache.DOLocalMove(new Vector3(0, 0 - 1920, 0), 0.3f, false).OnComplete(() =>
+        transform_Cache.DOLocalMove(new Vector3(0, -1920, 0), 0.3f, false).OnComplete(() =>
         {
             HideThisPanel();
         });
@@ -100,7 +100,7 @@ public abstract class UIBase : MonoBehaviour
 
     protected void PlayDownAnimtionAndDestroy()
     {
-        transform_Cache.DOLocalMove(new Vector3(0, 0 - 1920, 0), 0.3f, false).OnComplete(() =>
+        transform_Cache.DOLocalMove(new Vector3(0, -1920, 0), 0.3f, false).OnComplete(() =>
         {
             DestroyThisPanel();
         });

@@ -98,7 +98,7 @@ public class UICharaListPanel : UIBase {
 
 			ToggleSetButton(currentCharaId);
 			SoundManager.Instance.PlaySE(SoundSE.SE05.ToString());
-			var voice = SingleMonoBehaviour<CSVManager>.Ins.GetVoiceByCondition(charaId, 4);
+			var voice = SingleMonoBehaviour<CSVManager>.Ins.GetVoiceByCondition(charaId, ConditionConstants.CHARACTER_LIST_VIEW);
 			if (voice != null)
 			{
 				SoundManager.Instance.PlayVoice(voice.id);
@@ -286,7 +286,7 @@ public class UICharaListPanel : UIBase {
 
 				characterLogic.complete = (
 					()=>{
-						var voice = SingleMonoBehaviour<CSVManager>.Ins.GetVoiceByCondition(currentCharaId, 5);
+						var voice = SingleMonoBehaviour<CSVManager>.Ins.GetVoiceByCondition(currentCharaId, ConditionConstants.CHARACTER_LIST_SELECT);
 						if (voice != null)
 						{
 							SoundManager.Instance.PlayVoice(voice.id);
