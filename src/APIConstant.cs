@@ -4,7 +4,7 @@
 /// PREFIX is a separate "api/" segment; the endpoint strings do not include it. Error codes fall
 /// into groups: the 1000s describe the player's account, the 2000s maintenance, outdated app or
 /// resource versions, review and API-token problems, and the 3000s server restart states.
-/// RESPONCE_CODE_IS_OK is 200, the success value. All members are constants and no logic lives
+/// RESPONSE_CODE_IS_OK is 200, the success value. All members are constants and no logic lives
 /// here.
 /// </summary>
 public class APIConstant
@@ -143,6 +143,6 @@ public class APIConstant
 	/// <summary>
 	/// リクエストの結果（200:OK）
 	/// </summary>
-	public const int RESPONCE_CODE_IS_OK = 200;
+	public const int RESPONSE_CODE_IS_OK = 200;
 
 }

@@ -40,13 +40,13 @@ namespace System
             return startTime.AddSeconds(timestamp).ToString(mask);
         }
 
-        private const string BiRTH_DAY_FORMAT = "{0}/{1}/{2}";
+        private const string BIRTH_DAY_FORMAT = "{0}/{1}/{2}";
         /// <summary>
         /// 年月日のパディングを行い、スラッシュでつないで表示する
         /// </summary>
         public static string BirthDayFormatter(string y, string m, string d)
         {
-            return string.Format(BiRTH_DAY_FORMAT, y.PadLeft(4, '0'), m.PadLeft(2, '0'), d.PadLeft(2, '0'));
+            return string.Format(BIRTH_DAY_FORMAT, y.PadLeft(4, '0'), m.PadLeft(2, '0'), d.PadLeft(2, '0'));
         }
 
         //--------------------------------------------------

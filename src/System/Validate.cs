@@ -16,7 +16,7 @@ namespace System
 		private const string PASS_TITLE = "パスワード";
 		private const string NAME_TITLE = "マネージャー名";
 		private const string TIME_TITLE = "日付";
-		private const string SELIF_TITLE = "セリフ";
+		private const string SERIF_TITLE = "セリフ";
 		private const string DETAIL_PRODUCTION_TITLE = "詳細演出";
 		private const string VOICE_COLLAGE_NAME = "ボイコラ名";
 
@@ -52,20 +52,20 @@ namespace System
 		/// パスワード関連のバリデート
 		/// 6文字以上12文字以内
 		/// </summary>
-		public static bool PassWord(string _newPass, string _newPass_reentry, string _old_passward = null, Action errorAction = null)
+		public static bool PassWord(string _newPass, string _newPass_reentry, string _old_password = null, Action errorAction = null)
 		{
 			_errorAction = errorAction;
-			if(_old_passward != null)
+			if(_old_password != null)
 			{
 				//古いパスワードのバリデーション
-				if(!PassWord(_old_passward, errorAction)) return false;
+				if(!PassWord(_old_password, errorAction)) return false;
 			}
 
 			//新しいパスワードのバリデーション
 			if(!PassWord(_newPass, errorAction)) return false;
 
 			//古いパスワードが設定してある場合
-			if (_old_passward != null && _old_passward == _newPass)
+			if (_old_password != null && _old_password == _newPass)
 			{
 				ValidateErrorDialog("パスワードが変更されていません。");
 				return false;
@@ -102,7 +102,7 @@ namespace System
 		public static bool PRVoiceSerif(string _word, Action errorAction = null)
 		{
 			_errorAction = errorAction;
-			if(!CommonValidate(SELIF_TITLE, _word, 1, 50, errorAction)) return false;
+			if(!CommonValidate(SERIF_TITLE, _word, 1, 50, errorAction)) return false;
 			return true;
 		}
 

@@ -34,7 +34,7 @@ namespace TALRORA
         /// <summary>
         /// お気に入りキャラクター変更
         /// </summary>
-        private const string _FAV_CHARACTOR = "ADJUST_EVENT_TOKEN_FAV_CHARACTER"; //ChangeFavCharacter
+        private const string _FAV_CHARACTER = "ADJUST_EVENT_TOKEN_FAV_CHARACTER"; //ChangeFavCharacter
 
         /// <summary>
         /// 課金
@@ -69,7 +69,7 @@ namespace TALRORA
         /// <summary>
         /// アドジャストが使うプレイヤーのログントークン
         /// </summary>
-        private const string _PLAYR_ADJUST_LOGIN_KEY = "adjust-today-first-login-time";
+        private const string _PLAYER_ADJUST_LOGIN_KEY = "adjust-today-first-login-time";
 
         /// <summary>
         /// Day-resolution format for the stored login date, so any two timestamps on the same
@@ -129,7 +129,7 @@ namespace TALRORA
                 return;
             }
 
-            AdjustEvent _adjustTrackEvent = new AdjustEvent(_FAV_CHARACTOR);
+            AdjustEvent _adjustTrackEvent = new AdjustEvent(_FAV_CHARACTER);
             // Sent under change_main_character, whereas ClearTutorial sends the same kind of ID as
             // first_main_character.
             _adjustTrackEvent.addCallbackParameter("change_main_character", _character_id);
@@ -148,10 +148,10 @@ namespace TALRORA
 
             // The same-day check compares these formatted strings, not raw timestamps, so calls at
             // any time within one day yield the same value.
-            string _recordedddate = System.Utility.StringFormatFromTimeStamp(NowTimeStamp, _dateformat);
+            string _recordedDate = System.Utility.StringFormatFromTimeStamp(NowTimeStamp, _dateformat);
 
             //比較
-            if (_recordedddate == PlayerPrefs.GetString(_PLAYR_ADJUST_LOGIN_KEY))
+            if (_recordedDate == PlayerPrefs.GetString(_PLAYER_ADJUST_LOGIN_KEY))
             {
                 //同じならリモートに送らない
                 return;
@@ -160,7 +160,7 @@ namespace TALRORA
             // The date is saved before the event is sent, so a later call on the same date returns
             // early even if sending failed; a different date string passes the check and
             // overwrites it.
-            PlayerPrefs.SetString(_PLAYR_ADJUST_LOGIN_KEY, _recordedddate);
+            PlayerPrefs.SetString(_PLAYER_ADJUST_LOGIN_KEY, _recordedDate);
 
             AdjustEvent _adjustTrackEvent = new AdjustEvent(_TODAY_FIRST_LOGIN);
             _adjustTrackEvent.addCallbackParameter("talrora_app_id", Userid);
@@ -174,7 +174,7 @@ namespace TALRORA
         {
             // Removing the stored date makes the next TodayFirstLogin send its event even if one
             // was already sent for that date.
-            PlayerPrefs.DeleteKey(_PLAYR_ADJUST_LOGIN_KEY);
+            PlayerPrefs.DeleteKey(_PLAYER_ADJUST_LOGIN_KEY);
         }
 
         /// <summary>
