@@ -360,7 +360,7 @@ public class AnimController : MonoBehaviour
             if (distanceX * distanceX + distanceY * distanceY > 150f * 150f)
             {
                 mIsPointerHandled = true;
-                bool hit = mRaycastHitDisplay.DoRaycastHuadong();
+                bool hit = mRaycastHitDisplay.DoRaycastSwipe();
                 if (hit)
                 {
                     OnSwipeSuccess();
@@ -688,12 +688,12 @@ public class AnimController : MonoBehaviour
             {
                 mSampleList.RemoveAt(0);
             }
-            float max = 0;
+            float sum = 0;
             for(int i = 0; i < mSampleList.Count; i++)
             {
-                max += mSampleList[i];
+                sum += mSampleList[i];
             }
-            float value = max / mSampleList.Count;
+            float value = sum / mSampleList.Count;
 
             if(!mIsMouthOpenClosePlaying && value > 0.9f)
             {
@@ -732,7 +732,7 @@ public class AnimController : MonoBehaviour
     {
         float t = 0f;
         float duration = UnityEngine.Random.Range(mMinBlink, mMaxBlink);
-        bool isTwise = UnityEngine.Random.Range(0, 10) == 0 ? true : false;
+        bool isTwice = UnityEngine.Random.Range(0, 10) == 0 ? true : false;
         ResetNextBlinkTime();
         while (t < Mathf.PI / 2)
         {
@@ -742,7 +742,7 @@ public class AnimController : MonoBehaviour
         }
         mEyeOpen = 1f;
         yield return null;
-        if (isTwise)
+        if (isTwice)
         {
             yield return null;
             t = 0f;

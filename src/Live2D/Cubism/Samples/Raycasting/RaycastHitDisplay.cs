@@ -57,7 +57,7 @@ namespace Live2D.Cubism.Samples.Raycasting
             }
             return true;
         }
-        public bool DoRaycastHuadong() {
+        public bool DoRaycastSwipe() {
             if (IsPointAtCharacter()) {
                 return true;
             }
