@@ -67,7 +67,7 @@ public class UIGachaGiftDlg : UIBase
     {
         yield return null;
 
-        var voiceData = SingleMonoBehaviour<CSVManager>.Ins.GetRandomCharaVoiceByCondition(33);
+        var voiceData = SingleMonoBehaviour<CSVManager>.Ins.GetRandomCharaVoiceByCondition(ConditionConstants.GACHA_GIFT_GET);
         if(voiceData != null)
             SoundManager.Instance.PlayVoice(voiceData.id, null, 0f, false, true, true);
 

@@ -475,7 +475,7 @@ public class UIGachaResultPanel : UIBase
         }
 
         yield return new WaitForSeconds(4.0f);
-        var voiceData = SingleMonoBehaviour<CSVManager>.Ins.GetVoiceByCondition(charaId, 34);
+        var voiceData = SingleMonoBehaviour<CSVManager>.Ins.GetVoiceByCondition(charaId, ConditionConstants.GACHA_PR_GET);
         if (voiceData != null)
         {
             SoundManager.Instance.PlayVoice(voiceData.id, () =>

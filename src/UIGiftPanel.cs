@@ -129,16 +129,16 @@ public class UIGiftPanel : UIBase
                 switch (id)
                 {
                     case 1:
-                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 27);
+                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.GIFT_1);
                         break;
                     case 2:
-                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 28);
+                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.GIFT_2);
                         break;
                     case 3:
-                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 29);
+                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.GIFT_3);
                         break;
                     case 4:
-                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 30);
+                        voiceList = SingleMonoBehaviour<CSVManager>.Ins.GetVoicesByCondition(Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.GIFT_4);
                         break;
                 }
 

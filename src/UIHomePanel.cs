@@ -187,7 +187,7 @@ public class UIHomePanel : UIBase
         for (int i = 0; i < Api.Model.GetInstance.API_INFO.model_speaking.Count; i++) {
             var voice = SingleMonoBehaviour<CSVManager>.Ins.GetVoice (Api.Model.GetInstance.API_INFO.model_speaking [i].m_voice_id);
             if (voice != null){
-                if (voice.m_voice_play_condition_id == 23 || voice.m_voice_play_condition_id == 24){
+                if (voice.m_voice_play_condition_id == ConditionConstants.NOT_LOGIN_7_DAYS || voice.m_voice_play_condition_id == ConditionConstants.NOT_LOGIN_14_DAYS){
                     ret = true;
                     break;
                 }
@@ -304,7 +304,7 @@ public class UIHomePanel : UIBase
         for (int i = 0; i < mSpeakingList.Count; i++) {
             var voice = SingleMonoBehaviour<CSVManager>.Ins.GetVoice (mSpeakingList [i].m_voice_id);
             if (voice != null){
-                if (voice.m_voice_play_condition_id == 23 || voice.m_voice_play_condition_id == 24){
+                if (voice.m_voice_play_condition_id == ConditionConstants.NOT_LOGIN_7_DAYS || voice.m_voice_play_condition_id == ConditionConstants.NOT_LOGIN_14_DAYS){
                     hideCharacter = true;
                     break;
                 }
