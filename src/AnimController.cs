@@ -582,20 +582,17 @@ public class AnimController : MonoBehaviour
     private string GetStateInFullName(string stateName)
     {
         string name = GetStateFullName(stateName);
-        string result = string.Format("{0}{1}", name, "_in");
-        return result;
+        return string.Format("{0}{1}", name, "_in");
     }
     private string GetStateActFullName(string stateName)
     {
         string name = GetStateFullName(stateName);
-        string result = string.Format("{0}{1}", name, "_act");
-        return result;
+        return string.Format("{0}{1}", name, "_act");
     }
     private string GetStateOutFullName(string stateName)
     {
         string name = GetStateFullName(stateName);
-        string result = string.Format("{0}{1}", name, "_out");
-        return result;
+        return string.Format("{0}{1}", name, "_out");
     }
 
     #region 感情表現系

@@ -50,7 +50,7 @@ public class AutoTextFitter : MonoBehaviour
 
     void Init()
     {
-        offset_size = parent_RectTransform.sizeDelta.x -(getUITextSize(Txt.text, Txt)).x;
+        offset_size = parent_RectTransform.sizeDelta.x -getUITextSize(Txt.text, Txt).x;
     }
 
     /// <summary>
@@ -81,7 +81,6 @@ public class AutoTextFitter : MonoBehaviour
         style.fontSize = txt.fontSize;
         style.fontStyle = txt.fontStyle;
         style.alignment = txt.alignment;
-        Vector2 tsize = style.CalcSize(new GUIContent(str));
-        return tsize;
+        return style.CalcSize(new GUIContent(str));
     }
 }

@@ -27,7 +27,7 @@ namespace System
 
         public static DateTime DateFromTimeStamp(int _timestamp)
         {
-            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(_timestamp).AddHours((float)9);
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(_timestamp).AddHours(9);
         }
         public static string StringFormatFromTimeStamp(int _timestamp, string _format = "yyyy/MM/dd HH:mm:ss")
         {
