@@ -237,7 +237,7 @@ public class AnimController : MonoBehaviour
         List<MVoiceCSVStructure> voiceList = CSVManager.Ins.GetVoicesByCondition(
             Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.GetCurrentCharacterShakeCondition);
         List<MVoiceCSVStructure> voiceList200 = CSVManager.Ins.GetVoicesByCondition(
-            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 16);
+            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CHARACTER_SHAKE);
         voiceList.AddRange(voiceList200);
         if (voiceList != null && voiceList.Count > 0)
         {
@@ -271,7 +271,7 @@ public class AnimController : MonoBehaviour
             var voiceList = CSVManager.Ins.GetVoicesByCondition(
                 Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CurrentCharacterTapCondition);
             var voiceList200 = CSVManager.Ins.GetVoicesByCondition(
-                Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 6);
+                Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CHARACTER_TAP);
             voiceList.AddRange(voiceList200);
             if (voiceList != null && voiceList.Count > 0 && !mIsInVoiceAnimation)
             {
@@ -294,7 +294,7 @@ public class AnimController : MonoBehaviour
         var voiceList = CSVManager.Ins.GetVoicesByCondition(
             Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CurrentCharacterSwifeCondition);
         var voiceList200 = CSVManager.Ins.GetVoicesByCondition(
-            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, 11);
+            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CHARACTER_SWIFE);
         voiceList.AddRange(voiceList200);
         if (voiceList != null && voiceList.Count > 0)
         {
