@@ -179,12 +179,12 @@ public class UIGiftPanel : UIBase
     {
         TimerManager.Instance.BreakTimer(name);
         TimerManager.Instance.Destroy(name);
-        ShowBackGroud();
+        ShowBackGround();
     }
 
     void TimerComplete(params object[] args)
     {
-        ShowBackGroud();
+        ShowBackGround();
     }
 
     void HideBackGround(int id)
@@ -196,7 +196,7 @@ public class UIGiftPanel : UIBase
         background.blocksRaycasts = false;
     }
 
-    void ShowBackGroud()
+    void ShowBackGround()
     {
         closeBtn.gameObject.SetActive(true);
         background.DOFade(1, 0.3f);

@@ -17,7 +17,7 @@ public class UIHomeNotice : MonoBehaviour
 
 	public UnityAction Callback;
 
-	private float mNextShowableTimel;
+	private float mNextShowableTime;
 
 	public float itemShowInterval = 0.5f;
 
@@ -59,9 +59,9 @@ public class UIHomeNotice : MonoBehaviour
 
 	private void ShowNotice()
 	{
-		if (mNoticeList.Count > 0 && mAvailItems.Count > 0 && !(mNextShowableTimel >= Time.time))
+		if (mNoticeList.Count > 0 && mAvailItems.Count > 0 && !(mNextShowableTime >= Time.time))
 		{
-			mNextShowableTimel = Time.time + itemShowInterval;
+			mNextShowableTime = Time.time + itemShowInterval;
 			GameObject developedGo = null;
 			PlayerAchievementModel playerAchievementModel = mNoticeList[0];
 			mNoticeList.RemoveAt(0);
@@ -108,7 +108,7 @@ public class UIHomeNotice : MonoBehaviour
 		mNoticeList = new List<PlayerAchievementModel>();
 		mAvailItems = new List<GameObject>();
 		mAvailItems.AddRange(items);
-		mNextShowableTimel = 0f;
+		mNextShowableTime = 0f;
 		for (int i = 0; i < items.Count; i++)
 		{
 			items[i].transform.localPosition = new Vector3(-600f, items[i].transform.localPosition.y, items[i].transform.localPosition.z);

@@ -149,7 +149,7 @@ public class UIHomePanel : UIBase
     {
         txt_chara_chat.text = string.Empty;
         RefreshData ();
-        StartCoroutine(DelayDispaly());
+        StartCoroutine(DelayDisplay());
         Resources.UnloadUnusedAssets();
         GC.Collect();
     }
@@ -199,7 +199,7 @@ public class UIHomePanel : UIBase
     protected override void OnResume ()
     {
         RefreshData ();
-        StartCoroutine(DelayDispaly());
+        StartCoroutine(DelayDisplay());
 
         btn_menu.gameObject.SetActive(false);
         btn_hide.gameObject.SetActive(true);
@@ -218,7 +218,7 @@ public class UIHomePanel : UIBase
     {
     }
 
-    IEnumerator DelayDispaly(){
+    IEnumerator DelayDisplay(){
         yield return new WaitForSeconds (0.5f);
         MoveThroughDisplaySteps ();
     }
