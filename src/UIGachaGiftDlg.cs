@@ -46,17 +46,17 @@ public class UIGachaGiftDlg : UIBase
             MGiftItemCSVStructure item = SingleMonoBehaviour<CSVManager>.Ins.GiftList.Find(gift => gift.id == giftModel.m_gift_id);
             if (item != null)
             {
-                GameObject items = Instantiate(item_prefab, GiftContents);
+                GameObject itemObj = Instantiate(item_prefab, GiftContents);
                 string resourceName = item.resource_name;
 
-                Image itemImage = items.transform.Find("img_icon").GetComponent<Image>();
+                Image itemImage = itemObj.transform.Find("img_icon").GetComponent<Image>();
                 GachaResultGiftItem itemInfo = giftItems.Find(sp => sp.sprite.name == resourceName);
                 itemImage.sprite = itemInfo.sprite;
                 itemImage.SetNativeSize();
                 itemImage.transform.localPosition = Vector2.zero;
 
-                items.transform.Find("txt_item").GetComponent<Text>().text = string.Format("×{0}", giftModel.num);
-                items.SetActive(true);
+                itemObj.transform.Find("txt_item").GetComponent<Text>().text = string.Format("×{0}", giftModel.num);
+                itemObj.SetActive(true);
             }
         }
 

@@ -64,17 +64,17 @@ public class UIHomeInfoPanel : UIBase
 				Object.Destroy(item.gameObject);
 			}
 		}
-		foreach (InformationModel _ in infoModel)
+		foreach (InformationModel info in infoModel)
 		{
 			UIHomeInfoCell infoCell = SingleMonoBehaviour<ResourcesManager>.Ins.GetPrefab<UIHomeInfoCell>("Prefabs/Home/UIHomeInfoCell");
 			infoCell.transform.SetParent(scrollRect.content, worldPositionStays: false);
 			infoCell.gameObject.SetActive(value: true);
-			InfoKindType infoKindType = KindList.Find((InfoKindType kind) => kind.id == _.info_type);
-			infoCell.OnUpdateCell(_.id, infoKindType.title, infoKindType.img);
+			InfoKindType infoKindType = KindList.Find((InfoKindType kind) => kind.id == info.info_type);
+			infoCell.OnUpdateCell(info.id, infoKindType.title, infoKindType.img);
 			UnityEvent onClick = infoCell.Btn.onClick;
 			onClick.AddListener(delegate
 			{
-				OnClickCell(_.id, infoKindType.title, infoKindType.img);
+				OnClickCell(info.id, infoKindType.title, infoKindType.img);
 			});
 			cellList.Add(infoCell);
 		}
@@ -83,8 +83,8 @@ public class UIHomeInfoPanel : UIBase
 	private void OnClickCell(int id, string _kindTitle, Sprite _kindSprite)
 	{
 		UIManager.Instance.ShowPanel(UIPanelType.UIHomeInfoDetailPanel);
-		UIHomeInfoDetailPanel component = UIManager.Instance.GetPanelObject(UIPanelType.UIHomeInfoDetailPanel).GetComponent<UIHomeInfoDetailPanel>();
-		component.OnDetail(id, _kindTitle, _kindSprite, null);
+		UIHomeInfoDetailPanel detailPanel = UIManager.Instance.GetPanelObject(UIPanelType.UIHomeInfoDetailPanel).GetComponent<UIHomeInfoDetailPanel>();
+		detailPanel.OnDetail(id, _kindTitle, _kindSprite, null);
 	}
 
 	protected override void OnInit(params object[] args)

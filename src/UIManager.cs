@@ -176,12 +176,12 @@ public class UIManager
         GameObject uiObj = null;
         UIBase uiPanel = null;
 
-        KeyValuePair<GameObject, UIBase> temp;
-        if (!panelDic.TryGetValue(panelType, out temp))
+        KeyValuePair<GameObject, UIBase> goBasePair;
+        if (!panelDic.TryGetValue(panelType, out goBasePair))
         {
             string uipath = DataManager.uiPanthManager.GetUIPathData(panelType).UIPath;
-            var _stobasePrefab = ResourcesManager.Ins.GetUIPrefab(uipath);
-            uiObj = GameObject.Instantiate(_stobasePrefab);
+            var panelPrefab = ResourcesManager.Ins.GetUIPrefab(uipath);
+            uiObj = GameObject.Instantiate(panelPrefab);
 
             uiObj.transform.SetParent(layer_panel, false);
             uiPanel = uiObj.GetComponent<UIBase>();
@@ -194,8 +194,8 @@ public class UIManager
         }
         else
         {
-            uiObj = temp.Key;
-            uiPanel = temp.Value;
+            uiObj = goBasePair.Key;
+            uiPanel = goBasePair.Value;
 
         }
         if (uiObj != null && uiPanel != null)
@@ -315,15 +315,15 @@ public class UIManager
     /// <returns></returns>
     public T AddDialog<T>(string _path)
     {
-        var _stobasePrefab = ResourcesManager.Ins.GetUIPrefab(_path);
-        return this.AddDialog<T>(_stobasePrefab);
+        var dialogPrefab = ResourcesManager.Ins.GetUIPrefab(_path);
+        return this.AddDialog<T>(dialogPrefab);
     }
 
     public T AddDialog<T>(GameObject dialog)
     {
-        int cc = UIManager.Instance.layer_dialog.childCount;
+        int dialogCount = UIManager.Instance.layer_dialog.childCount;
         GameObject gameObject = (GameObject)GameObject.Instantiate(dialog, layer_dialog);
-        gameObject.GetComponent<Canvas>().sortingOrder = 111 + cc; //リソースから作成
+        gameObject.GetComponent<Canvas>().sortingOrder = 111 + dialogCount; //リソースから作成
         return gameObject.GetComponent<T>();
     }
 

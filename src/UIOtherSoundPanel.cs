@@ -75,28 +75,28 @@ public class UIOtherSoundPanel : UIBase {
     void OnSliderVoice(float f)
     {
         txt_voice.text = f.ToString();
-        float num = f / 5f;
-        SoundManager.Instance.SetRelativeVoiceVolume(num);
+        float volume = f / 5f;
+        SoundManager.Instance.SetRelativeVoiceVolume(volume);
     }
 
     void OnSliderSE(float f)
     {
         txt_se.text = f.ToString();
-        float num = f / 5f;
-        SoundManager.Instance.SetRelativeSEVolume(num);
+        float volume = f / 5f;
+        SoundManager.Instance.SetRelativeSEVolume(volume);
     }
 
     void OnSliderBGM(float f)
     {
         txt_bgm.text = f.ToString();
-        float num = f / 5f;
-        SoundManager.Instance.SetRelativeBGMVolume(num);
+        float volume = f / 5f;
+        SoundManager.Instance.SetRelativeBGMVolume(volume);
     }
 
-    void OnPushToggle(bool _bl)
+    void OnPushToggle(bool isOn)
     {
-        push_toggle.GetComponent<Image>().sprite = _bl ? OnPush : OffPush;
-        SystemConstant.isAppNotification = _bl ? 1 : 0;
+        push_toggle.GetComponent<Image>().sprite = isOn ? OnPush : OffPush;
+        SystemConstant.isAppNotification = isOn ? 1 : 0;
         SingleMonoBehaviour<NotificationManager>.Ins.SetUserProfile();
     }
 }
