@@ -208,8 +208,6 @@ public class UIGachaResultPanel : UIBase
                 mPrIndex = i;
                 var data = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic[voiceModel.m_voice_id];
 
-                float delay = normalDelay;
-
                 switch (data.rarity)
                 {
                     case 0:

@@ -60,7 +60,6 @@ public class UIGiftPanel : UIBase
     protected override void OnEnter(params object[] args)
     {
         SetGiftNums();
-        UIHomePanel panel = UIManager.Instance.GetUIPanel(UIPanelType.UIHomePanel) as UIHomePanel;
         GiftSelector.Init();
         OnBackKeyClick = Close;
     }
@@ -84,7 +83,6 @@ public class UIGiftPanel : UIBase
         AnimController.StopCurrentAnimationWithVoice();
         gameOjbet_Cache.SetActive(false);
         SerifViewer.Hide(0.3f);
-        UIHomePanel panel = UIManager.Instance.GetUIPanel(UIPanelType.UIHomePanel) as UIHomePanel;
         GameObject header = UIManager.Instance.GetPanelObject(UIPanelType.UIHomePanel).transform.Find("header_Container").gameObject;
         header.GetComponent<CanvasGroup>().alpha = 1;
         DestroyThisPanel();
@@ -99,7 +97,7 @@ public class UIGiftPanel : UIBase
         }
         for (int i = 0; i < mGiftList.Count; i++) {
             if (modelDic.ContainsKey(mGiftList[i].GiftId)) {
-                mGiftList[i].GiftNumObject.text = (modelDic[mGiftList[i].GiftId].num).ToString ();
+                mGiftList[i].GiftNumObject.text = modelDic[mGiftList[i].GiftId].num.ToString ();
                 mGiftList[i].GiftNum = modelDic[mGiftList[i].GiftId].num;
             }
             else {

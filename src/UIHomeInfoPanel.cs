@@ -71,8 +71,7 @@ public class UIHomeInfoPanel : UIBase
 			infoCell.gameObject.SetActive(value: true);
 			InfoKindType infoKindType = KindList.Find((InfoKindType kind) => kind.id == info.info_type);
 			infoCell.OnUpdateCell(info.id, infoKindType.title, infoKindType.img);
-			UnityEvent onClick = infoCell.Btn.onClick;
-			onClick.AddListener(delegate
+			infoCell.Btn.onClick.AddListener(delegate
 			{
 				OnClickCell(info.id, infoKindType.title, infoKindType.img);
 			});

@@ -514,8 +514,7 @@ public class UIHomePanel : UIBase
         int favCharaId = Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id;
         var favChara = SingleMonoBehaviour<CSVManager>.Ins.CharacterDic [favCharaId];
 
-        string prefabStr = favChara.name;
-        autoTextFitter.SetText = prefabStr;
+        autoTextFitter.SetText = favChara.name;
     }
 
     void InformationBadgeUpdate(){

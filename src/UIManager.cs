@@ -268,15 +268,12 @@ public class UIManager
     /// <returns></returns>
     public UIBase GetUIPanel(UIPanelType panelType)
     {
-        UIBase uibase = null;
         KeyValuePair<GameObject, UIBase> goBasePair;
         if (!panelDic.TryGetValue(panelType, out goBasePair))
         {
             return null;
         }
-        uibase = goBasePair.Value;
-
-        return uibase;
+        return goBasePair.Value;
     }
 
     /// <summary>
@@ -297,14 +294,12 @@ public class UIManager
     /// <returns></returns>
     public GameObject GetPanelObject(UIPanelType panelType)
     {
-        GameObject uiObj = null;
         KeyValuePair<GameObject, UIBase> goBasePair;
         if (!panelDic.TryGetValue(panelType, out goBasePair))
         {
             return null;
         }
-        uiObj = goBasePair.Key;
-        return uiObj;
+        return goBasePair.Key;
     }
 
     /// <summary>
@@ -322,7 +317,7 @@ public class UIManager
     public T AddDialog<T>(GameObject dialog)
     {
         int dialogCount = UIManager.Instance.layer_dialog.childCount;
-        GameObject gameObject = (GameObject)GameObject.Instantiate(dialog, layer_dialog);
+        GameObject gameObject = GameObject.Instantiate(dialog, layer_dialog);
         gameObject.GetComponent<Canvas>().sortingOrder = 111 + dialogCount; //リソースから作成
         return gameObject.GetComponent<T>();
     }
@@ -336,7 +331,7 @@ public class UIManager
         Transform shortLoadingObj = canvas.Find("Loading/UILoadingShort");
         if (shortLoadingObj == null)
         {
-            loadingShort = (GameObject)GameObject.Instantiate(ResourcesManager.Ins.GetUIPrefab("Prefabs/Common/Loading/UILoadingShort"));
+            loadingShort = GameObject.Instantiate(ResourcesManager.Ins.GetUIPrefab("Prefabs/Common/Loading/UILoadingShort"));
             loadingShort.name = "UILoadingShort";
             loadingShort.transform.SetParent(canvas.Find("Loading"), false);
         }
