@@ -12,15 +12,15 @@ namespace UnityEngine
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, false) { Transform(typeof(Transform)); }
+        public GameObject(string name) : this(name, false) { AddTransform(typeof(Transform)); }
         internal GameObject(string name, bool clone)
         {
             this.name = name;
-            if (clone) { m_Building = true; Transform(typeof(Transform)); }
+            if (clone) { m_Building = true; AddTransform(typeof(Transform)); }
             else m_IsAsset = Simulation.s_AssetMode > 0;
             if (!m_IsAsset) Simulation.s_All.Add(this);
         }
-        void Transform(Type t) { if (m_Components.Count == 0) { var tr = (Transform)Activator.CreateInstance(t, true); tr.m_GameObject = this; m_Components.Add(tr); } }
+        void AddTransform(Type t) { if (m_Components.Count == 0) { var tr = (Transform)Activator.CreateInstance(t, true); tr.m_GameObject = this; m_Components.Add(tr); } }
 
         public Transform transform => (Transform)m_Components[0];
         public GameObject gameObject => this;
