@@ -131,9 +131,9 @@ namespace UnityEngine.EventSystems
 
         // While a typed command drives the pointer itself, Update leaves the mouse alone.
         internal static bool manualPointer;
-        static PointerEventData m_Pointer;
+        static PointerEventData s_Pointer;
 
-        static EventSystem() { Simulation.Resetting += () => { s_Systems.Clear(); m_Pointer = null; manualPointer = false; }; }
+        static EventSystem() { Simulation.Resetting += () => { s_Systems.Clear(); s_Pointer = null; manualPointer = false; }; }
         protected override void OnEnable() { base.OnEnable(); if (!s_Systems.Contains(this)) s_Systems.Add(this); }
         protected override void OnDisable() { s_Systems.Remove(this); base.OnDisable(); }
 
@@ -152,13 +152,13 @@ namespace UnityEngine.EventSystems
             if (current != this || manualPointer) return;
             Vector2 pos = Input.mousePosition;
             if (Input.GetMouseButtonDown(0)) { var go = HitAt(pos, out var hit); Press(go, hit, pos); }
-            else if (m_Pointer != null && Input.GetMouseButton(0)) Move(pos);
-            if (m_Pointer != null && Input.GetMouseButtonUp(0)) Release(pos);
+            else if (s_Pointer != null && Input.GetMouseButton(0)) Move(pos);
+            if (s_Pointer != null && Input.GetMouseButtonUp(0)) Release(pos);
         }
 
         internal static PointerEventData Press(GameObject go, RaycastResult hit, Vector2 pos)
         {
-            var d = m_Pointer = new PointerEventData(current) { position = pos, pressPosition = pos, eligibleForClick = true, pointerPressRaycast = hit };
+            var d = s_Pointer = new PointerEventData(current) { position = pos, pressPosition = pos, eligibleForClick = true, pointerPressRaycast = hit };
             if (go == null) return d;
             d.pointerPress = ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
             d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
@@ -170,7 +170,7 @@ namespace UnityEngine.EventSystems
 
         internal static void Move(Vector2 pos)
         {
-            var d = m_Pointer;
+            var d = s_Pointer;
             d.delta = pos - d.position; d.position = pos;
             if (d.pointerDrag == null) return;
             if (!d.dragging && (pos - d.pressPosition).sqrMagnitude >= Sq(current != null ? current.pixelDragThreshold : 10))
@@ -183,7 +183,7 @@ namespace UnityEngine.EventSystems
 
         internal static void Release(Vector2 pos, GameObject over = null)
         {
-            var d = m_Pointer; m_Pointer = null;
+            var d = s_Pointer; s_Pointer = null;
             if (d == null) return;
             d.delta = pos - d.position; d.position = pos;
             if (over == null) over = HitAt(pos, out _);
