@@ -233,14 +233,14 @@ public class CharaListNew : MonoBehaviour
         mOffset = -Mathf.RoundToInt(transform.localEulerAngles.z / mDeltaAngle);
         GameObject currentItem = GetItemObj(mOffset);
         // Sprites change only when the selection moves to a different object.
-        if (currentItem != mFrantItem)
+        if (currentItem != mFrontItem)
         {
-            if (mFrantItem != null)
+            if (mFrontItem != null)
             {
-                mFrantItem.transform.Find("img_head_0").GetComponent<Image>().sprite = sprite_normal;
+                mFrontItem.transform.Find("img_head_0").GetComponent<Image>().sprite = sprite_normal;
             }
             currentItem.transform.Find("img_head_0").GetComponent<Image>().sprite = sprite_frant;
-            mFrantItem = currentItem;
+            mFrontItem = currentItem;
         }
     }
 
@@ -316,7 +316,7 @@ public class CharaListNew : MonoBehaviour
     GameObject mCurrentBottomItem;
 
     GameObject mCurrentItem;
-    GameObject mFrantItem;
+    GameObject mFrontItem;
 
     public void OnPointDown()
     {
@@ -418,7 +418,7 @@ public class CharaListNew : MonoBehaviour
     /// </summary>
     int count = 24;
 
-    float radiu = 1200;
+    float radius = 1200;
 
     public bool load;
 
@@ -436,8 +436,8 @@ public class CharaListNew : MonoBehaviour
             GameObject gameObject = Instantiate(item);
             gameObject.transform.SetParent(transform);
             gameObject.transform.localScale = Vector3.one * 0.5f;
-            gameObject.transform.localPosition = new Vector3(radiu, 0, 0);
-            // Placed at radiu on +x, then orbited about the centre by i times 15 degrees to reach
+            gameObject.transform.localPosition = new Vector3(radius, 0, 0);
+            // Placed at radius on +x, then orbited about the centre by i times 15 degrees to reach
             // its slot; the next line clears the tilt that RotateAround gives the object itself.
             gameObject.transform.RotateAround(transform.position, new Vector3(0, 0, 1), i * 360f / count);
             gameObject.transform.localEulerAngles = Vector3.zero;

@@ -9,8 +9,8 @@ using UnityEngine;
 public class ConditionConstants
 {
 	//トークDBコンディション
-	public const int SYSTEM_TIETLE				= 1;	//タイトルを開いた時
-	public const int SYSTEM_MAINTAINCE			= 2;	//メンテナンス開けた時
+	public const int SYSTEM_TITLE				= 1;	//タイトルを開いた時
+	public const int SYSTEM_MAINTENANCE			= 2;	//メンテナンス開けた時
 	public const int SYSTEM_CONTENT				= 3;	//コンテンツ開いた時
 
 	public const int CHARACTER_LIST_VIEW		= 4;	//キャラクター一覧閲覧開いた時
@@ -25,10 +25,10 @@ public class ConditionConstants
 	private const int CHARACTER_TAP_3			= 9;	//キャラタップ_18：00～23：59
 	private const int CHARACTER_TAP_4			= 10;	//キャラタップ_0:00～5:59
 	public const int CHARACTER_SWIFE			= 11;	//キャラスワイプ
-	private const int CHARACTER_SWIFE_1			= 12;	//キャラスワイプ_6:00～11:59
-	private const int CHARACTER_SWIFE_2			= 13;	//キャラスワイプ_12：00～17：59
-	private const int CHARACTER_SWIFE_3			= 14;	//キャラスワイプ_18：00～23：59
-	private const int CHARACTER_SWIFE_4			= 15;	//キャラスワイプ_0:00～5:59
+	private const int CHARACTER_SWIPE_1			= 12;	//キャラスワイプ_6:00～11:59
+	private const int CHARACTER_SWIPE_2			= 13;	//キャラスワイプ_12：00～17：59
+	private const int CHARACTER_SWIPE_3			= 14;	//キャラスワイプ_18：00～23：59
+	private const int CHARACTER_SWIPE_4			= 15;	//キャラスワイプ_0:00～5:59
 	public const int CHARACTER_SHAKE			= 16;	//キャラシェイク
 	private const int CHARACTER_SHAKE_1			= 17;	//キャラシェイク_6:00～11:59
 	private const int CHARACTER_SHAKE_2			= 18;	//キャラシェイク_12：00～17：59
@@ -102,22 +102,22 @@ public class ConditionConstants
 			//0:00～5:59
 			if(current >= 0 && current < 6)
 			{
-				return ConditionConstants.CHARACTER_SWIFE_4;
+				return ConditionConstants.CHARACTER_SWIPE_4;
 			}
 			//6:00～11:59
 			else if(current >= 6 && current < 12)
 			{
-				return ConditionConstants.CHARACTER_SWIFE_1;
+				return ConditionConstants.CHARACTER_SWIPE_1;
 			}
 			//12:00～17:59
 			else if(current >= 12 && current < 18)
 			{
-				return ConditionConstants.CHARACTER_SWIFE_2;
+				return ConditionConstants.CHARACTER_SWIPE_2;
 			}
 			//18:00～23:59
 			else
 			{
-				return ConditionConstants.CHARACTER_SWIFE_3;
+				return ConditionConstants.CHARACTER_SWIPE_3;
 			}
 		}
 	}

@@ -36,9 +36,9 @@ public class Download : MonoBehaviour {
         SceneLoader.Ins.unityAction = () => { CommonController.CheckForDevice(); };
         SceneLoader.Ins.LoadGameScene();
     }
-    void OnDownloading(float amound)
+    void OnDownloading(float amount)
 	{
-        uiContentsDownload.Downloading.Percent = Mathf.Min(Mathf.FloorToInt(amound * 100 + 1), 100);
+        uiContentsDownload.Downloading.Percent = Mathf.Min(Mathf.FloorToInt(amount * 100 + 1), 100);
     }
 
 	void OnDownloadError(string errorName,string errorMsg)

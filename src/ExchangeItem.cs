@@ -19,7 +19,7 @@ public class ExchangeItem : MonoBehaviour
     public Button Btn;
 
     private ExchangeList _apiModel;
-    private Dictionary<int, MVoiceCSVStructure> _voiceDec;
+    private Dictionary<int, MVoiceCSVStructure> _voiceDic;
 
     private void Awake()
     {
@@ -28,11 +28,11 @@ public class ExchangeItem : MonoBehaviour
 
     public void MyConstructor(ExchangeList apiModel)
     {
-        _voiceDec = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic;
+        _voiceDic = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic;
         _apiModel = apiModel;
         _itemCostText.text = string.Format("×{0}", _apiModel.cost);
-        _bodyText.text = Utility.OverFormatter(_voiceDec[_apiModel.m_voice_id].line, 35);
-        itemIcon.sprite = SingleMonoBehaviour<ResourcesManager>.Ins.GetCharacterIconById(_voiceDec[_apiModel.m_voice_id].m_character_id);
+        _bodyText.text = Utility.OverFormatter(_voiceDic[_apiModel.m_voice_id].line, 35);
+        itemIcon.sprite = SingleMonoBehaviour<ResourcesManager>.Ins.GetCharacterIconById(_voiceDic[_apiModel.m_voice_id].m_character_id);
     }
 
     public void TurnExchangedItem()

@@ -136,7 +136,7 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
                 dataList[i].SetActive(true);
                 dataList[i].transform.SetParent(content);
                 dataList[i].transform.localScale = Vector3.one;
-                SetItemPostion(i, dataList[i].transform as RectTransform);
+                SetItemPosition(i, dataList[i].transform as RectTransform);
             }
             currentShowListTemp.Add(dataList[i]);
             currentShowList.Remove(dataList[i]);
@@ -163,7 +163,7 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
         RefreshShowList(true);
     }
 
-    private void SetItemPostion(int index, RectTransform rectTransform)
+    private void SetItemPosition(int index, RectTransform rectTransform)
     {
         int x = 0;
         int y = 0;

@@ -3,7 +3,7 @@
  * pre-creates inactive copies. GetPooledGameObject returns the first inactive copy, still
  * inactive, so the caller must activate it. If none is inactive, it creates a new, active copy
  * when isCanAdd is set and returns null otherwise. Items go back to the pool by being deactivated
- * through HideGameObejct, Clear or Reset.
+ * through HideGameObject, Clear or Reset.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -76,7 +76,7 @@ public class ItemPool : MonoBehaviour
     }
 
 
-    public void KillGameObejct(GameObject go)
+    public void KillGameObject(GameObject go)
     {
         if (itemObjs != null)
         {
@@ -87,7 +87,7 @@ public class ItemPool : MonoBehaviour
         }
     }
 
-    public void HideGameObejct(GameObject go)
+    public void HideGameObject(GameObject go)
     {
         go.gameObject.SetActive(false);
     }

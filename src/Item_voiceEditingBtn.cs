@@ -15,10 +15,10 @@ public class Item_voiceEditingBtn : MonoBehaviour
     {
         tog = GetComponent<Toggle>();
         addPanel = transform.parent.parent.GetComponent<UIVoiceEditingAddPanel>();
-        BindListner();
+        BindListener();
     }
 
-    void BindListner()
+    void BindListener()
     {
         tog.onValueChanged.AddListener(OnToggleAction);
 

@@ -16,7 +16,7 @@ public class NotificationManager : SingleMonoBehaviour<NotificationManager>
     private const string LAST_LOGIN_TIME_FORMAT = "yyyy/MM/dd tthh:mm:ss";
 
 
-    bool _isiOSDivaceToken { get; set; }
+    bool _isiOSDeviceToken { get; set; }
     /// <summary>
     /// デバイスから
     ///
@@ -41,7 +41,7 @@ public class NotificationManager : SingleMonoBehaviour<NotificationManager>
 
         DeviceID = Repro.GetDeviceID();
 
-        _isiOSDivaceToken = false;
+        _isiOSDeviceToken = false;
 
         // 通知機能を有効にする：Android（プッシュ通知に使用する ID は Android SDK Listener Projectと同時に出力されるlog.txtからproject numberを参照してください）
         Repro.EnablePushNotification("PUSH_SENDER_ID");

@@ -4,7 +4,7 @@
 /// subfolders and a file name, with no extension. For example, CREDITS_DLG nests under
 /// START_UP_ROOT and gives "Prefabs/StartUp/Support/UICreditsDlg". LOADING has no trailing slash,
 /// so LOADING_SHORT adds its own "/". CONTENTS_DOWNLOAD_ROOT is the only public root.
-/// CONFIRM_PUCHASE and SHOP_CONFIRM_DLG hold the same string, as do NAV_TO_SHOP and
+/// CONFIRM_PURCHASE and SHOP_CONFIRM_DLG hold the same string, as do NAV_TO_SHOP and
 /// SHOP_CONFIRM_NODIA, so a path change must be made in each of them.
 /// </summary>
 public class PrefabConstant
@@ -148,7 +148,7 @@ public class PrefabConstant
     //--
     private const string GIFT_ROOT = PREFAB_ROOT + "Gift/";
     // 購入確認ダイアログ
-    public const string CONFIRM_PUCHASE = GIFT_ROOT + "UIShopConfirmDlg";
+    public const string CONFIRM_PURCHASE = GIFT_ROOT + "UIShopConfirmDlg";
     // ダイヤ不足の場合のダイアログ
     public const string NAV_TO_SHOP = GIFT_ROOT + "ShopConfirmDlg/UINoDia";
 
