@@ -55,7 +55,7 @@ public class CharaList : MonoBehaviour
     int mDataIndex;                             // データ index
     public Ease ease;                           // DOTween Easing
 
-    Coroutine ienumerator;
+    Coroutine multiMoveRoutine;
     /// <summary>
     /// A vertical drag of a tenth of the screen height queues one step; the height is read once,
     /// when the component is created.
@@ -114,11 +114,11 @@ public class CharaList : MonoBehaviour
         mMoveCount = 0;
         // Keeps a single _MultiMove running across disable and enable; resetting mMoveCount drops
         // any drag steps still queued.
-        if (ienumerator != null)
+        if (multiMoveRoutine != null)
         {
-            StopCoroutine(ienumerator);
+            StopCoroutine(multiMoveRoutine);
         }
-        ienumerator = StartCoroutine(_MultiMove());
+        multiMoveRoutine = StartCoroutine(_MultiMove());
     }
 
     /// <summary>
