@@ -74,9 +74,9 @@ public class UIPresentPanel : UIBase
 	private void OnComplete_BoxList()
 	{
 		ItemClear();
-		foreach(var m_list in Model.GetInstance.UPDATE_INFO.presentbox_list)
+		foreach(var present in Model.GetInstance.UPDATE_INFO.presentbox_list)
 		{
-			AddItem(m_list);
+			AddItem(present);
 		}
 
 		IsNotItemShowText();
@@ -138,13 +138,13 @@ public class UIPresentPanel : UIBase
 	bool isCanReceive(PresentBoxModel info)
 	{
 		//受け取ろうとする贈答品の数+今持ってる贈答品の数を計算
-		int num = GetGiftNumById(info.reward_id) + info.num;
+		int giftCount = GetGiftNumById(info.reward_id) + info.num;
 
 		//上限値を取得
 		int maxnum = SingleMonoBehaviour<CSVManager>.Ins.GiftDic[info.reward_id].max_num;
 
 		//上限値を超えてしまう場合はfalseを返す
-		if(num > maxnum)
+		if(giftCount > maxnum)
 		{
 			return false;
 		}
@@ -289,7 +289,7 @@ public class UIPresentPanel : UIBase
 		item.SetData(_model
 			, GetIconSprite(_model.reward_type, _model.reward_id)
 			, _model.title.OverFormatter(20)
-			, GetRewordDescription(_model.reward_type, _model.reward_id, _model.num)
+			, GetRewardDescription(_model.reward_type, _model.reward_id, _model.num)
 			, GetItemForId);
 	}
 /// <summary>
@@ -308,8 +308,8 @@ public class UIPresentPanel : UIBase
 			return target == null ? null : target.sprite;
 			case 2:
 			//data_typeが2のときの処理(贈答品受け取りの時)
-			string iconOfvoice = SingleMonoBehaviour<CSVManager>.Ins.GiftDic[reward_id].resource_name;
-			var targetI = GiftSpriteList.Find(sp => sp.sprite.name == iconOfvoice);
+			string giftIconName = SingleMonoBehaviour<CSVManager>.Ins.GiftDic[reward_id].resource_name;
+			var targetI = GiftSpriteList.Find(sp => sp.sprite.name == giftIconName);
 
 			return targetI==null?null:targetI.sprite;
 
@@ -333,7 +333,7 @@ public class UIPresentPanel : UIBase
 /// <param name="reward_type">報酬タイプ</param>
 /// <param name="reward_id">報酬ID</param>
 /// <param name="num">数</param>
-	private string GetRewordDescription(int reward_type, int reward_id, int num)
+	private string GetRewardDescription(int reward_type, int reward_id, int num)
 	{
 		switch (reward_type)
 		{

@@ -144,10 +144,10 @@ public class UIStartUpPanel : UIBase
 				migrationDlg = dlg.gameObject;
 		}
 
-		private void Migration(string _userid, string _passward)
+		private void Migration(string _userid, string _password)
 		{
 				migrationlogic.user_id = _userid;
-				migrationlogic.pw = _passward;
+				migrationlogic.pw = _password;
 				migrationlogic.complete = MigrationSuccess;
 				migrationlogic.error = MigrationError;
 				migrationlogic.SendAPI ();
