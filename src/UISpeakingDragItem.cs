@@ -18,7 +18,7 @@ public class UISpeakingDragItem : MonoBehaviour, IBeginDragHandler, IEndDragHand
 	private UISpeakingItem mCloneTarget;
 	private int mConditionId;
 
-	private bool mIsDraging;
+	private bool mIsDragging;
 	private PointerEventData mEventData;
 
 	public void Clone(UISpeakingItem cloneTarget)
@@ -35,14 +35,14 @@ public class UISpeakingDragItem : MonoBehaviour, IBeginDragHandler, IEndDragHand
 	{
 		mEventData = _eventData;
 		transform.SetParent(speakingPanel.transform);
-		mIsDraging = true;
+		mIsDragging = true;
 		mCloneTarget.gameObject.SetActive(false);
 		speakingPanel.HideItems();
 	}
 
 	public void OnEndDrag(PointerEventData _eventData)
 	{
-		mIsDraging = false;
+		mIsDragging = false;
 		if (CheckInCharacterBody())
 		{
 			gameObject.SetActive(false);
@@ -55,7 +55,7 @@ public class UISpeakingDragItem : MonoBehaviour, IBeginDragHandler, IEndDragHand
 				if (panel != null)
 				{
 					panel.gameObject.GetOrAddComponent<CanvasGroup>().blocksRaycasts = false;
-					var _time = SingleMonoBehaviour<ResourcesManager>.Ins.GetCharacterVoiceLength(voice.id);
+					SingleMonoBehaviour<ResourcesManager>.Ins.GetCharacterVoiceLength(voice.id);
 					SoundManager.Instance.PlayVoice(voice.id, OnSoundComplete, 0f, false, true, true);
 
 				}
@@ -102,7 +102,7 @@ public class UISpeakingDragItem : MonoBehaviour, IBeginDragHandler, IEndDragHand
 
 	void Update()
 	{
-		if (mIsDraging)
+		if (mIsDragging)
 		{
 			Vector3 globalMousePos;
 

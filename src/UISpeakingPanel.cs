@@ -96,8 +96,8 @@ public class UISpeakingPanel : UIBase
 
 	protected override void OnResume()
 	{
-		GridLayoutGroup item = GetComponentInChildren<GridLayoutGroup>();
-		item.GetComponent<CanvasGroup>().interactable = true;
+		GridLayoutGroup grid = GetComponentInChildren<GridLayoutGroup>();
+		grid.GetComponent<CanvasGroup>().interactable = true;
 		OnBackKeyClick = Close;
 	}
 
@@ -154,7 +154,7 @@ public class UISpeakingPanel : UIBase
 			inAnimation.Play(ANIMATION_CLIP_RIGHTINSPEAK);
 			float time = inAnimation[ANIMATION_CLIP_RIGHTINSPEAK].length;
 			Vector2 vector = speakingGrid.GetComponent<RectTransform>().anchoredPosition;
-			speakingGrid.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1080 * (mCurrentIndex), vector.y);
+			speakingGrid.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1080 * mCurrentIndex, vector.y);
 			mCurrentIndex--;
 			CheckLeftRightButtonStatus();
 
@@ -176,7 +176,7 @@ public class UISpeakingPanel : UIBase
 			inAnimation.Play(ANIMATION_CLIP_LEFTINSPEAK);
 			float time = inAnimation[ANIMATION_CLIP_LEFTINSPEAK].length;
 			Vector2 vector = speakingGrid.GetComponent<RectTransform>().anchoredPosition;
-			speakingGrid.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1080 * (mCurrentIndex), vector.y);
+			speakingGrid.GetComponent<RectTransform>().anchoredPosition = new Vector2(-1080 * mCurrentIndex, vector.y);
 			mCurrentIndex++;
 			CheckLeftRightButtonStatus();
 
