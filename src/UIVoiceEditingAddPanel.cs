@@ -40,7 +40,7 @@ public class UIVoiceEditingAddPanel : UIBase
     [HideInInspector]
     public SerifAnimations SerifViewer;
 
-    private List<int> numList;
+    private List<int> savedClipList;
 
     private void CreateSerifViewer()
     {
@@ -62,13 +62,13 @@ public class UIVoiceEditingAddPanel : UIBase
     {
         voiceIndex = System.Convert.ToInt32(args[0]);
         characterId = System.Convert.ToInt32(args[1]);
-        numList = args[2] as List<int>;
+        savedClipList = args[2] as List<int>;
         voiceList = SingleMonoBehaviour<CSVManager>.Ins.VoiceDicByCharacterId[characterId];
         pr_voice_list = Model.GetInstance.UPDATE_INFO.player_pr_voice_list;
         voice_list = Model.GetInstance.UPDATE_INFO.player_voice_list;
         VoiceDic = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic;
 
-        if(numList != null)
+        if(savedClipList != null)
         {
             RefreshBtnItem();
         }
@@ -94,26 +94,26 @@ public class UIVoiceEditingAddPanel : UIBase
 
     void RefreshBtnItem()
     {
-        int count = Mathf.Min(numList.Count, btns.Count);
+        int count = Mathf.Min(savedClipList.Count, btns.Count);
 
         for (int i = 0; i < count; i++)
         {
-            if(numList[i] != -1)
+            if(savedClipList[i] != -1)
             {
                 string voiceNumber;
 
-                if (numList[i] < 0)
+                if (savedClipList[i] < 0)
                 {
-                    int prId = -numList[i];
+                    int prId = -savedClipList[i];
                     voiceNumber = pr_voice_list.Find(pr_item => pr_item.id == prId).detail.voice_no;
                 }
                 else
                 {
-                    voiceNumber = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic[numList[i]].collection_number;
+                    voiceNumber = SingleMonoBehaviour<CSVManager>.Ins.VoiceDic[savedClipList[i]].collection_number;
                 }
                 btns[i].transform.Find("add").gameObject.SetActive(false);
                 btns[i].transform.Find("num").GetComponent<Text>().text = voiceNumber;
-                btns[i].selectedClip = numList[i];
+                btns[i].selectedClip = savedClipList[i];
             }
         }
         ResetClipList();
@@ -148,8 +148,7 @@ public class UIVoiceEditingAddPanel : UIBase
                 else
                 {
                     var user_voice = voice_list.Find(_p_voice => _p_voice.m_voice_id == _m_voice.id);
-                    bool flg = (user_voice != null);
-                    category_check_list.Add(_m_voice.id, flg);
+                    category_check_list.Add(_m_voice.id, user_voice != null);
                 }
             }
         }
@@ -202,9 +201,6 @@ public class UIVoiceEditingAddPanel : UIBase
 
     void Save()
     {
-        var id = voiceIndex;
-        var type = 2;
-        var name = "-99";
         string item = string.Empty;
         string voices = string.Empty;
 
@@ -226,9 +222,9 @@ public class UIVoiceEditingAddPanel : UIBase
             voices = item.Substring(0, item.Length - 1);
         }
 
-        voicecollageUpdateLogic.type = type;
-        voicecollageUpdateLogic.id = id;
-        voicecollageUpdateLogic.name = name;
+        voicecollageUpdateLogic.type = 2;
+        voicecollageUpdateLogic.id = voiceIndex;
+        voicecollageUpdateLogic.name = "-99";
         voicecollageUpdateLogic.voices = voices;
 
         voicecollageUpdateLogic.complete = SaveLogicComplete;
@@ -433,13 +429,13 @@ public class UIVoiceEditingAddPanel : UIBase
     void CheckPlayBtn()
     {
         ResetClipList();
-        int num = 0;
+        int clipCount = 0;
         for (int i = 0; i < clipList.Count; i++)
         {
             if (clipList[i] > -1)
-                num++;
+                clipCount++;
         }
-        if (num >= 2 && CheckClip())
+        if (clipCount >= MIN_ACTIVE_VOICE_COUNT && CheckClip())
             btn_play.gameObject.SetActive(true);
         else
             btn_play.gameObject.SetActive(false);
@@ -447,13 +443,13 @@ public class UIVoiceEditingAddPanel : UIBase
 
     bool CheckClip()
     {
-        var num = clipList.FindAll((clip) => { return clip != -1; }).Count;
-        if(num < 2)
+        var clipCount = clipList.FindAll((clip) => { return clip != -1; }).Count;
+        if(clipCount < MIN_ACTIVE_VOICE_COUNT)
         {
             return false;
         }
         
-        if(num == clipList.Count)
+        if(clipCount == clipList.Count)
         {
             return true;
         }
@@ -464,7 +460,7 @@ public class UIVoiceEditingAddPanel : UIBase
             {
                 continue;
             }
-            return i == num;
+            return i == clipCount;
         }
 
 

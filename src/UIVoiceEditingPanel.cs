@@ -96,11 +96,11 @@ public class UIVoiceEditingPanel : UIBase
         if (itemList.Count > 3)
         {
             grid.pivot = new Vector2(0, 1);
-            GameObject kuanggan = foot.transform.Find("Scroll Rect /Scrollbar/Sliding Area").gameObject;
+            GameObject slidingArea = foot.transform.Find("Scroll Rect /Scrollbar/Sliding Area").gameObject;
 
-            if (!kuanggan.activeInHierarchy)
+            if (!slidingArea.activeInHierarchy)
             {
-                kuanggan.SetActive(true);
+                slidingArea.SetActive(true);
             }
         }
 
@@ -129,25 +129,25 @@ public class UIVoiceEditingPanel : UIBase
         }
     }
 
-    public void SetVoiceDicData(int id, List<int> l)
+    public void SetVoiceDicData(int id, List<int> clipList)
     {
         if (voiceDic.ContainsKey(id))
         {
             voiceDic.Remove(id);
         }
-        voiceDic.Add(id, l);
+        voiceDic.Add(id, clipList);
     }
 
-    public List<int> GetVoiceDicData(int n)
+    public List<int> GetVoiceDicData(int id)
     {
-        return voiceDic.ContainsKey(n) ? voiceDic[n] : null;
+        return voiceDic.ContainsKey(id) ? voiceDic[id] : null;
     }
 
-    public void RemoveVoiceDicData(int n)
+    public void RemoveVoiceDicData(int id)
     {
-        if (voiceDic.ContainsKey(n))
+        if (voiceDic.ContainsKey(id))
         {
-            voiceDic.Remove(n);
+            voiceDic.Remove(id);
         }
     }
 
@@ -182,8 +182,8 @@ public class UIVoiceEditingPanel : UIBase
             if(money < cost)
             {
                 string msg = "拡張しますか？\n\n<color=#FF215A>こえ玉が足りません</color>";
-                var common_dilaog =  UIManager.Instance.AddDialog<Dialog.UIDialog>("Prefabs/Common/Dialog/UIDialog");
-                common_dilaog.GoShopDialog("dialog", "ボイコラ枠拡張", msg, ()=> {
+                var common_dialog =  UIManager.Instance.AddDialog<Dialog.UIDialog>("Prefabs/Common/Dialog/UIDialog");
+                common_dialog.GoShopDialog("dialog", "ボイコラ枠拡張", msg, ()=> {
                     UIManager.Instance.ShowPanel(UIPanelType.UIShopPanel);
                 }, null);
             }
