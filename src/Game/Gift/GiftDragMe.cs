@@ -110,7 +110,7 @@ namespace Game.Gift
 		{
 			this.mGift = base.GetComponent<Gift>();
 			this.mGiftBuyLogic = base.gameObject.GetOrAddComponent<GiftBuyLogic>();
-			this.draggingTransform = (base.transform as RectTransform);
+			this.draggingTransform = base.transform as RectTransform;
 			this.StartPosition = this.draggingTransform.position;
 		}
 
@@ -125,12 +125,12 @@ namespace Game.Gift
 				return;
 			}
 			int giftId = this.mGift.GiftId;
-			int num = Model.GetInstance.UPDATE_INFO.player.coin + Model.GetInstance.UPDATE_INFO.player.free_coin - SingleMonoBehaviour<CSVManager>.Ins.GetGift(giftId).price;
-			if (num < 0)
+			int coinAfterPurchase = Model.GetInstance.UPDATE_INFO.player.coin + Model.GetInstance.UPDATE_INFO.player.free_coin - SingleMonoBehaviour<CSVManager>.Ins.GetGift(giftId).price;
+			if (coinAfterPurchase < 0)
 			{
 				if (this.giftPanel == null)
 				{
-					this.giftPanel = (UIManager.Instance.GetUIPanel(UIPanelType.UIGiftPanel) as UIGiftPanel);
+					this.giftPanel = UIManager.Instance.GetUIPanel(UIPanelType.UIGiftPanel) as UIGiftPanel;
 				}
 				this.giftPanel.ShowUINoDia(SingleMonoBehaviour<CSVManager>.Ins.GetGift(giftId).name, delegate
 				{
@@ -138,12 +138,12 @@ namespace Game.Gift
 				}, null);
 				return;
 			}
-			int num2 = Model.GetInstance.UPDATE_INFO.player.coin + Model.GetInstance.UPDATE_INFO.player.free_coin;
+			int ownedCoin = Model.GetInstance.UPDATE_INFO.player.coin + Model.GetInstance.UPDATE_INFO.player.free_coin;
 			if (this.giftPanel == null)
 			{
-				this.giftPanel = (UIManager.Instance.GetUIPanel(UIPanelType.UIGiftPanel) as UIGiftPanel);
+				this.giftPanel = UIManager.Instance.GetUIPanel(UIPanelType.UIGiftPanel) as UIGiftPanel;
 			}
-			this.giftPanel.ShowUiShopConfirmDia(SingleMonoBehaviour<CSVManager>.Ins.GetGift(giftId).name, num2, num, delegate
+			this.giftPanel.ShowUiShopConfirmDia(SingleMonoBehaviour<CSVManager>.Ins.GetGift(giftId).name, ownedCoin, coinAfterPurchase, delegate
 			{
 				this.mGiftBuyLogic.data = new GiftIdData();
 				this.mGiftBuyLogic.data.gift_id = giftId;
@@ -151,11 +151,11 @@ namespace Game.Gift
 				{
 					if (this.giftPanel == null)
 					{
-						this.giftPanel = (UIManager.Instance.GetUIPanel(UIPanelType.UIGiftPanel) as UIGiftPanel);
+						this.giftPanel = UIManager.Instance.GetUIPanel(UIPanelType.UIGiftPanel) as UIGiftPanel;
 					}
 					this.giftPanel.SetGiftNums();
-					UIHomePanel uIPanel = UIManager.Instance.GetUIPanel<UIHomePanel>(UIPanelType.UIHomePanel);
-					uIPanel.PlayerCoinUpdate();
+					UIHomePanel homePanel = UIManager.Instance.GetUIPanel<UIHomePanel>(UIPanelType.UIHomePanel);
+					homePanel.PlayerCoinUpdate();
 				};
 				this.mGiftBuyLogic.SendAPI();
 			}, null);
@@ -251,8 +251,8 @@ namespace Game.Gift
 
 		private bool IsCharactorArea(int width, int height, Vector3 dropPosition)
 		{
-			width = (int)(0.5625f * (float)height);
-			return dropPosition.y > (float)height * this.minY && dropPosition.y < (float)height * this.maxY && dropPosition.x > (float)(Screen.width - width) / 2f + (float)width * this.minX && dropPosition.x < (float)width * this.maxX + (float)(Screen.width - width) / 2f;
+			width = (int)(0.5625f * height);
+			return dropPosition.y > height * this.minY && dropPosition.y < height * this.maxY && dropPosition.x > (Screen.width - width) / 2f + width * this.minX && dropPosition.x < width * this.maxX + (Screen.width - width) / 2f;
 		}
 	}
 }
