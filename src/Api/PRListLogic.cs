@@ -21,18 +21,18 @@ namespace Api
         {
             // Reads the shared Model rather than content, so it relies on the response having been
             // parsed into that Model already.
-            var responseDictionary = Model.GetInstance.UPDATE_INFO.player_pr_voice_list;
+            var prVoiceList = Model.GetInstance.UPDATE_INFO.player_pr_voice_list;
 
             List<string> downloadSoundIds = new List<string>();
-            for (int i = 0; i < responseDictionary.Count; ++i)
+            for (int i = 0; i < prVoiceList.Count; ++i)
             {
                 // Entries without detail are skipped, and an empty result still reaches the
                 // downloader.
-                if (responseDictionary[i].detail != null)
+                if (prVoiceList[i].detail != null)
                 {
-                    if (responseDictionary[i].detail.status == 1)
+                    if (prVoiceList[i].detail.status == 1)
                     {
-                        downloadSoundIds.Add(responseDictionary[i].detail.resource_code);
+                        downloadSoundIds.Add(prVoiceList[i].detail.resource_code);
                     }
                 }
             }

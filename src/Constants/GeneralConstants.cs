@@ -231,7 +231,7 @@ namespace Constants
         /// wording needs its breaks placed again.
         /// </summary>
         public const string GACHA_DETAIL_DLG_NOTICE = "・排出ボイスは定期的に更新されます\n・「1日1回無料ガチャ」は毎日0時にリセットされ\nます。\n・「1日1回無料ガチャ」では、白紙の台本は排出さ\nれません\n・ガチャ開催期間は予告なく変更する場合があります\n・排出割合はボイスごとに異なります\n・おまけの排出割合は30%、「白紙の台本」の排出\n割合は0.12%です\n・それぞれの排出割合は少数第3位を切り捨てて表示\nしているため、合計が100%にならない場合がござ\nいます。\n・獲得ボイスは自動的にボイス一覧に追加されます。\n・既に所持しているボイスが重複して排出される場合\nがございます。\n・既に所有しているボイスを重複して獲得した場合、\n自動的に同レアリティの台本の一節に変換されます。\n・こえ玉（有償）とこえ玉（無償）を両方所持してい\nる場合、こえ玉（有償）が優先して消費されます。";
-        public const string GACHA_PROBABITITY = "提供割合";
+        public const string GACHA_PROBABILITY = "提供割合";
         public const string GACHA_PURCHASE_DLG_BTN_TITLE = "購入する";
         /// <summary>
         /// The count-suffix templates use different characters: this one uses an ASCII x, while
@@ -353,7 +353,7 @@ namespace Constants
 		
 
 		//PRボイス編集の任せる画面のデフォ
-		public const string PR_VOICE_EDIT_ANYTING		= "おまかせ";
+		public const string PR_VOICE_EDIT_ANYTHING		= "おまかせ";
 		public const string PR_VOICE_ITEM_LIMIT_TEXT	= "期限切れ";
 
 		//PRボイスリクエスト依頼
@@ -554,7 +554,7 @@ namespace Constants
 		/// These placeholders carry a literal &lt;max&gt; token rather than a {0} slot, so
 		/// string.Format leaves it untouched; filling it in needs a text replacement.
 		/// </summary>
-		public const string CHNAGE_USER_NAME_PLACEHOLDER = "全角<max>文字以内";
+		public const string CHANGE_USER_NAME_PLACEHOLDER = "全角<max>文字以内";
 		public const string PASSWORD_PLACEHOLDER = "パスワードを入力してください";
 		public const string PASSWORD_REENTER_PLACEHOLDER = "パスワードを再度入力してください";
 		public const string PASSWORD_UPDATE_OLD_PLACEHOLDER = "以前のパスワードを入力してください";

@@ -49,8 +49,8 @@ namespace Game
             UIManager.Instance.ShowPanel(UIPanelType.UICharaListPanel);
             UICharaListPanel panel = UIManager.Instance.CurrentPanelObject.GetComponent<UICharaListPanel>();
             panel.ShowBtnsForSignUp(
-                (int x) => {
-                    m_character_id = x;
+                (int characterId) => {
+                    m_character_id = characterId;
                     DisplayUserInfoPrompt();
                 }
             );
