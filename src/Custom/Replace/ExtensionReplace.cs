@@ -79,7 +79,7 @@ namespace Custom.Replace
 				string[] deleteKeys = j.key.Split(j.separator);
 				for (int i = 0; i < deleteKeys.Length; i++)
 				{
-					replaceWord = deleteKeys[i].ToString();
+					replaceWord = deleteKeys[i];
 					DeleteKeyList.Add(new DeleteClass(j.id, replaceWord));
 				}
 			}
@@ -119,8 +119,8 @@ namespace Custom.Replace
 
 				for (int i = 0; i < preKeys.Length; i++)
 				{
-					preWord = preKeys[i].ToString();
-					postWord = postKeys[i].ToString();
+					preWord = preKeys[i];
+					postWord = postKeys[i];
 
 					ForceReplaceList.Add(new ForceReplaceClass(j.id, preWord, postWord));
 				}
