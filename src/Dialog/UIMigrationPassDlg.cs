@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TALRORA.Placeholder;
+using Constants;
 
 namespace Dialog
 {
@@ -19,8 +20,8 @@ namespace Dialog
         protected override void Awake()
         {
             base.Awake();
-            Password.characterLimit = 12;
-            Reentry.characterLimit = 12;
+            Password.characterLimit = GeneralConstants.PASSWORD_INPUTFIELD_LIMIT;
+            Reentry.characterLimit = GeneralConstants.PASSWORD_INPUTFIELD_LIMIT;
             SetPlaceHolderTxt();
             closeAction = () => { Destroy(gameObject); };
         }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TALRORA.Placeholder;
+using Constants;
 
 namespace Dialog
 {
@@ -20,9 +21,9 @@ namespace Dialog
         protected override void Awake()
         {
             base.Awake();
-            OldPassword.characterLimit = 12;
-            Password.characterLimit = 12;
-            Reentry.characterLimit = 12;
+            OldPassword.characterLimit = GeneralConstants.PASSWORD_INPUTFIELD_LIMIT;
+            Password.characterLimit = GeneralConstants.PASSWORD_INPUTFIELD_LIMIT;
+            Reentry.characterLimit = GeneralConstants.PASSWORD_INPUTFIELD_LIMIT;
             SetPlaceHolderTxt();
             closeAction = () => { Destroy(gameObject); };
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Api;
+using Constants;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -45,14 +46,14 @@ namespace Game.Gacha
                 ShowGachaDlg(1);
             });
 
-            GachaBtnSingle.GetComponentInChildren<Text>().text = string.Format("{0}回練習する", 1);
+            GachaBtnSingle.GetComponentInChildren<Text>().text = string.Format("{0}回練習する", GeneralConstants.GACHA_SINGLE_COUNT);
 
             GachaBtnMulti.onClick.AddListener(delegate ()
             {
                 ShowGachaDlg(2);
             });
 
-            GachaBtnMulti.GetComponentInChildren<Text>().text = string.Format("{0}回練習する", 10);
+            GachaBtnMulti.GetComponentInChildren<Text>().text = string.Format("{0}回練習する", GeneralConstants.GACHA_MULTI_COUNT);
             GachaDetailBtnText.text = string.Format("詳細確認");
         }
 
@@ -155,7 +156,7 @@ namespace Game.Gacha
         private void ShowGachaDlg(int mode)
         {
             int cost = mode == 1 ? _gachaItem.single_cost : _gachaItem.multi_cost;
-            int count = mode == 1 ? 1 : 10;
+            int count = mode == 1 ? GeneralConstants.GACHA_SINGLE_COUNT : GeneralConstants.GACHA_MULTI_COUNT;
 
             mGachaDoLogic.mode = mode;
             mGachaDoLogic.m_gacha_id = _gachaId;
