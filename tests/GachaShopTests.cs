@@ -1,4 +1,4 @@
-// Issue 7: gacha, shop and exchange (jobs 23-26), from launch through the host's scenes and the server stand-in.
+// Gacha, shop and exchange, from launch through the host's scenes and the server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,7 +69,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Job23_ListFilterDetailAndRates()
+    public void ListFilterDetailAndRates()
     {
         using var g = HomeTests.AtHome();
         OpenGacha(g);
@@ -95,7 +95,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Job24_FreeDraw()
+    public void FreeDraw()
     {
         using var g = HomeTests.AtHome();
         OpenGacha(g);
@@ -111,7 +111,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Job24_PaidSingleAndTenDraw()
+    public void PaidSingleAndTenDraw()
     {
         using var g = HomeTests.AtHome();
         SetCoins(150, 1000);
@@ -160,7 +160,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Job24_TooFewCoinsLeadsToShop()
+    public void TooFewCoinsLeadsToShop()
     {
         using var g = HomeTests.AtHome();
         OpenGacha(g);
@@ -182,7 +182,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Job25_ShopAgeLimitAndUnpaidPurchase()
+    public void ShopAgeLimitAndUnpaidPurchase()
     {
         using var g = HomeTests.AtHome();
         OpenShop(g);
@@ -226,7 +226,7 @@ public class GachaShopTests
     static bool Usable(string row) => Commands.Find(row + "/Item").GetComponent<CanvasGroup>()?.interactable != false;
 
     [Fact]
-    public void Job26_ExchangeAVoice()
+    public void ExchangeAVoice()
     {
         using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock) { Me.Clips = 1; Me.Voices[261] = 0; }
@@ -264,7 +264,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Job25_RestoreAnInterruptedPurchase()
+    public void RestoreAnInterruptedPurchase()
     {
         using var g = HomeTests.AtHome();
         Simulation.RunUntil(() => Purchaser.IsInitialized, 5);
@@ -281,7 +281,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Rules_TenDrawWithoutGiftsStillCloses()
+    public void TenDrawWithoutGiftsStillCloses()
     {
         using var g = HomeTests.AtHome();
         SetCoins(1000, 0);
@@ -299,7 +299,7 @@ public class GachaShopTests
     }
 
     [Fact]
-    public void Rules_ShopLimit()
+    public void ShopLimit()
     {
         // The shop's branch: over the month's limit, a purchase stops at the limit dialog before the store.
         var s = GameRun.Server;

@@ -1,4 +1,4 @@
-// Issue 4: sign up, sign in, migration and the home screen (jobs 4, 5, 6, 9-13).
+// Sign up, sign in, migration and the home screen.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -81,9 +81,9 @@ public class HomeTests
         if (click) g.Do("click " + Prompt + "OkButton");
     }
 
-    // Job 4: two new devices in turn, the second choosing on the wheel by dragging it.
+    // Two new devices in turn, the second choosing on the wheel by dragging it.
     [Fact]
-    public void Job4_SignUp_TermsWheelNameBirthday_LandsOnHome()
+    public void SignUp_TermsWheelNameBirthday_LandsOnHome()
     {
         foreach (var (name, chara, plate) in new[] { ("春香", 3, "冬木トウヤ"), ("ユウ", 1, "春野ハル") })
         {
@@ -110,9 +110,9 @@ public class HomeTests
         }
     }
 
-    // Job 5: the second launch of a signed-up device goes from the title straight to home.
+    // The second launch of a signed-up device goes from the title straight to home.
     [Fact]
-    public void Job5_SignIn_SecondLaunch_GoesStraightHome()
+    public void SignIn_SecondLaunch_GoesStraightHome()
     {
         using var g = AtHome("リピーター", 2);
         Me.Coin = 1000;
@@ -127,9 +127,9 @@ public class HomeTests
         Assert.Equal(new[] { "player/signin {}" }, GameRun.Server.Log.Skip(logged).ToArray());
     }
 
-    // Job 6: migration with the password the account set; a wrong one is refused.
+    // Migration with the password the account set; a wrong one is refused.
     [Fact]
-    public void Job6_Migration_RightPasswordMovesAccount_WrongOneFails()
+    public void Migration_RightPasswordMovesAccount_WrongOneFails()
     {
         string code;
         using (var a = AtHome("引越し元", 3))
@@ -164,7 +164,7 @@ public class HomeTests
 
     // Each error of Validate.Name / Validate.TimeDate reachable from the sign-up dialog shows its message; the dialog stays for a retry.
     [Fact]
-    public void Rules_SignUpValidation_EachErrorShowsItsDialogAndAllowsRetry()
+    public void SignUpValidation_EachErrorShowsItsDialogAndAllowsRetry()
     {
         using var g = new GameRun();
         g.WaitFor("StartBtn", 120);
@@ -208,9 +208,9 @@ public class HomeTests
     }
     static string Typed(string chat) => chat.Length > 16 ? chat.Substring(16, chat.Length - 17) : "";
 
-    // Job 9: a player back after 8 days: coins capped, badges, the absence voice behind the mask, two banners, then the PR result dialog.
+    // A player back after 8 days: coins capped, badges, the absence voice behind the mask, two banners, then the PR result dialog.
     [Fact]
-    public void Job9_HomeDisplay_AfterAWeekAway_VoiceBannersAndPrDialog()
+    public void HomeDisplay_AfterAWeekAway_VoiceBannersAndPrDialog()
     {
         using var g = AtHome("ホーム", 1);
         Me.Coin = 999990; Me.PrNoticeStatus = 1;
@@ -245,9 +245,9 @@ public class HomeTests
         finally { GameRun.Server.TimeShift -= 8 * 86400; }
     }
 
-    // Job 10: tap, swipe and shake the character: a voice of that action or of its hour slot is typed; a tap while it speaks finishes the text.
+    // Tap, swipe and shake the character: a voice of that action or of its hour slot is typed; a tap while it speaks finishes the text.
     [Fact]
-    public void Job10_TouchTheCharacter_TapSwipeShakePlayTheirVoices()
+    public void TouchTheCharacter_TapSwipeShakePlayTheirVoices()
     {
         using var g = AtHome("タッチ", 3);
         g.Do("wait 3");
@@ -275,9 +275,9 @@ public class HomeTests
         }
     }
 
-    // Job 11: hide/show moves the home UI; the footer, corner and left-menu buttons open their panels and home comes back.
+    // Hide/show moves the home UI; the footer, corner and left-menu buttons open their panels and home comes back.
     [Fact]
-    public void Job11_HideShow_FooterAndLeftMenuOpenPanels()
+    public void HideShow_FooterAndLeftMenuOpenPanels()
     {
         using var g = AtHome();
         var home = GameObject.Find(Home.TrimEnd('/')).GetComponent<UIHomePanel>();
@@ -325,9 +325,9 @@ public class HomeTests
         Assert.Contains("btn_hide", g.Show());
     }
 
-    // Job 12: the Home page shows once on a new device; once every page has been seen, player/tutorial is sent.
+    // The Home page shows once on a new device; once every page has been seen, player/tutorial is sent.
     [Fact]
-    public void Job12_Tutorial_PageOnceThenPlayerTutorialSent()
+    public void Tutorial_PageOnceThenPlayerTutorialSent()
     {
         using var g = new GameRun();
         foreach (TutorialPage page in Enum.GetValues(typeof(TutorialPage)))
@@ -348,9 +348,9 @@ public class HomeTests
         Assert.DoesNotContain("TutorialDIalog", g.Show());
     }
 
-    // Job 13: the back key closes the title's terms dialog and the top panel, then asks to quit on home; back dismisses the question, OK quits.
+    // The back key closes the title's terms dialog and the top panel, then asks to quit on home; back dismisses the question, OK quits.
     [Fact]
-    public void Job13_BackKey_ClosesDialogAndPanelThenAsksToQuit()
+    public void BackKey_ClosesDialogAndPanelThenAsksToQuit()
     {
         using var g = new GameRun();
         g.WaitFor("StartBtn", 120);
@@ -378,7 +378,7 @@ public class HomeTests
     // Home steps (login voices, banners, PR dialog) run in order: with nothing to say or show; with one banner and a tap
     // on the character just before the login voice (the voice is dropped, its completion is not).
     [Fact]
-    public void Rules_HomeSteps_RunInOrderWithoutVoiceOrAfterAnEarlyTap()
+    public void HomeSteps_RunInOrderWithoutVoiceOrAfterAnEarlyTap()
     {
         using var g = AtHome();
         foreach (var (status, days, message) in new[] { (2, 0, "依頼したセリフが差戻しされました。"), (1, 1, "依頼したセリフが完成しました。") })
@@ -402,7 +402,7 @@ public class HomeTests
 
     // Tap, swipe and shake take the slot of the server's hour: 0-5, 6-11, 12-17, 18-23.
     [Fact]
-    public void Rules_ConditionByHour_FourSlotsPerAction()
+    public void ConditionByHour_FourSlotsPerAction()
     {
         using var g = new GameRun(launch: false);
         Api.Model.GetInstance.SYSTEM_INFO = new Api.SystemInformation();
@@ -425,7 +425,7 @@ public class HomeTests
 
     // A tap and a swipe beside the character, and a shake under a popup, play nothing.
     [Fact]
-    public void Rules_TouchHandling_OffModelShortSwipeAndPopupShakeAreIgnored()
+    public void TouchHandling_OffModelShortSwipeAndPopupShakeAreIgnored()
     {
         using var g = AtHome();
         g.Do("wait 3");

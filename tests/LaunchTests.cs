@@ -1,4 +1,4 @@
-// Issue 3: launch, content download, title, clear cache and the server answers the game handles (jobs 1, 2, 3, 7, 8).
+// Launch, content download, title, clear cache and the server answers the game handles.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +27,7 @@ public class LaunchTests
 
     static bool AtTitle(GameRun g) => Scene == "Game" && g.Show().Contains("Ver.1.0.0");
 
-    // The title's migration dialog with an id and password (well-formed by default: the request that job 8 answers).
+    // The title's migration dialog with an id and password (well-formed by default: the request the server answers below come to).
     static void SendMigration(GameRun g, string password = "abcdef")
     {
         g.Do("click " + Title + "MigrationBtn");
@@ -37,7 +37,7 @@ public class LaunchTests
     }
 
     [Fact]
-    public void Job1_Launch_WithContentPlaysAWelcomeVoiceAndShowsTheTitle()
+    public void Launch_WithContentPlaysAWelcomeVoiceAndShowsTheTitle()
     {
         using var g = new GameRun();
         string splashVoice = null;
@@ -56,7 +56,7 @@ public class LaunchTests
     }
 
     [Fact]
-    public void Job2_FirstLaunch_DownloadsWithProgressAndACharacterCarousel()
+    public void FirstLaunch_DownloadsWithProgressAndACharacterCarousel()
     {
         S.ResourceDelayMs = 250;
         try
@@ -87,9 +87,9 @@ public class LaunchTests
         finally { S.ResourceDelayMs = 0; }
     }
 
-    // Job 2: a file that fails to download shows the network dialog; its OK downloads again and the launch goes on.
+    // A file that fails to download shows the network dialog; its OK downloads again and the launch goes on.
     [Fact]
-    public void Job2_DownloadError_DialogThenDownloadsAgain()
+    public void DownloadError_DialogThenDownloadsAgain()
     {
         using var g = new GameRun();
         Assert.True(Simulation.RunUntil(() => Scene == "Download", 30));
@@ -102,7 +102,7 @@ public class LaunchTests
     }
 
     [Fact]
-    public void Job3_Title_VersionBlinkingStartAndTheMigrationPasswordCheck()
+    public void Title_VersionBlinkingStartAndTheMigrationPasswordCheck()
     {
         using var g = new GameRun();
         Scenes(() => AtTitle(g));
@@ -126,7 +126,7 @@ public class LaunchTests
     }
 
     [Fact]
-    public void Job7_ClearCache_DeletesTheContentAndRestartsIntoTheDownload()
+    public void ClearCache_DeletesTheContentAndRestartsIntoTheDownload()
     {
         using var g = new GameRun();
         Scenes(() => AtTitle(g));
@@ -143,7 +143,7 @@ public class LaunchTests
         Assert.NotEmpty(Directory.GetFiles(bundles));
     }
 
-    // Job 8: each way the game handles a server answer. Title answers come to the migration request; the
+    // Each way the game handles a server answer. Title answers come to the migration request; the
     // others to the launch's systeminfo. "http" is an HTTP error status; the server text of 1002/2001/3000/3001 is its title.
     [Theory]
     [InlineData("restart", "http500 1001 2003 2006 3000")]
@@ -156,7 +156,7 @@ public class LaunchTests
     [InlineData("maintenance", "2001")]
     [InlineData("offline", "")]
     [InlineData("timeout", "")]
-    public void Job8_ServerAnswers_ShowTheirDialogAndDoWhatTheGameSays(string path, string codes)
+    public void ServerAnswers_ShowTheirDialogAndDoWhatTheGameSays(string path, string codes)
     {
         var dialogs = new Dictionary<string, (string name, string text)>
         {
@@ -237,11 +237,11 @@ public class LaunchTests
         }
     }
 
-    // Job 8, one request after another at the title: a refused connection shows the network dialog and then the caller's
+    // One request after another at the title: a refused connection shows the network dialog and then the caller's
     // failure; a reply that comes just before the time-out, while the loading shows, is still taken; after a time-out
     // the next request (the sign-up) runs its own callbacks.
     [Fact]
-    public void Job8_RefusedLateAndTimedOutRequests()
+    public void RefusedLateAndTimedOutRequests()
     {
         using var g = new GameRun();
         Scenes(() => AtTitle(g));
@@ -272,7 +272,7 @@ public class LaunchTests
 
     // Which files a download fetches: new, changed (hash) or missing on disk; unnamed rows are skipped.
     [Fact]
-    public void Rules_DownloadVersionComparison()
+    public void DownloadVersionComparison()
     {
         var folder = Path.Combine(Path.GetTempPath(), "vc-" + Guid.NewGuid().ToString("N")) + "/";
         Directory.CreateDirectory(folder);

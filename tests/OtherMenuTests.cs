@@ -1,4 +1,4 @@
-// Issue 8: the Other menu, user data, migration password, help, sound, PR script orders (jobs 27-32; job 33 is a DEVELOP build, see README).
+// The Other menu, user data, migration password, help, sound, PR script orders (the debug menu is a DEVELOP build, see README).
 using System;
 using System.Linq;
 using System.Text;
@@ -25,9 +25,9 @@ public class OtherMenuTests
 
     static string[] Texts(string part, string name) => part.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(name + " \"")).Select(l => l.Substring(name.Length + 2).TrimEnd('"')).ToArray();
 
-    // Job 27: the eight entries, each opening its panel; back closes it again.
+    // The eight entries, each opening its panel; back closes it again.
     [Fact]
-    public void Job27_OtherTop_ListsEntriesAndOpensEach()
+    public void OtherTop_ListsEntriesAndOpensEach()
     {
         using var g = ToOtherTop();
         var titles = new[] { "ユーザー情報", "引き継ぎ", "ヘルプ", "設定", "お知らせ", "台本執筆", "演技補習", "こえ玉購入" };
@@ -48,9 +48,9 @@ public class OtherMenuTests
         }
     }
 
-    // Job 28: an NG word is refused before sending; a good name reaches the server, the panel and home.
+    // An NG word is refused before sending; a good name reaches the server, the panel and home.
     [Fact]
-    public void Job28_UserData_ChangeName_ShownOnHome()
+    public void UserData_ChangeName_ShownOnHome()
     {
         using var g = ToOtherTop();
         var shown = Open(g, 1, "UIOtherUserDataPanel");
@@ -78,9 +78,9 @@ public class OtherMenuTests
         Assert.Contains("txt_name \"新しい名前\"", Part(g.Show(), "UIHomePanel(Clone)"));
     }
 
-    // Job 29: set a password (a mismatched re-entry first), then change it: a wrong old one is refused by the server.
+    // Set a password (a mismatched re-entry first), then change it: a wrong old one is refused by the server.
     [Fact]
-    public void Job29_MigrationPassword_SetThenChange()
+    public void MigrationPassword_SetThenChange()
     {
         using var g = ToOtherTop();
         const string mig = Panels + "UIOtherMigrationPanel(Clone)/", set = Dialogs + "UIMigrationPassDlg(Clone)/Frame/", upd = Dialogs + "UIPassUpdateDlg(Clone)/Frame/";
@@ -124,9 +124,9 @@ public class OtherMenuTests
         Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes("newpw1")), Me.Pw);
     }
 
-    // Job 30: help list and a page, the credits, the contact link and back to the title.
+    // Help list and a page, the credits, the contact link and back to the title.
     [Fact]
-    public void Job30_HelpCreditsContactAndBackToTop()
+    public void HelpCreditsContactAndBackToTop()
     {
         using var g = ToOtherTop();
         var help = Part(Open(g, 3, "UIOtherHelpPanel"), "UIOtherHelpPanel(Clone)");
@@ -158,9 +158,9 @@ public class OtherMenuTests
         Assert.DoesNotContain("UIHomePanel", title);
     }
 
-    // Job 31: sliders move the saved volumes and the sources; the toggle is saved; both hold on the next launch.
+    // Sliders move the saved volumes and the sources; the toggle is saved; both hold on the next launch.
     [Fact]
-    public void Job31_Sound_SlidersAndNotificationSaved()
+    public void Sound_SlidersAndNotificationSaved()
     {
         using var g = ToOtherTop();
         const string snd = Panels + "UIOtherSoundPanel(Clone)/";
@@ -187,9 +187,9 @@ public class OtherMenuTests
         Assert.Equal(0.2f, SoundManager.Instance.voiceSource.volume, 3);
     }
 
-    // Job 32: write a script for the ticket from sign-up (an empty line first), confirm, order.
+    // Write a script for the ticket from sign-up (an empty line first), confirm, order.
     [Fact]
-    public void Job32_PrScript_WriteConfirmOrder()
+    public void PrScript_WriteConfirmOrder()
     {
         using var g = ToOtherTop();
         var list = Part(Open(g, 6, "UIOwnticket"), "UIOwnticket(Clone)");
@@ -220,9 +220,9 @@ public class OtherMenuTests
         Assert.Equal(("おはよう、今日も頑張ろう", "元気に", 23, GameServer.PrPending), (t.Detail.Serif, t.Detail.Description, t.Detail.MotionId, t.Detail.Status));
     }
 
-    // Job 32: the server finishes one order and rejects another; the list shows each and the finished one plays.
+    // The server finishes one order and rejects another; the list shows each and the finished one plays.
     [Fact]
-    public void Job32_PrOrders_PendingRejectedFinished()
+    public void PrOrders_PendingRejectedFinished()
     {
         using var g = ToOtherTop();
         var tickets = new[] { Me.PrTickets[0], GameRun.Server.AddTicket(Me, 1, 10), GameRun.Server.AddTicket(Me, 3, 10) };
@@ -267,9 +267,9 @@ public class OtherMenuTests
         Assert.Equal(GameServer.PrPending, tickets[2].Detail.Status);
     }
 
-    // Rule: the list's texts for an unused and a used ticket, expired unused tickets left out, and the empty-list text.
+    // The list's texts for an unused and a used ticket, expired unused tickets left out, and the empty-list text.
     [Fact]
-    public void Rules_TicketList_TextsByStateAndEmptyList()
+    public void TicketList_TextsByStateAndEmptyList()
     {
         using var g = ToOtherTop();
         Me.PrTickets.Clear();
@@ -287,14 +287,14 @@ public class OtherMenuTests
         rejected.Detail = new PrDetail { Serif = "a", Description = "b", MotionId = 21, Status = GameServer.PrRejected };
         list = Part(Open(g, 6, "UIOwnticket"), "UIOwnticket(Clone)");
         Assert.DoesNotContain("txt_empty", list);
-        Assert.Equal("依頼する", Texts(list, "txt_status")[0]);   // the used ticket's status texts are job 32's
+        Assert.Equal("依頼する", Texts(list, "txt_status")[0]);   // the used ticket's status texts: see PrOrders_PendingRejectedFinished
         Assert.Equal(new[] { "使用期限：" + Day(unused.EndAt), "依頼日：" + Day(rejected.OrderAt) }, Texts(list, "txt_limit"));
         Assert.Equal(new[] { "春野ハル", "秋月アキ" }, Texts(list, "txt_chara"));
     }
 
-    // Rule: each check of the password dialogs and of the script form shows its message and sends nothing.
+    // Each check of the password dialogs and of the script form shows its message and sends nothing.
     [Fact]
-    public void Rules_PasswordAndScriptChecks_ShowTheirMessage()
+    public void PasswordAndScriptChecks_ShowTheirMessage()
     {
         using var g = ToOtherTop();
         Me.Pw = Convert.ToBase64String(Encoding.UTF8.GetBytes("abc123"));   // told to the client by the next reply (has_pw)

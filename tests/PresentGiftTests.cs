@@ -1,4 +1,4 @@
-// Issue 5: presents, notices, speaking and gifts (jobs 14, 15, 16, 17).
+// Presents, notices, speaking and gifts.
 using System;
 using System.IO;
 using System.Linq;
@@ -40,9 +40,9 @@ public class PresentGiftTests
 
     static Vector2 Anchored(string path) => ((RectTransform)Commands.Find(path).transform).anchoredPosition;
 
-    // Job 14: receive one present, a gift over its limit refused on the client, receive all, then the empty list.
+    // Receive one present, a gift over its limit refused on the client, receive all, then the empty list.
     [Fact]
-    public void Job14_PresentBox_ReceiveOneThenAll_LimitDialog_EmptyText()
+    public void PresentBox_ReceiveOneThenAll_LimitDialog_EmptyText()
     {
         using var g = HomeTests.AtHome();
         var box = Open(g, "topright_container/btn_present", "UIPresentPanel(Clone)");
@@ -77,9 +77,9 @@ public class PresentGiftTests
         Assert.False(Commands.Find(Home + "topright_container/btn_present/badge_Icon").activeSelf);
     }
 
-    // Job 15: the notice list (kinds, dates, banners served by the resource server) and a detail with its link.
+    // The notice list (kinds, dates, banners served by the resource server) and a detail with its link.
     [Fact]
-    public void Job15_Notices_ListAndDetailWithLink()
+    public void Notices_ListAndDetailWithLink()
     {
         using var g = HomeTests.AtHome();
         var list = Open(g, "topright_container/btn_message", "UIHomeInfoCell");
@@ -109,9 +109,9 @@ public class PresentGiftTests
         Assert.DoesNotContain("urlTxt", second);
     }
 
-    // Job 16: a line card dropped beside the character comes back; dropped on it, a voice of its condition plays with typed text.
+    // A line card dropped beside the character comes back; dropped on it, a voice of its condition plays with typed text.
     [Fact]
-    public void Job16_Speaking_CardOnCharacterSpeaks_MissReturns()
+    public void Speaking_CardOnCharacterSpeaks_MissReturns()
     {
         using var g = HomeTests.AtHome();
         var panel = Open(g, "btn_speaking", "UISpeakingPanel(Clone)");
@@ -141,9 +141,9 @@ public class PresentGiftTests
         Assert.Contains("txt_name", g.Show());
     }
 
-    // Job 17: give an owned gift by dragging it onto the character; buy one with enough coins; with too few, the shop.
+    // Give an owned gift by dragging it onto the character; buy one with enough coins; with too few, the shop.
     [Fact]
-    public void Job17_Gifts_GiveByDrag_BuyConfirm_NotEnoughCoinsLeadsToShop()
+    public void Gifts_GiveByDrag_BuyConfirm_NotEnoughCoinsLeadsToShop()
     {
         using var g = HomeTests.AtHome();
         var panel = Open(g, "footer_Container/btn_gift", "UIGiftPanel(Clone)");
@@ -181,7 +181,7 @@ public class PresentGiftTests
 
     // Reward text by present type: 1 coins, 2 gift name, 3 the voice line (cut at 15), 4 the PR script name; titles cut at 20.
     [Fact]
-    public void Rule_PresentRewardTexts_ByType()
+    public void PresentRewardTexts_ByType()
     {
         using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock)
@@ -206,7 +206,7 @@ public class PresentGiftTests
 
     // Gift limit: held + num up to max_num is received; one more is skipped by receive-all.
     [Fact]
-    public void Rule_GiftLimit_UpToMaxReceived_ServerSkipsOverMaxInReceiveAll()
+    public void GiftLimit_UpToMaxReceived_ServerSkipsOverMaxInReceiveAll()
     {
         using var g = HomeTests.AtHome();
         lock (GameRun.Server.Lock)
@@ -230,13 +230,13 @@ public class PresentGiftTests
     // Drop areas: a line card counts at anchored x in (-200, 200), y in (400, 900) of the panel; a gift inside
     // y 30-100 % of the screen and x 22-78 % of a centred 9:16 width. Outside, nothing is sent or played.
     [Fact]
-    public void Rule_DropAreas_SpeakingAndGift()
+    public void DropAreas_SpeakingAndGift()
     {
         using var g = HomeTests.AtHome();
         Open(g, "btn_speaking", "UISpeakingPanel(Clone)");
         g.Do("click " + Card + "item_2");   // the card's copy sits at anchored y -590
         g.Do("wait 0.5");
-        g.Do("drag " + Copy + " 0 1520");   // above the area (just below it: job 16)
+        g.Do("drag " + Copy + " 0 1520");   // above the area (just below it: Speaking_CardOnCharacterSpeaks_MissReturns)
         g.Do("wait 0.5");
         Assert.NotEqual("v236", Voice);
         g.Do("drag " + Copy + " 0 1450");

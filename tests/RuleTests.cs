@@ -1,4 +1,4 @@
-// Issue 2: the rules the screens rest on that run without a server: half-width replacement, the CSV reader
+// The rules the screens rest on that run without a server: half-width replacement, the CSV reader
 // and the master-data look-ups (input validation is tested through its dialogs in HomeTests and OtherMenuTests).
 using System;
 using System.IO;
@@ -33,21 +33,21 @@ public class RuleTests : IDisposable
 
     // The script form's fields are made half-width when their editing ends.
     [Fact]
-    public void Rules_ExtensionReplace_ToHalf()
+    public void ExtensionReplace_ToHalf()
     {
         Assert.Equal("ABc 123あ", "ＡＢｃ　１２３あ".ToHalf());
     }
 
     // A gacha card's line is cut by its width (a half-width character counts 0.6) and ends in "...".
     [Fact]
-    public void Rules_OverFormatterDetail_CutsByWidth()
+    public void OverFormatterDetail_CutsByWidth()
     {
         Assert.Equal("abcdefghijklmno...", Utility.OverFormatterDetail("abcdefghijklmnopqrstuvwxyz", 10));
     }
 
     // Header names the properties; quoted cells keep commas and quotes; blank cells keep defaults; a required column must be there.
     [Fact]
-    public void Rules_CsvContext_ReadsByHeader()
+    public void CsvContext_ReadsByHeader()
     {
         static T[] Read<T>(string csv) where T : new() => new CsvContext().Read<T>(new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(csv)))).ToArray();
         var voices = Read<MVoiceCSVStructure>("\uFEFFfile_name,ID,m_character_id,line,play_position,unknown,assetbundle_name\r\nv1,5,2,\"a,b \"\"c\"\"\nd\",0.25,x,ab\r\n\r\nv2,6,2,e,,,ab\r\n");
@@ -60,7 +60,7 @@ public class RuleTests : IDisposable
     }
 
     [Fact]
-    public void Rules_CSVManager_LookUps()
+    public void CSVManager_LookUps()
     {
         using var g = Device();
         var m = CSVManager.Ins;

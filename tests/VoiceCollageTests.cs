@@ -1,4 +1,4 @@
-// Issue 6: the character list, the main character, voice collages, the collage editor and the collection (jobs 18-22).
+// The character list, the main character, voice collages, the collage editor and the collection.
 using System.Linq;
 using GameServerStub;
 using UnityEngine;
@@ -78,9 +78,9 @@ public class VoiceCollageTests
 
     static UIVoiceEditingPanel Collages => UIManager.Instance.GetUIPanel(UIPanelType.UIVoiceEditingPanel) as UIVoiceEditingPanel;
 
-    // Job 18: both modes of the list show name, CV and description of the character at the wheel's front and play its voice on each turn.
+    // Both modes of the list show name, CV and description of the character at the wheel's front and play its voice on each turn.
     [Fact]
-    public void Job18_CharacterList_BothModes_ShowEachCharacterAndPlayItsVoice()
+    public void CharacterList_BothModes_ShowEachCharacterAndPlayItsVoice()
     {
         using var g = Start();
         int logged = GameRun.Server.Log.Count;
@@ -109,9 +109,9 @@ public class VoiceCollageTests
         Hears("v104");
     }
 
-    // Job 19: in collection mode the character in front becomes the main one: server, home model and background, dialog.
+    // In collection mode the character in front becomes the main one: server, home model and background, dialog.
     [Fact]
-    public void Job19_SetMainCharacter_ChangesHomeModelAndBackground()
+    public void SetMainCharacter_ChangesHomeModelAndBackground()
     {
         using var g = Start();
         OpenList(g, "btn_cardCollage");
@@ -131,9 +131,9 @@ public class VoiceCollageTests
         Assert.Equal(new[] { "chara03" }, models.Select(n => n.Substring(0, 7)));
     }
 
-    // Job 20: a character's collages: rename (once too long), play a saved one, reset it, extend the frames, and the shop when coins are short.
+    // A character's collages: rename (once too long), play a saved one, reset it, extend the frames, and the shop when coins are short.
     [Fact]
-    public void Job20_Collages_RenamePlayResetExtend_AndShopWhenShort()
+    public void Collages_RenamePlayResetExtend_AndShopWhenShort()
     {
         using var g = Start();
         var mine = GameRun.Server.Collages(Me, 2);
@@ -191,9 +191,9 @@ public class VoiceCollageTests
         Assert.Equal(4, mine.Count);
     }
 
-    // Job 21: the editor fills slots with a finished PR voice, a free and an owned voice, previews, saves, and warns when leaving unsaved.
+    // The editor fills slots with a finished PR voice, a free and an owned voice, previews, saves, and warns when leaving unsaved.
     [Fact]
-    public void Job21_Editor_FillPreviewSave_AndUnsavedWarning()
+    public void Editor_FillPreviewSave_AndUnsavedWarning()
     {
         using var g = Start();
         Me.Voices[251] = 1;
@@ -253,9 +253,9 @@ public class VoiceCollageTests
         Assert.Equal($"2_{id}|1_207|1_251", mine[1].Voices);
     }
 
-    // Job 22: the collection shows cards of the finished PR voice and of free and owned voices, numbers for locked ones; a card plays.
+    // The collection shows cards of the finished PR voice and of free and owned voices, numbers for locked ones; a card plays.
     [Fact]
-    public void Job22_Collection_CardsForOwned_NumbersForLocked_PlayACard()
+    public void Collection_CardsForOwned_NumbersForLocked_PlayACard()
     {
         using var g = Start();
         Me.Voices[251] = 1;   // drawn earlier: the next sign-in brings it
@@ -286,7 +286,7 @@ public class VoiceCollageTests
 
     // Play and save take two or more voices filled from slot 1 with no gap; the saved string lists them in slot order.
     [Fact]
-    public void Rules_Slots_PlayAndSaveNeedTwoFromSlot1WithoutGap_SavedInSlotOrder()
+    public void Slots_PlayAndSaveNeedTwoFromSlot1WithoutGap_SavedInSlotOrder()
     {
         using var g = Start();
         var mine = GameRun.Server.Collages(Me, 2);
@@ -323,7 +323,7 @@ public class VoiceCollageTests
     // The collection and the editor's list show the free voices, the owned ones and the player's finished PR voices of this character;
     // the collection adds numbers for the locked ones; lines outside the collection, pending orders and other characters' PR voices never show.
     [Fact]
-    public void Rules_CollectionAndEditorList_ShowFreeOwnedAndFinishedPr()
+    public void CollectionAndEditorList_ShowFreeOwnedAndFinishedPr()
     {
         using var g = Start();
         Me.Voices[252] = 1; Me.Voices[271] = 1; Me.Voices[151] = 1;
