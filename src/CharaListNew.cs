@@ -344,7 +344,7 @@ public class CharaListNew : MonoBehaviour
             else
             {
                 // 左回転
-                mTargetAngle = new Vector3(0, 0, ((int)(transform.localEulerAngles.z / delta)) * delta);
+                mTargetAngle = new Vector3(0, 0, (int)(transform.localEulerAngles.z / delta) * delta);
             }
         }
         else
@@ -404,7 +404,6 @@ public class CharaListNew : MonoBehaviour
 
     float angle_360(Vector3 from_, Vector3 to_)
     {
-        Vector3 v3 = Vector3.Cross(from_, to_);
         // The result is unsigned, 0 to 180 degrees, so callers cannot tell the side from it.
         return Vector3.Angle(from_, to_);
     }

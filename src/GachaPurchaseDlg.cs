@@ -13,7 +13,7 @@ public class GachaPurchaseDlg : UIBaseDialog
 
 	int PlayerCoin
 	{
-        get { return (Api.Player.GetInstance.coin + Api.Player.GetInstance.free_coin);}
+        get { return Api.Player.GetInstance.coin + Api.Player.GetInstance.free_coin;}
 	}
 
     protected override void Awake()

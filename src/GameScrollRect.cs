@@ -87,7 +87,7 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
         }
         else if (horizontal)
         {
-            int wc = (int)(dataList.Count / rowCount);
+            int wc = dataList.Count / rowCount;
             if (dataList.Count % rowCount > 0)
             {
                 wc += 1;
@@ -97,7 +97,7 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
         }
         else if (vertical)
         {
-            int hc = (int)(dataList.Count / columnCount);
+            int hc = dataList.Count / columnCount;
             if (dataList.Count % columnCount > 0)
             {
                 hc += 1;
@@ -169,12 +169,12 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
         int y = 0;
         if (horizontal)
         {
-            x = (int)(index / rowCount);
+            x = index / rowCount;
             y = -index % rowCount;
         }
         if (vertical)
         {
-            y = (int)(-index / columnCount);
+            y = -index / columnCount;
             x = index % columnCount;
         }
         rectTransform.localPosition = Vector3.zero;
@@ -198,7 +198,7 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
                 return 0;
             }
             var dif = Mathf.Abs(content.anchoredPosition.x);
-            min = (Mathf.FloorToInt(dif / (itemSize.x * content.localScale.x))) * rowCount;
+            min = Mathf.FloorToInt(dif / (itemSize.x * content.localScale.x)) * rowCount;
             if(min + pageSize > dataList.Count)
             {
                 min = dataList.Count - pageSize;
@@ -211,7 +211,7 @@ public class GameScrollRect : ScrollRect, IComparer<GameObject>
                 return 0;
             }
             var dif = Mathf.Abs(content.anchoredPosition.y);
-            min = (Mathf.FloorToInt(dif / (itemSize.y * content.localScale.y))) * columnCount;
+            min = Mathf.FloorToInt(dif / (itemSize.y * content.localScale.y)) * columnCount;
             if (min + pageSize > dataList.Count)
             {
                 min = dataList.Count - pageSize;

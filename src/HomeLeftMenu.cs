@@ -137,7 +137,6 @@ public class HomeLeftMenu : MonoBehaviour {
     public void PlayEnter()
     {
 		this.GetComponent<Animation>().Play(SHOW_MENU);
-		UIBase uibase = UIManager.Instance.currentPanel;        
     }
 
     public void PlayOut()

@@ -158,8 +158,7 @@ public class Item_CardCollage : MonoBehaviour {
 
 	void SetToggleGroup ()
 	{
-		var tg = transform.parent.GetComponent<ToggleGroup>();
-		tog.group = tg;
+		tog.group = transform.parent.GetComponent<ToggleGroup>();
 	}
 
 

@@ -108,8 +108,7 @@ public class Item_VoiceEditing : MonoBehaviour
         else
         {
             string newStr = name.Substring(0, 12);
-            string str = string.Format("{0}{1}", newStr, "...");
-            txt_voiceName.text = str;
+            txt_voiceName.text = string.Format("{0}{1}", newStr, "...");
         }
     }
 

@@ -62,9 +62,6 @@ public class Item_oneVoice : MonoBehaviour
                 motionStr = SingleMonoBehaviour<CSVManager>.Ins.CharacterMotionDic[PR.detail.motion_id].name;
                 SoundManager.Instance.PlayVoiceSource(PR.m_character_id, PR.detail.serif, motionStr, clip, OnSoundComplete, 0f, false, true, false, true);
             }
-            UIVoiceEditingPanel editingPanel = UIManager.Instance.GetUIPanel(UIPanelType.UIVoiceEditingPanel) as UIVoiceEditingPanel;
-            int characId = editingPanel.characterId;
-
             Item_voiceEditingBtn editingBtn = panel.currentItem;
             editingBtn.SetVoice(txt_num.text, clipId);
         });
@@ -115,8 +112,7 @@ public class Item_oneVoice : MonoBehaviour
         PR = pr;
         clipId = -pr.id;
         img_icon.sprite = icons[5];
-        string no = pr.detail.voice_no;
-        txt_num.text = no;
+        txt_num.text = pr.detail.voice_no;
         txt_content.text = pr.detail.serif;
     }
 }

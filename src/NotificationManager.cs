@@ -103,7 +103,7 @@ public class NotificationManager : SingleMonoBehaviour<NotificationManager>
         DateTime _now_date_time = System.Utility.DateFromTimeStamp(Api.Model.GetInstance.SYSTEM_INFO.current_time);
         DateTime _player_birthday = System.Utility.DateFromTimeStamp(Api.Model.GetInstance.UPDATE_INFO.player.birthday);
 
-        int Age = (_now_date_time.Year - _player_birthday.Year);
+        int Age = _now_date_time.Year - _player_birthday.Year;
         Age -= _player_birthday > _now_date_time.AddYears(-Age) ? 1 : 0;
 
         Repro.SetStringUserProfile("Name", Api.Model.GetInstance.UPDATE_INFO.player.name);
