@@ -252,9 +252,9 @@ public class HomeTests
         using var g = AtHome("タッチ", 3);
         g.Do("wait 3");
         foreach (var (gesture, key, conditions) in new[] {
-            ("tap 375 900", "CLICK", new[] { 6, ConditionConstants.CurrentCharacterTapCondition }),
-            ("swipe 300 800 500 800", "SWIPE", new[] { 11, ConditionConstants.CurrentCharacterSwifeCondition }),
-            ("shake", "SHAKE", new[] { 16, ConditionConstants.GetCurrentCharacterShakeCondition }) })
+            ("tap 375 900", "CLICK", new[] { ConditionConstants.CHARACTER_TAP, ConditionConstants.CurrentCharacterTapCondition }),
+            ("swipe 300 800 500 800", "SWIPE", new[] { ConditionConstants.CHARACTER_SWIFE, ConditionConstants.CurrentCharacterSwifeCondition }),
+            ("shake", "SHAKE", new[] { ConditionConstants.CHARACTER_SHAKE, ConditionConstants.GetCurrentCharacterShakeCondition }) })
         {
             g.Do(gesture);
             g.Do("wait 0.4");
@@ -392,7 +392,7 @@ public class HomeTests
                 var dialog = g.WaitFor("UIPRVoiceArrivalDlg(Clone)");
                 Assert.Contains("Body \"" + message + "\"", dialog);
                 Assert.Equal(days > 0, dialog.Contains("秋月アキを1日間担当しました"));
-                Assert.Contains(Typed(Chat(g)), days > 0 ? Lines(2, 6, ConditionConstants.CurrentCharacterTapCondition) : new[] { "" });
+                Assert.Contains(Typed(Chat(g)), days > 0 ? Lines(2, ConditionConstants.CHARACTER_TAP, ConditionConstants.CurrentCharacterTapCondition) : new[] { "" });
                 Assert.True(AnimController.GetCurrent().clickable);
                 Assert.Equal(0, Me.PrNoticeStatus);
             }

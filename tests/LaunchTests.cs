@@ -50,7 +50,7 @@ public class LaunchTests
         var scenes = Scenes(() => { if (Scene == "SplashScreen") splashVoice ??= Voice; return AtTitle(g); });
         Assert.Equal(new[] { "SplashScreen", "Game" }, scenes);
         Assert.Equal(new[] { "systeminfo {}" }, S.Log.Skip(sent));
-        Assert.Contains(splashVoice, CSVManager.Ins.VoiceList.Where(v => v.m_voice_play_condition_id == 1).Select(v => v.file_name));
+        Assert.Contains(splashVoice, CSVManager.Ins.VoiceList.Where(v => v.m_voice_play_condition_id == ConditionConstants.SYSTEM_TITLE).Select(v => v.file_name));
         g.Do("wait 0.5");
         Assert.Equal("BGM01", SoundManager.Instance.bgmSource.clip.name);
     }
@@ -196,7 +196,7 @@ public class LaunchTests
                 if (path == "maintenance")   // no way on; a voice of condition 2
                 {
                     Assert.DoesNotContain("[button]", shown);
-                    Assert.Contains(Voice, CSVManager.Ins.VoiceList.Where(v => v.m_voice_play_condition_id == 2).Select(v => v.file_name));
+                    Assert.Contains(Voice, CSVManager.Ins.VoiceList.Where(v => v.m_voice_play_condition_id == ConditionConstants.SYSTEM_MAINTENANCE).Select(v => v.file_name));
                     continue;
                 }
                 Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
