@@ -77,7 +77,7 @@ namespace GameServerStub
                 bool ok = kv[0] switch
                 {
                     "1" => Data.Voice(id) is Row v && v.I("m_character_id") == chara && (v.I("category") == 0 || p.Voices.ContainsKey(id)),
-                    "2" => p.PrTickets.Any(t => t.Id == id && t.CharacterId == chara && t.Detail?.Status == 1),
+                    "2" => p.PrTickets.Any(t => t.Id == id && t.CharacterId == chara && t.Detail?.Status == PrFinished),
                     _ => false
                 };
                 if (!ok) throw new ApiError(BadRequest, "voice not usable: " + part);

@@ -62,7 +62,7 @@ namespace GameServerStub
         public int ParseBirthday(string s)
         {
             if (!DateTime.TryParseExact(s ?? "", DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)) return -1;
-            var ts = (int)(new DateTimeOffset(d, TimeSpan.FromHours(9)).ToUnixTimeSeconds());
+            var ts = (int)new DateTimeOffset(d, TimeSpan.FromHours(9)).ToUnixTimeSeconds();
             return ts > Now ? -1 : ts;
         }
 

@@ -100,7 +100,7 @@ namespace GameServerStub
                 if (path.StartsWith("sounds/") && path.EndsWith(".wav"))
                 {
                     var code = path.Substring(7, path.Length - 11);
-                    if (Players.Values.SelectMany(p => p.PrTickets).Any(t => t.Detail?.Status == 1 && t.Detail.ResourceCode == code)) return SilentWav();
+                    if (Players.Values.SelectMany(p => p.PrTickets).Any(t => t.Detail?.Status == PrFinished && t.Detail.ResourceCode == code)) return SilentWav();
                 }
             }
             return null;
