@@ -22,7 +22,7 @@ public class Download : MonoBehaviour {
 
         if (CommonController.CheckIfAssetBundleExists("csv"))
         {
-            var voiceData = CSVManager.Ins.GetRandomCharaVoiceByCondition(3);
+            var voiceData = CSVManager.Ins.GetRandomCharaVoiceByCondition(ConditionConstants.SYSTEM_CONTENT);
             if (voiceData != null)
                 SoundManager.Instance.PlayVoice(voiceData.id);
         }
