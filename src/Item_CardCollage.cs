@@ -162,11 +162,11 @@ public class Item_CardCollage : MonoBehaviour {
 	}
 
 
-	void SetIconActive(IconType _icons)
+	void SetIconActive(IconType iconType)
 	{
-		nomalIcon.enabled = _icons == IconType.Nomal;
-		rarityIcon.enabled= _icons == IconType.Rarity;
-		achievementIcon.enabled= _icons == IconType.Achievement;
+		nomalIcon.enabled = iconType == IconType.Nomal;
+		rarityIcon.enabled= iconType == IconType.Rarity;
+		achievementIcon.enabled= iconType == IconType.Achievement;
 	}
 	void UpdateCharacterNameTxt(int characterId){
 	}
