@@ -187,11 +187,10 @@ namespace Api
             // The local copy keeps this coroutine on its own request when another Send starts during
             // the loading delay; the field lets Update abort the newest one.
             var request = this.request = new UnityWebRequest(PathConstant.SERVER_PATH + apiPath, "POST");
-            var uH = new UploadHandlerRaw(byteArray);
-            uH.contentType = "application/json";
-            request.uploadHandler = uH;
-            var dH = new DownloadHandlerBuffer();
-            request.downloadHandler = dH;
+            var uploadHandler = new UploadHandlerRaw(byteArray);
+            uploadHandler.contentType = "application/json";
+            request.uploadHandler = uploadHandler;
+            request.downloadHandler = new DownloadHandlerBuffer();
 
             // headers must not be null, because foreach over it would throw.
             foreach (var kv in headers)
@@ -364,7 +363,7 @@ namespace Api
 
                 if(CommonController.CheckIfAssetBundleExists("csv"))
                 {
-                    var voice = CSVManager.Ins.GetRandomCharaVoiceByCondition(2);
+                    var voice = CSVManager.Ins.GetRandomCharaVoiceByCondition(ConditionConstants.SYSTEM_MAINTENANCE);
                     if (voice != null)
                     {
                         SoundManager.Instance.PlayVoice(voice.id);
@@ -407,7 +406,7 @@ namespace Api
 			// restart.
 			case 3001:
                 //ERR_MAINTE_213_PLAYERINFO
-                var maintDialog = ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "ServerRestartDlg", APIInformation.GetInstance.server_title, APIInformation.GetInstance.server_text);
+                ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "ServerRestartDlg", APIInformation.GetInstance.server_title, APIInformation.GetInstance.server_text);
                 SystemInformation.GetInstance.system_code = 0;
                 break;
             // 2002: confirming opens the store page and then quits the app, and the back-key

@@ -34,11 +34,10 @@ namespace Game
             // Play volice data
             if (CommonController.CheckIfAssetBundleExists("csv"))
             {
-                var voiceData = CSVManager.Ins.GetRandomCharaVoiceByCondition(1);
+                var voiceData = CSVManager.Ins.GetRandomCharaVoiceByCondition(ConditionConstants.SYSTEM_TITLE);
                 if (voiceData != null)
                 {
-                    float length = SoundManager.Instance.PlayVoice(voiceData.id);
-                    displayTime = length;
+                    displayTime = SoundManager.Instance.PlayVoice(voiceData.id);
                 }
             }
 
