@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using TALRORA.Placeholder;
+using Constants;
 
 public class UIMigrationDlg : UIBaseDialog
 {
@@ -17,7 +18,7 @@ public class UIMigrationDlg : UIBaseDialog
 		{
 				base.Awake ();
 				SetPlaceholder ();
-				PassWord.characterLimit = 12;
+				PassWord.characterLimit = GeneralConstants.PASSWORD_INPUTFIELD_LIMIT;
 		}
 
 		private void SetPlaceholder()
