@@ -43,7 +43,7 @@ public static class Scenes
         Common();
         // The sound manager finds its sources in Awake, so its children come first.
         var sound = new GameObject("SoundManager");
-        foreach (var s in new[] { SoundManager.BGM_PLYAERPREFS, SoundManager.SE_PLYAERPREFS, SoundManager.VOICE_PLYAERPREFS })
+        foreach (var s in new[] { SoundManager.BGM_PLAYERPREFS, SoundManager.SE_PLAYERPREFS, SoundManager.VOICE_PLAYERPREFS })
             Make(s, sound.transform, typeof(AudioSource));
         sound.AddComponent<SoundManager>();
         sound.AddComponent<DonotDestroyMe>();

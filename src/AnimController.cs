@@ -47,7 +47,7 @@ public class AnimController : MonoBehaviour
     Vector2 startFingerPos;
 
     private bool mIsPlaying = false;
-    public UnityAction onAnimationCompete;
+    public UnityAction onAnimationComplete;
 
     private static AnimController currentAnim;
 
@@ -292,9 +292,9 @@ public class AnimController : MonoBehaviour
             return;
         }
         var voiceList = CSVManager.Ins.GetVoicesByCondition(
-            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CurrentCharacterSwifeCondition);
+            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CurrentCharacterSwipeCondition);
         var voiceList200 = CSVManager.Ins.GetVoicesByCondition(
-            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CHARACTER_SWIFE);
+            Api.Model.GetInstance.UPDATE_INFO.player.current_m_character_id, ConditionConstants.CHARACTER_SWIPE);
         voiceList.AddRange(voiceList200);
         if (voiceList != null && voiceList.Count > 0)
         {
@@ -412,7 +412,7 @@ public class AnimController : MonoBehaviour
        
         mIsInVoiceAnimation = true;
         mIsPlaying = true;
-        onAnimationCompete = onComplete;
+        onAnimationComplete = onComplete;
         mVoiceAnimationStep = 0;
         float voiceLength = clip.length;
         if(!anim.GetCurrentAnimatorStateInfo(0).IsName(GetStateFullName(clipName)))
@@ -498,9 +498,9 @@ public class AnimController : MonoBehaviour
         SoundManager.Instance.StopCurrentVoice();
         ResetTriggerBTime();
         //最后才播结束委托
-        if (onAnimationCompete != null)
+        if (onAnimationComplete != null)
         {
-            onAnimationCompete.Invoke();
+            onAnimationComplete.Invoke();
         }
     }
 
@@ -525,7 +525,7 @@ public class AnimController : MonoBehaviour
         mIsInVoiceAnimation = false;
         mIsPlaying = false;
         anim.Play(GetStateFullName(IDOL_A));
-        onAnimationCompete = null;
+        onAnimationComplete = null;
         ResetTriggerBTime();
         anim.SetTrigger(TRIGGER_A);
         anim.ResetTrigger(TRIGGER_B);

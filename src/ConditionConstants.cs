@@ -24,7 +24,7 @@ public class ConditionConstants
 	private const int CHARACTER_TAP_2			= 8;	//キャラタップ_12：00～17：59
 	private const int CHARACTER_TAP_3			= 9;	//キャラタップ_18：00～23：59
 	private const int CHARACTER_TAP_4			= 10;	//キャラタップ_0:00～5:59
-	public const int CHARACTER_SWIFE			= 11;	//キャラスワイプ
+	public const int CHARACTER_SWIPE			= 11;	//キャラスワイプ
 	private const int CHARACTER_SWIPE_1			= 12;	//キャラスワイプ_6:00～11:59
 	private const int CHARACTER_SWIPE_2			= 13;	//キャラスワイプ_12：00～17：59
 	private const int CHARACTER_SWIPE_3			= 14;	//キャラスワイプ_18：00～23：59
@@ -94,7 +94,7 @@ public class ConditionConstants
 	/// Uses the same four hour ranges as CurrentCharacterTapCondition but returns the swipe ids;
 	/// the branches run in clock order from midnight (4, 1, 2, 3), not in suffix order.
 	/// </summary>
-	public static int CurrentCharacterSwifeCondition
+	public static int CurrentCharacterSwipeCondition
 	{
 		get
 		{

@@ -9,5 +9,5 @@ public class DataManager
     {
     }
 
-    public static UIPathManager uiPanthManager = new UIPathManager();
+    public static UIPathManager uiPathManager = new UIPathManager();
 }

@@ -48,7 +48,7 @@ public class Item_voiceEditingBtn : MonoBehaviour
         if (animController.isPlaying)
         {
             addPanel.ShowMask();
-            animController.onAnimationCompete = () =>
+            animController.onAnimationComplete = () =>
             {
                 OnSelectBtn();
             };

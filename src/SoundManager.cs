@@ -64,9 +64,9 @@ public class SoundManager : MonoBehaviour
     /// These keys are also the names of the child objects that Awake looks up for each AudioSource,
     /// so renaming one breaks both.
     /// </summary>
-    public const string BGM_PLYAERPREFS = "bgm";
-    public const string SE_PLYAERPREFS = "se";
-    public const string VOICE_PLYAERPREFS = "voice";
+    public const string BGM_PLAYERPREFS = "bgm";
+    public const string SE_PLAYERPREFS = "se";
+    public const string VOICE_PLAYERPREFS = "voice";
 
     /// <summary>
     /// 現在のBGMのオーディオクリップ
@@ -95,21 +95,21 @@ public class SoundManager : MonoBehaviour
 
     /// <summary>
     /// PlayerPrefs.GetFloat returns 0 for a missing key; after Awake the key always exists because
-    /// SetValumeFromLocal writes a default.
+    /// SetVolumeFromLocal writes a default.
     /// </summary>
     public float GetRelativeBGMVolume()
     {
-        return PlayerPrefs.GetFloat(BGM_PLYAERPREFS);
+        return PlayerPrefs.GetFloat(BGM_PLAYERPREFS);
     }
 
     public float GetRelativeSEVolume()
     {
-        return PlayerPrefs.GetFloat(SE_PLYAERPREFS);
+        return PlayerPrefs.GetFloat(SE_PLAYERPREFS);
     }
 
     public float GetRelativeVoiceVolume()
     {
-        return PlayerPrefs.GetFloat(VOICE_PLYAERPREFS);
+        return PlayerPrefs.GetFloat(VOICE_PLAYERPREFS);
     }
 
 
@@ -119,7 +119,7 @@ public class SoundManager : MonoBehaviour
         // source to 0.16.
         volume = Mathf.Clamp( volume, 0f, 1f );
         bgmSource.volume = volume * bgmSourceScale;
-        PlayerPrefs.SetFloat( BGM_PLYAERPREFS, volume );
+        PlayerPrefs.SetFloat( BGM_PLAYERPREFS, volume );
         PlayerPrefs.Save();
     }
 
@@ -127,7 +127,7 @@ public class SoundManager : MonoBehaviour
     {
         volume = Mathf.Clamp(volume, 0f, 1f);
         seSource.volume = volume * seSourceScale;
-        PlayerPrefs.SetFloat(SE_PLYAERPREFS, volume);
+        PlayerPrefs.SetFloat(SE_PLAYERPREFS, volume);
         PlayerPrefs.Save();
     }
 
@@ -136,7 +136,7 @@ public class SoundManager : MonoBehaviour
         volume = Mathf.Clamp( volume, 0f, 1f );
         // Never lets the voice source fall below 0.01, even when the saved value is 0.
         voiceSource.volume = Mathf.Max(0.01f, volume * voiceSourceScale);
-        PlayerPrefs.SetFloat( VOICE_PLYAERPREFS, volume );
+        PlayerPrefs.SetFloat( VOICE_PLAYERPREFS, volume );
         PlayerPrefs.Save();
     }
 
@@ -146,9 +146,9 @@ public class SoundManager : MonoBehaviour
 
         // Requires children named "bgm", "se" and "voice", each with an AudioSource; a missing
         // child throws here.
-        bgmSource = this.transform.Find(BGM_PLYAERPREFS).GetComponent<AudioSource>();
-        seSource = this.transform.Find(SE_PLYAERPREFS).GetComponent<AudioSource>();
-        voiceSource = this.transform.Find(VOICE_PLYAERPREFS).GetComponent<AudioSource>();
+        bgmSource = this.transform.Find(BGM_PLAYERPREFS).GetComponent<AudioSource>();
+        seSource = this.transform.Find(SE_PLAYERPREFS).GetComponent<AudioSource>();
+        voiceSource = this.transform.Find(VOICE_PLAYERPREFS).GetComponent<AudioSource>();
 
         // 初期値を設定.
         bgmSource.playOnAwake = false;
@@ -164,35 +164,35 @@ public class SoundManager : MonoBehaviour
         voiceSource.spatialBlend = voiceSourceScale;
 
         // Must run after the sources are found, because the setters write straight to them.
-        SetValumeFromLocal();
+        SetVolumeFromLocal();
     }
 
     /// <summary>
     /// A key that has never been saved is seeded with 0.6 before being applied, so a fresh install
     /// starts every channel at 60 percent.
     /// </summary>
-    public void SetValumeFromLocal()
+    public void SetVolumeFromLocal()
     {
-        if(PlayerPrefs.HasKey(VOICE_PLYAERPREFS) == false)
+        if(PlayerPrefs.HasKey(VOICE_PLAYERPREFS) == false)
         {
-            PlayerPrefs.SetFloat( VOICE_PLYAERPREFS, defaultAudioSourceScale );
+            PlayerPrefs.SetFloat( VOICE_PLAYERPREFS, defaultAudioSourceScale );
 			PlayerPrefs.Save();
         }
-        SetRelativeVoiceVolume( PlayerPrefs.GetFloat(VOICE_PLYAERPREFS) );
+        SetRelativeVoiceVolume( PlayerPrefs.GetFloat(VOICE_PLAYERPREFS) );
 
-        if(PlayerPrefs.HasKey(SE_PLYAERPREFS) == false)
+        if(PlayerPrefs.HasKey(SE_PLAYERPREFS) == false)
         {
-            PlayerPrefs.SetFloat( SE_PLYAERPREFS, defaultAudioSourceScale );
+            PlayerPrefs.SetFloat( SE_PLAYERPREFS, defaultAudioSourceScale );
             PlayerPrefs.Save();
         }
-        SetRelativeSEVolume( PlayerPrefs.GetFloat(SE_PLYAERPREFS) );
+        SetRelativeSEVolume( PlayerPrefs.GetFloat(SE_PLAYERPREFS) );
 
-        if(PlayerPrefs.HasKey(BGM_PLYAERPREFS) == false)
+        if(PlayerPrefs.HasKey(BGM_PLAYERPREFS) == false)
         {
-            PlayerPrefs.SetFloat( BGM_PLYAERPREFS, defaultAudioSourceScale );
+            PlayerPrefs.SetFloat( BGM_PLAYERPREFS, defaultAudioSourceScale );
 			PlayerPrefs.Save();
         }
-        SetRelativeBGMVolume( PlayerPrefs.GetFloat(BGM_PLYAERPREFS) );
+        SetRelativeBGMVolume( PlayerPrefs.GetFloat(BGM_PLAYERPREFS) );
     }
 
     /// <summary>
@@ -265,9 +265,9 @@ public class SoundManager : MonoBehaviour
             // frame.
             if (timer != 0f)
             {
-                if (PlayerPrefs.HasKey(BGM_PLYAERPREFS))
+                if (PlayerPrefs.HasKey(BGM_PLAYERPREFS))
                 {
-                    bgmSource.volume = Mathf.Lerp(PlayerPrefs.GetFloat(BGM_PLYAERPREFS) * bgmSourceScale, 0f, timer / fadeOut);
+                    bgmSource.volume = Mathf.Lerp(PlayerPrefs.GetFloat(BGM_PLAYERPREFS) * bgmSourceScale, 0f, timer / fadeOut);
                 }
                 else
                 {
@@ -294,9 +294,9 @@ public class SoundManager : MonoBehaviour
         {
             if (timer != 0f)
             {
-                if (PlayerPrefs.HasKey(BGM_PLYAERPREFS))
+                if (PlayerPrefs.HasKey(BGM_PLAYERPREFS))
                 {
-                    bgmSource.volume = Mathf.Lerp(0f,  PlayerPrefs.GetFloat(BGM_PLYAERPREFS) * bgmSourceScale, timer / fadeIn);
+                    bgmSource.volume = Mathf.Lerp(0f,  PlayerPrefs.GetFloat(BGM_PLAYERPREFS) * bgmSourceScale, timer / fadeIn);
                 }
                 else
                 {
@@ -306,10 +306,10 @@ public class SoundManager : MonoBehaviour
             timer += Time.deltaTime;
             yield return 1;
         }
-        if (PlayerPrefs.HasKey(BGM_PLYAERPREFS))
+        if (PlayerPrefs.HasKey(BGM_PLAYERPREFS))
         {
             // Leaves the source at the saved target and stores that target in maxBgmVolume.
-            bgmSource.volume = maxBgmVolume = PlayerPrefs.GetFloat(BGM_PLYAERPREFS) * bgmSourceScale;
+            bgmSource.volume = maxBgmVolume = PlayerPrefs.GetFloat(BGM_PLAYERPREFS) * bgmSourceScale;
         }
         else
         {

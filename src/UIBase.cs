@@ -7,7 +7,7 @@ using DG.Tweening;
 
 public abstract class UIBase : MonoBehaviour
 {
-    protected GameObject gameOjbet_Cache;
+    protected GameObject gameObject_Cache;
     protected Transform transform_Cache;
 
     [SerializeField]
@@ -17,7 +17,7 @@ public abstract class UIBase : MonoBehaviour
 
     public void Init(GameObject obj, params object[] args)
     {
-        gameOjbet_Cache = obj;
+        gameObject_Cache = obj;
         transform_Cache = obj.transform;
         if( obj.name != "UIHomePanel(Clone)")
         {
@@ -79,7 +79,7 @@ public abstract class UIBase : MonoBehaviour
 
     protected void HideThisPanel()
     {
-        gameOjbet_Cache.SetActive(false);
+        gameObject_Cache.SetActive(false);
     }
 
     protected void DestroyThisPanel()
@@ -89,7 +89,7 @@ public abstract class UIBase : MonoBehaviour
         UIManager.Instance.DestroyPanel(uiType);
     }
 
-    protected void PlayDownAnimtionAndHide()
+    protected void PlayDownAnimationAndHide()
     {
         transform_Cache.DOLocalMove(new Vector3(0, -1920, 0), 0.3f, false).OnComplete(() =>
         {
@@ -98,7 +98,7 @@ public abstract class UIBase : MonoBehaviour
 
     }
 
-    protected void PlayDownAnimtionAndDestroy()
+    protected void PlayDownAnimationAndDestroy()
     {
         transform_Cache.DOLocalMove(new Vector3(0, -1920, 0), 0.3f, false).OnComplete(() =>
         {
@@ -107,7 +107,7 @@ public abstract class UIBase : MonoBehaviour
 
     }
 
-    protected void PlayClicSound(string audioName)
+    protected void PlayClickSound(string audioName)
     {
         SoundManager.Instance.PlaySE(audioName);
     }

@@ -140,7 +140,7 @@ public class UIBaseDialog : PopupBackKeyCheck
     protected virtual void OnOkClick()
     {
         SoundManager.Instance.PlaySE(SoundSE.SE01.ToString());
-        DialogDestory();
+        DialogDestroy();
         if (okAction != null)
         {
             okAction();
@@ -150,7 +150,7 @@ public class UIBaseDialog : PopupBackKeyCheck
     protected virtual void OnCancelClick()
     {
         SoundManager.Instance.PlaySE(SoundSE.SE01.ToString());
-        DialogDestory();
+        DialogDestroy();
         if (cancelAction != null)
         {
             cancelAction();
@@ -160,14 +160,14 @@ public class UIBaseDialog : PopupBackKeyCheck
     protected virtual void OnCloseClick()
     {
         SoundManager.Instance.PlaySE(SoundSE.SE01.ToString());
-        DialogDestory();
+        DialogDestroy();
         if (closeAction != null)
         {
             closeAction();
         }
     }
 
-    protected virtual void DialogDestory()
+    protected virtual void DialogDestroy()
     {
         Destroy(gameObject);
     }

@@ -101,7 +101,7 @@ public class UICardCollagePanel : UIBase
         if (AnimController.GetCurrent().isPlaying)
         {
             AnimController.StopCurrentAnimationWithVoice();
-            AnimController.GetCurrent().onAnimationCompete = OnAnimationStopped;
+            AnimController.GetCurrent().onAnimationComplete = OnAnimationStopped;
         }
         else
         {

@@ -52,7 +52,7 @@ public class UIChangeNameDialog : UIBaseDialog
     }
 
     private void ChangeNameComplete() {
-     	this.DialogDestory();
+     	this.DialogDestroy();
         var user = UIManager.Instance.GetUIPanel(UIPanelType.UIOtherUserDataPanel) as UIOtherUserDataPanel;
         user.SetData();
         var home = UIManager.Instance.GetUIPanel(UIPanelType.UIHomePanel) as UIHomePanel;

@@ -25,7 +25,7 @@ public class UIDebugMenuDetail : UIBaseDialog {
     {
         LeftBtn.onClick.AddListener(OnReturn);
         RightBtn.onClick.AddListener(OnNext);
-        CloseBtn.onClick.AddListener(DialogDestory);
+        CloseBtn.onClick.AddListener(DialogDestroy);
         GetCharacterIdList();
     }
 
@@ -43,7 +43,7 @@ public class UIDebugMenuDetail : UIBaseDialog {
                 PageTitle();
                 break;
             default:
-                DialogDestory();
+                DialogDestroy();
                 break;
         }
     }

@@ -9,7 +9,7 @@ public class UIDebugRootMenu : UIBaseDialog {
     
     protected override void Awake()
     {
-        CloseBtn.onClick.AddListener(DialogDestory);
+        CloseBtn.onClick.AddListener(DialogDestroy);
         CreateCellList();
     }
 

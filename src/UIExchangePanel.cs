@@ -116,6 +116,6 @@ public class UIExchangePanel : UIBase
 
     protected override void OnExit(){
         CleanItemList();
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 }

@@ -106,18 +106,18 @@ public class UIGachaPanel : UIBase {
     }
 
     protected override void OnPause() {
-        gameOjbet_Cache.SetActive(false);
+        gameObject_Cache.SetActive(false);
     }
 
     protected override void OnResume() {
-        gameOjbet_Cache.SetActive(true);
+        gameObject_Cache.SetActive(true);
         OnBackKeyClick = Close;
         CheckGachaListUpdate();
     }
 
     protected override void OnExit() {
         ClearItem();
-        gameOjbet_Cache.SetActive(false);
+        gameObject_Cache.SetActive(false);
         //チュートリアル時やや寄りになるの回避
         Camera.main.orthographicSize = 10f;
         DestroyThisPanel();

@@ -81,7 +81,7 @@ public class UIGiftPanel : UIBase
     protected override void OnExit()
     {
         AnimController.StopCurrentAnimationWithVoice();
-        gameOjbet_Cache.SetActive(false);
+        gameObject_Cache.SetActive(false);
         SerifViewer.Hide(0.3f);
         GameObject header = UIManager.Instance.GetPanelObject(UIPanelType.UIHomePanel).transform.Find("header_Container").gameObject;
         header.GetComponent<CanvasGroup>().alpha = 1;
@@ -108,7 +108,7 @@ public class UIGiftPanel : UIBase
     }
 
     private void OnGiftUse(int id) {
-        PlayClicSound(SoundSE.SE04.ToString());
+        PlayClickSound(SoundSE.SE04.ToString());
         List<Api.PlayerGiftItemModel> itemList = Api.Model.GetInstance.UPDATE_INFO.player_gift_item_list;
         bool haveItem = false;
         for (int i = 0; i < itemList.Count; i++) {

@@ -113,7 +113,7 @@ public class UIHomePanel : UIBase
 
         mHomeLeftMenu = gameObject.GetComponentInChildren<HomeLeftMenu>();
 
-        cg = gameOjbet_Cache.GetComponent<CanvasGroup>();
+        cg = gameObject_Cache.GetComponent<CanvasGroup>();
 
         CommonController.Tutorial (TutorialPage.Home);
 
@@ -393,7 +393,7 @@ public class UIHomePanel : UIBase
 
     public void OnBtnHide(bool includeHeader)
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         if(!isHide)
         {
             bottom.transform.DOLocalMove(new Vector3(0, -1140, 0), 0.5f);
@@ -427,30 +427,30 @@ public class UIHomePanel : UIBase
     }
 
     void OnBtnMenu(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         AnimController.StopCurrentAnimationWithVoice();
         mHomeLeftMenu.PlayEnter();
     }
 
 	void OnBtnAdd(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         UIManager.Instance.ShowPanel(UIPanelType.UIShopPanel, new object[] {btn_add});
 	}
 
 	void OnBtnPresent(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         UIManager.Instance.ShowPanel(UIPanelType.UIPresentPanel);
 	}
 
 	void OnBtnMessage(){
         badge_message.SetActive(false);
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         UIManager.Instance.ShowPanel (UIPanelType.UIHomeInfoPanel);
         mHomeLeftMenu.SetCurrentButton(mHomeLeftMenu.btn_home);
 	}
 
 	void OnBtnPrVoice(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         UIManager.Instance.ShowPanel(UIPanelType.UIOwnticket);
         mHomeLeftMenu.SetCurrentButton(mHomeLeftMenu.btn_other);
 	}
@@ -460,7 +460,7 @@ public class UIHomePanel : UIBase
     }
 
     void OnBtnVoiceCollage(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         UIManager.Instance.ShowPanel(UIPanelType.UICharaListPanel);
         UICharaListPanel showPanel = UIManager.Instance.currentPanel as UICharaListPanel;
         showPanel.ShowBtnsForVoiceCollage();
@@ -468,7 +468,7 @@ public class UIHomePanel : UIBase
     }
 
     void OnBtnCollection(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         UIManager.Instance.ShowPanel(UIPanelType.UICharaListPanel);
         UICharaListPanel showPanel = UIManager.Instance.currentPanel as UICharaListPanel;
         showPanel.ShowBtnsForCollection();
@@ -476,19 +476,19 @@ public class UIHomePanel : UIBase
     }
 
     void OnBtnGift(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         mHomeLeftMenu.SetCurrentButton(mHomeLeftMenu.btn_gift);
         UIManager.Instance.ShowPanel(UIPanelType.UIGiftPanel);
     }
 
     void OnBtnGacha(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         mHomeLeftMenu.SetCurrentButton(mHomeLeftMenu.btn_gacha);
         UIManager.Instance.ShowPanel(UIPanelType.UIGachaPanel);
     }
 
     void OnBtnOther(){
-        PlayClicSound(SoundSE.SE01.ToString ());
+        PlayClickSound(SoundSE.SE01.ToString ());
         mHomeLeftMenu.SetCurrentButton(mHomeLeftMenu.btn_other);
         UIManager.Instance.ShowPanel(UIPanelType.UIOtherTopPanel);
     }

@@ -179,7 +179,7 @@ public class UIManager
         KeyValuePair<GameObject, UIBase> goBasePair;
         if (!panelDic.TryGetValue(panelType, out goBasePair))
         {
-            string uipath = DataManager.uiPanthManager.GetUIPathData(panelType).UIPath;
+            string uipath = DataManager.uiPathManager.GetUIPathData(panelType).UIPath;
             var panelPrefab = ResourcesManager.Ins.GetUIPrefab(uipath);
             uiObj = GameObject.Instantiate(panelPrefab);
 

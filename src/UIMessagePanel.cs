@@ -26,7 +26,7 @@ public class UIMessagePanel : UIBase
 
     protected override void OnExit ()
     {
-        gameOjbet_Cache.SetActive(false);
+        gameObject_Cache.SetActive(false);
     }
 
 }

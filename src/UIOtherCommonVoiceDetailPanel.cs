@@ -70,7 +70,7 @@ public class UIOtherCommonVoiceDetailPanel : UIBase {
     protected override void OnEnter(params object[] args) {}
 
     protected override void OnPause() {
-        gameOjbet_Cache.SetActive(false);
+        gameObject_Cache.SetActive(false);
     }
 
     protected override void OnExit() {
@@ -78,7 +78,7 @@ public class UIOtherCommonVoiceDetailPanel : UIBase {
     }
 
     protected override void OnResume() {
-        gameOjbet_Cache.SetActive(true);
+        gameObject_Cache.SetActive(true);
     }
 
     protected override void BindListener() {}

@@ -51,7 +51,7 @@ public class UIOtherHelpPanel : UIBase {
     protected override void OnPause() {}
 
     protected override void OnExit() {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     protected override void OnResume()

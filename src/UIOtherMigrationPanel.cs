@@ -89,7 +89,7 @@ public class UIOtherMigrationPanel : UIBase {
     protected override void OnPause() {}
 
     protected override void OnExit() {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     protected override void OnResume()

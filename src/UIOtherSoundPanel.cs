@@ -69,7 +69,7 @@ public class UIOtherSoundPanel : UIBase {
     }
 
     protected override void OnExit() {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     void OnSliderVoice(float f)

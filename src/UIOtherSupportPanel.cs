@@ -32,7 +32,7 @@ public class UIOtherSupportPanel : UIBase
 
     protected override void OnExit()
     {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     protected override void OnResume()

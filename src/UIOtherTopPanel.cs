@@ -60,19 +60,19 @@ public class UIOtherTopPanel : UIBase
 
     void OnClickItem(UIPanelType panelType)
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         UIManager.Instance.ShowPanel(panelType);
     }
 
     void OnClickContact()
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         Utility.OutWebUrlLink(contactUrl, GeneralConstants.OTHER_BTN_CONTACT_US);
     }
 
     void OnClickGoTop()
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         ResourcesManager.Ins.CreateCommonDialog(Dialog.DialogButtonType.Dual, "GoTopDlg", GeneralConstants.GO_TOP_DLG_TITLE, GeneralConstants.GO_TOP_DLG_TEXT, () => {
             SceneLoader.Ins.RestartSystem();
         });
@@ -80,7 +80,7 @@ public class UIOtherTopPanel : UIBase
 
     void OnClickCredits()
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         UIManager.Instance.AddDialog<UIBaseDialog>(PrefabConstant.CREDITS_DLG);
     }
 
@@ -113,7 +113,7 @@ public class UIOtherTopPanel : UIBase
 
     protected override void OnExit()
     {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     protected override void OnResume()

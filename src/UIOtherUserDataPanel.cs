@@ -31,13 +31,13 @@ public class UIOtherUserDataPanel : UIBase
 
     void OnClickChangeName()
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         UIManager.Instance.AddDialog<UIChangeNameDialog>(PrefabConstant.UI_CHANGENAME_DIALOG);
     }
 
     void OnClickCopy()
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         Utility.clipBoard = Model.GetInstance.UPDATE_INFO.player.p_code;
     }
 
@@ -60,7 +60,7 @@ public class UIOtherUserDataPanel : UIBase
 
     protected override void OnExit()
     {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     protected override void OnResume()

@@ -115,7 +115,7 @@ public class UIOwnticket : UIBase
 
     void OnClickCell(PlayerPRVoice pr)
     {
-        PlayClicSound(SoundSE.SE01.ToString());
+        PlayClickSound(SoundSE.SE01.ToString());
         PRCharacterMotionList = CSVManager.Ins.GetPrCharacterMotionList(pr.m_character_id);
         if (IsEditable(pr))
         {
@@ -151,7 +151,7 @@ public class UIOwnticket : UIBase
 
     protected override void OnExit()
     {
-        PlayDownAnimtionAndDestroy();
+        PlayDownAnimationAndDestroy();
     }
 
     protected override void OnResume()

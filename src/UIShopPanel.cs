@@ -166,7 +166,7 @@ public class UIShopPanel : UIBase
 
 		protected override void OnExit()
 		{
-				PlayDownAnimtionAndDestroy ();
+				PlayDownAnimationAndDestroy ();
 				btn_addCoin.interactable = true;
 		}
 

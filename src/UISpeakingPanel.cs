@@ -108,7 +108,7 @@ public class UISpeakingPanel : UIBase
 		//ホームパネルのMenu表示を再表示する処理を追加
 		panel.ShowMenu();
 
-		gameOjbet_Cache.SetActive(false);
+		gameObject_Cache.SetActive(false);
 	}
 
 	public void ShowItems()

@@ -98,7 +98,7 @@ public class UIStartUpPanel : UIBase
 						SystemConstant.ClearDeviceID ();
 						PlayerPrefs.DeleteAll ();
 						PlayerPrefs.Save ();
-						SoundManager.Instance.SetValumeFromLocal ();
+						SoundManager.Instance.SetVolumeFromLocal ();
 				});
 		}
 

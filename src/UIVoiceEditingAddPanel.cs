@@ -356,7 +356,7 @@ public class UIVoiceEditingAddPanel : UIBase
             AnimController controller = AnimController.GetCurrent();
             if (controller.isPlaying)
             {
-                controller.onAnimationCompete = () =>
+                controller.onAnimationComplete = () =>
                 {
                     PlayMultipleVoice();
                 };

@@ -253,7 +253,7 @@ public class HomeTests
         g.Do("wait 3");
         foreach (var (gesture, key, conditions) in new[] {
             ("tap 375 900", "CLICK", new[] { ConditionConstants.CHARACTER_TAP, ConditionConstants.CurrentCharacterTapCondition }),
-            ("swipe 300 800 500 800", "SWIPE", new[] { ConditionConstants.CHARACTER_SWIFE, ConditionConstants.CurrentCharacterSwifeCondition }),
+            ("swipe 300 800 500 800", "SWIPE", new[] { ConditionConstants.CHARACTER_SWIPE, ConditionConstants.CurrentCharacterSwipeCondition }),
             ("shake", "SHAKE", new[] { ConditionConstants.CHARACTER_SHAKE, ConditionConstants.GetCurrentCharacterShakeCondition }) })
         {
             g.Do(gesture);
@@ -413,7 +413,7 @@ public class HomeTests
             {
                 Api.Model.GetInstance.SYSTEM_INFO.current_time = TimeUtil.DateTime2Seconds(today.AddHours(hour).AddMinutes(30));
                 TimeUtil.UpdateTimeDifference();
-                Assert.Equal((7 + slot, 12 + slot, 17 + slot), (ConditionConstants.CurrentCharacterTapCondition, ConditionConstants.CurrentCharacterSwifeCondition, ConditionConstants.GetCurrentCharacterShakeCondition));
+                Assert.Equal((7 + slot, 12 + slot, 17 + slot), (ConditionConstants.CurrentCharacterTapCondition, ConditionConstants.CurrentCharacterSwipeCondition, ConditionConstants.GetCurrentCharacterShakeCondition));
             }
         }
         finally

@@ -340,7 +340,7 @@ namespace Api
                 //別の端末からの引き継ぎ
                 ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "UserUndefinedDlg", "引き継ぎ", "引き継ぎ済みのアカウントです。\nタイトル画面に戻ります。", () => {
                     SystemConstant.ClearDeviceID();
-                    TALRORA.AdjustTrackPoint.DeleteLastLoginCash();
+                    TALRORA.AdjustTrackPoint.DeleteLastLoginCache();
                     SceneLoader.Ins.RestartSystem(false);
                 });
                 break;

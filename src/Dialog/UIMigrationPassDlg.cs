@@ -49,6 +49,6 @@ namespace Dialog
             complete(Password.text);
         }
 
-        protected override void DialogDestory() {}
+        protected override void DialogDestroy() {}
     }
 }

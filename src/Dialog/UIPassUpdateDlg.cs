@@ -53,6 +53,6 @@ namespace Dialog
             complete(OldPassword.text, Password.text);
         }
 
-        protected override void DialogDestory() {}
+        protected override void DialogDestroy() {}
     }
 }

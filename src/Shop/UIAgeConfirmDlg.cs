@@ -39,7 +39,7 @@ namespace Shop
 								return;
 						}
 						complete.Invoke (_date);
-						DialogDestory ();
+						DialogDestroy ();
 				}
 		}
 }

@@ -108,7 +108,7 @@ namespace StartUp
 						if (callback != null) {
 								callback.Invoke (UserName.text, _stringBirthDay);
 						}
-						DialogDestory ();
+						DialogDestroy ();
 				}
 		}
 }

@@ -3,7 +3,7 @@
  * first login of the day, payment and achievements. Each public method checks CAN_TRACK, builds an
  * AdjustEvent from its private token constant, attaches callback parameters and passes the event
  * to Adjust.Ins.trackEvent. The int overloads only convert to strings and call the string
- * versions. TodayFirstLogin and DeleteLastLoginCash share one PlayerPrefs key that holds the last
+ * versions. TodayFirstLogin and DeleteLastLoginCache share one PlayerPrefs key that holds the last
  * reported login date, which limits that event to one per date.
  */
 using com.adjust.sdk;
@@ -170,7 +170,7 @@ namespace TALRORA
         /// <summary>
         /// 最終ログインの記録を削除
         /// </summary>
-        public static void DeleteLastLoginCash()
+        public static void DeleteLastLoginCache()
         {
             // Removing the stored date makes the next TodayFirstLogin send its event even if one
             // was already sent for that date.

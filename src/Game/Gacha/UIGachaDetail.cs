@@ -210,18 +210,18 @@ namespace Game.Gacha
 
         protected override void OnPause()
         {
-            gameOjbet_Cache.SetActive(false);
+            gameObject_Cache.SetActive(false);
         }
 
         protected override void OnResume()
         {
-            gameOjbet_Cache.SetActive(true);
+            gameObject_Cache.SetActive(true);
             OnBackKeyClick = Close;
         }
 
         protected override void OnExit()
         {
-            gameOjbet_Cache.SetActive(false);
+            gameObject_Cache.SetActive(false);
         }
     }
 }
