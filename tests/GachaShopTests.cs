@@ -185,6 +185,7 @@ public class GachaShopTests
     public void ShopAgeLimitAndUnpaidPurchase()
     {
         using var g = HomeTests.AtHome();
+        int logged = GameRun.Server.Log.Count;
         OpenShop(g);
         Assert.Contains("こえ玉購入", g.Show());
         Assert.Equal(new[] { "120円", "610円", "1220円" }, Enumerable.Range(1, 3).Select(i => Text(Cell + i + "/Btn/Amount")));
@@ -201,8 +202,8 @@ public class GachaShopTests
         g.WaitFor("購入に失敗しました");
         Assert.Equal("2000/05/01", Me.ShopBirthday);
         Assert.Equal(300, Me.Total);
-        Assert.Contains(GameRun.Server.Log, l => l.StartsWith("charge/limit") && l.Contains("610"));
-        Assert.DoesNotContain(GameRun.Server.Log, l => l.StartsWith("charge/update_coin"));
+        Assert.Contains(GameRun.Server.Log.Skip(logged), l => l.StartsWith("charge/limit") && l.Contains("610"));
+        Assert.DoesNotContain(GameRun.Server.Log.Skip(logged), l => l.StartsWith("charge/update_coin"));
         g.Do("click " + Dialogs + "Payment-Buy-Dialog/Frame/OkButton");
         g.Do("click " + Cell + "1/Btn");             // the birthday is known now: no age dialog
         g.WaitFor("購入に失敗しました");
@@ -267,9 +268,10 @@ public class GachaShopTests
     public void RestoreAnInterruptedPurchase()
     {
         using var g = HomeTests.AtHome();
+        int logged = GameRun.Server.Log.Count;
         Simulation.RunUntil(() => Purchaser.IsInitialized, 5);
         RedeliverPaidPurchase("sample.koedama.610");
-        Assert.DoesNotContain(GameRun.Server.Log, l => l.StartsWith("charge/update_coin"));
+        Assert.DoesNotContain(GameRun.Server.Log.Skip(logged), l => l.StartsWith("charge/update_coin"));
         g.Do("click " + Home + "header_Container/head/btn_add");
         g.WaitFor("中断された購入処理があるため");
         g.Do("click " + Dialogs + "Restore/Frame/OkButton");
