@@ -192,8 +192,8 @@ public class PresentGiftTests
             GameRun.Server.AddPresent(Me, "ボイス", GameServer.RewardVoice, 236, 1, 1);
             GameRun.Server.AddPresent(Me, "台本", GameServer.RewardPr, 1, 2, 1);
         }
-        var box = Open(g, "topright_container/btn_present", "UIPresentPanel(Clone)");
-        Assert.Contains("txt_des \"とても長いタイトルのプレゼントです。本...\\nこえだま x50個\"", box);
+        Open(g, "topright_container/btn_present", "UIPresentPanel(Clone)");
+        var box = g.WaitFor("txt_des \"とても長いタイトルのプレゼントです。本...\\nこえだま x50個\"");   // the list comes with the server's reply
         Assert.Contains("icon <icon_koedama>", box);
         Assert.Contains("txt_des \"ギフト\\nウイスキー x2個\"", box);
         Assert.Contains("icon <icon_gift03>", box);
