@@ -43,7 +43,7 @@ public class Download : MonoBehaviour {
 
 	void OnDownloadError(string errorName,string errorMsg)
 	{
-		ResourcesManager.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "DownloadErrorDlg", "エラー", "通信環境の良いところでお試しください。", () => {
+		ResourcesManager.Ins.CreateCommonDialog(Dialog.DialogButtonType.Single, "DownloadErrorDlg", "エラー", Constants.GeneralConstants.INTERNET_TIME_OUT_ERROR, () => {
 			GarraRel.DownloadingManager.Download(OnDownloadComplete,OnDownloading,OnDownloadError);
 		});
 	}

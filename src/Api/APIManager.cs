@@ -257,7 +257,7 @@ namespace Api
                 {
                     var onError = err;
                     var message = request.error;
-                    ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "ErrorDlg", "エラー", "通信環境の良いところでお試しください。", () =>
+                    ResourcesManager.Ins.CreateCommonDialog(DialogButtonType.Single, "ErrorDlg", "エラー", Constants.GeneralConstants.INTERNET_TIME_OUT_ERROR, () =>
                     {
                         if (onError != null)
                         {
